@@ -1,0 +1,20 @@
+public interface IGameData
+{
+
+    void SynchroWithPrefs(bool copyFromPrefs);
+    object ObjectToSerialize();
+}
+
+public abstract class BaseGameData: IGameData
+{
+    public abstract void SynchroWithPrefs(bool copyFromPrefs);
+
+    public abstract object ObjectToSerialize();
+
+    /// <summary>
+    /// The data is ignored here. Each subclass parses it in its own constructor.
+    /// </summary>
+    public BaseGameData(object data)
+    {
+    }
+}

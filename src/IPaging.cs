@@ -1,0 +1,6 @@
+public interface IPaging {
+    /// <summary>
+    /// Takes a relative step rather than a page index.
+    /// </summary>
+    void ChangePageByStep( int step );
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+internal interface IUpDown {
+    void SetUpDown( int value );
+    Vector2 GetArrowsOffset();
+}

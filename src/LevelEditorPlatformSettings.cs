@@ -1,0 +1,7 @@
+public class LevelEditorPlatformSettings : BasePlatformSettings
+{
+    public override string GetPlatformId()
+    {
+        return "level_editor";
+    }
+}

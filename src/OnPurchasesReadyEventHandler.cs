@@ -1,0 +1,3 @@
+using System;
+
+public delegate void OnPurchasesReadyEventHandler( object sender, EventArgs e );

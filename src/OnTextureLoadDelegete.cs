@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public delegate void OnTextureLoadDelegete( Texture2D texture );

@@ -1,0 +1,9 @@
+public class SaleData
+{
+    public SaleData(int starsMultiplier)
+    {
+        StarsMultiplier = starsMultiplier;
+    }
+
+    public int StarsMultiplier { get; private set; }
+}

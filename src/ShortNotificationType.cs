@@ -1,0 +1,6 @@
+public enum ShortNotificationType
+{
+    Custom,
+    CatItemUnlocked,
+    RoomOpen
+}

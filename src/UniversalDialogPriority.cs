@@ -1,0 +1,7 @@
+/// <summary>
+/// The values are far apart, and a numeric comparison puts High above Low.
+/// </summary>
+public enum UniversalDialogPriority {
+    Low = 1,
+    High = 5
+}
