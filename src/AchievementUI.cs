@@ -136,7 +136,7 @@ public class AchievementUI : MonoBehaviour
 		}
 
 		// Hides the unlock effect once the present sprite leaves the visible area.
-		if(_animatedPresent && _animatedPresent.animationUnlock.gameObject.GetActive())
+		if(_animatedPresent && NGUITools.GetActive(_animatedPresent.animationUnlock.gameObject))
 		{
 			_animatedPresent.itemSprite.Invalidate(false);
 			var itemSpriteVisible = _animatedPresent.itemSprite.isVisible;

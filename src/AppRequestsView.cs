@@ -129,7 +129,7 @@ public class AppRequestsView : BaseScrollView<AppRequestUI>
 							errorPopup.Init(null, 
 							                 Language.Get("send_gift.limit_reached", "Gifts"),
 							                 string.Empty, string.Empty, string.Empty,
-							                 PopupDialogType.One, row.sendBackButton.hideObjects);
+							                 0, row.sendBackButton.hideObjects);
 						}
 						
 						NGUITools.SetActive(row.spriteMark.gameObject, true);
@@ -168,7 +168,7 @@ public class AppRequestsView : BaseScrollView<AppRequestUI>
 							errorPopup.Init(null, 
 							                 Language.Get("send_gift.limit_reached", "Gifts"),
 							                 string.Empty, string.Empty, string.Empty,
-							                 PopupDialogType.One, row.makeGiftButton.hideObjects);
+							                 0, row.makeGiftButton.hideObjects);
 						}
 						
 						// The button is disabled after either branch, so a limit popup also ends

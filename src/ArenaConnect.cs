@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using Steamworks;
 using UnityEngine;
 
-public delegate void OnLoginDataGetDelegate(object loginData);
 
 public class ArenaConnect : MBSimpleEventGenerator, IProfileCreator
 {
@@ -311,7 +310,7 @@ public class ArenaConnect : MBSimpleEventGenerator, IProfileCreator
         // Builds T from null, so the data comes only from local prefs. The server copy is never
         // read before it is overwritten.
         var data = Activator.CreateInstance(typeof(T), new object[] { null }) as T;
-        data.SynchroWithPrefs();
+        data.SynchroWithPrefs(true);
         _SaveGameData(key, data.ObjectToSerialize());
     }
 

@@ -1,9 +1,3 @@
-public interface IGameData
-{
-
-    void SynchroWithPrefs(bool copyFromPrefs);
-    object ObjectToSerialize();
-}
 
 public abstract class BaseGameData: IGameData
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
 
 public abstract class BasePagingList<T> : MonoBehaviour, IPaging where T : Component
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Holoville.HOTween;
 
 public class ButtonBase3D : ButtonBase
 {

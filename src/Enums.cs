@@ -58,6 +58,7 @@ public enum CatTouchColliderType {
 	Back		=	1,
 	Paw			=	2,
 	Common		=	3,
+	TailBack	=	5,
 	ClickOnly	=	4
 }
 

@@ -236,7 +236,7 @@ public class FUILoaderLevel : FUILoader
             if ("1_6".Equals(lvl.ID))
             {
                 FUIStage stageEditor = new FUIStage();
-                PanelBase editorSystem = GUIManager.Instance.GetWindow<PanelBase>("EditorSystem");
+                PanelBase editorSystem = GUIManager.Instance.GetWindow("EditorSystem");
 
                 stageEditor.fuiAction = new FUIActionSimpleNew(null, editorSystem, "OnEnable");
                 // This stage shows no text, granny or arrows; it only waits for the editor panel.

@@ -101,7 +101,7 @@ public class FacebookPlatform : ISocialPlatformM
 	/// </summary>
 	public InvitingFriendsType GetInvitingType()
 	{
-		return _settings.IsCanvasAppEnabled ? InvitingFriendsType.Requests : InvitingFriendsType.Feed;
+		return _settings.IsCanvasAppEnabled ? InvitingFriendsType.EnabledWithInvitableFriends : InvitingFriendsType.Enalbed;
 	}
 	
 	/// <summary>
@@ -142,7 +142,7 @@ public class FacebookPlatform : ISocialPlatformM
 	{
 		var form = new WWWForm();
 		
-		if (storyType == OGStoryType.Complete)
+		if (storyType == OGStoryType.CompleteLevel)
 		{
 			string title = UserProfile.GetLocalizedTextForProfile("story.complete.title", "Social", ProgressUtil.Instance.Accounts.MyProfile);
 			string desc = Language.Get("story.complete.description", "Social");

@@ -79,7 +79,7 @@ public class FriendsList : MonoBehaviour
             int fAmount =  LevelStorage.GetFriendsAmount(currentRoom);
             for(int i = 0 ; i < fAmount; i++)
             {
-                friendsItems[i].Status = currentProfile > i ? FriendsItemStatus.FriendHelper : FriendsItemStatus.None;
+                friendsItems[i].Status = currentProfile > i ? FriendsItemStatus.FriendHelped : FriendsItemStatus.None;
             }
 
             // Each accepted request takes the next free slot in order. Requests beyond the free

@@ -21,7 +21,7 @@ public class GUIStyleM : MonoBehaviour
     public void ChangeStyle(bool disabled = false)
     {
         GUILabelStyle style = disabled ? disabledStyle : labelStyle;
-        if (style != GUILabelStyle.NONE)
+        if (style != GUILabelStyle.None)
         {
             UILabel label = GetComponent<UILabel>() as UILabel;
             if (label)

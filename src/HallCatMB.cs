@@ -180,7 +180,7 @@ public class HallCatMB : MonoBehaviour {
         // teleports to 46, then moves in. For example, from x = 0 to target 10 it goes to -38,
         // jumps to 46, and walks to 10. A target of -10 goes straight.
         if (newPositionX > pos.x - 5) {
-            var moveLeftAction = new CatSimpleMoveAction(cat, new Vector3(-38f, pos.y, pos.z), Quaternion.identity, isRun ? CatMoveMode.CMM_RUN : CatMoveMode.CMM_WALK, -1, false, 0.5f);
+            var moveLeftAction = new CatSimpleMoveAction(cat, new Vector3(-38f, pos.y, pos.z), Quaternion.identity, isRun ? CatMoveMode.Run : CatMoveMode.Walk, -1, false, 0.5f);
             catActions.Add(moveLeftAction);
 
             var moveRightTeleportAction = new CatTeleportAction(cat, new Vector3(46f, pos.y, pos.z), Quaternion.identity, 1f);
@@ -188,7 +188,7 @@ public class HallCatMB : MonoBehaviour {
         }
 
         // The final move ends facing 15° about y.
-        var action = new CatSimpleMoveAction(cat, new Vector3(newPositionX, pos.y, pos.z), Quaternion.Euler(0, 15, 0), isRun ? CatMoveMode.CMM_RUN : CatMoveMode.CMM_WALK, -1, false, 0.5f);
+        var action = new CatSimpleMoveAction(cat, new Vector3(newPositionX, pos.y, pos.z), Quaternion.Euler(0, 15, 0), isRun ? CatMoveMode.Run : CatMoveMode.Walk, -1, false, 0.5f);
         catActions.Add(action);
 
         return new CatMultiAction(cat, catActions.ToArray());

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using ExtensionMethods;
+using static ExtensionMethods;
 
 /// <summary>
 /// Spawns confetti bursts at the start points or at a clicked point. Each confetti prefab needs a

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ExtensionMethods;
+using static ExtensionMethods;
 using UnityEngine;
 
 /// <summary>

@@ -29,5 +29,5 @@ public interface IAccounts {
 	/// Ids are looked up as internal unless type says otherwise, and internal and external ids
 	/// differ.
 	/// </summary>
-	UserProfile GetUserProfile(string id, UserProfileIdType type = UserProfileIdType.Internal);
+	UserProfile GetUserProfile(string id, UserProfileIdType type = UserProfileIdType.Default);
 }

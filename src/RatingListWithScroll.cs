@@ -114,7 +114,7 @@ public class RatingListWithScroll : MonoBehaviour
 	
 					if(!AccountsAPI.IsUserProfileExists(ratingItem.id))
 					{
-						AccountsAPI.AddUserProfile(new UserProfileId(ratingItem.id, AccountsAPI.LeaderboardIdType), new UserProfile());
+						AccountsAPI.AddUserProfile(new UserProfileId(ratingItem.id, AccountsAPI.LeaderboardIdType), new UserProfile(UserProfileId.EMPTY));
 						emptyProfilesIds.Add(ratingItem.id);
 					}
 

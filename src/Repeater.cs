@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 
-public delegate void ClipStateChangeDelegate(bool playing, float length);
 /// <summary>
 /// Plays a processed cut of the microphone clip through its own AudioSource after Delay seconds.
 /// </summary>

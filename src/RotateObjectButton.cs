@@ -49,7 +49,7 @@ public class RotateObjectButton : ButtonBase
 
 		if(isDown)
 		{
-			InvokeButtonAction();
+			InvokeButtonAction(null);
 
 			pressed = true;
 			clickTime = Time.time;

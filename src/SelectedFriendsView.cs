@@ -10,6 +10,7 @@ public class SelectedFriendsView : BaseScrollView<SelectedFriendsUI>
 	
 	public void UpdateSelectedFriends ( FriendSelectorUI[] selectedFriends, FriendSelectorView friendViewUI )
 	{
+		_DestroyItems ();
 		_selectedFriends = selectedFriends;
 		_friendViewUI = friendViewUI;
 		
@@ -27,7 +28,7 @@ public class SelectedFriendsView : BaseScrollView<SelectedFriendsUI>
 	
 	protected override int GetListCount()
 	{
-		return _selectedFriends.Length;
+		return _selectedFriends != null ? _selectedFriends.Length : 0;
 	}
 	
 	protected override void InitList()

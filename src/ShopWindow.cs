@@ -369,7 +369,7 @@ public class ShopWindow : PopupWindow, IPaging
         };
 
         GUIManager.Instance.HidePanel(gameObject);
-        BaseSceneCatsController.Current.BuyCatItem(itemKey, buyCatCallback, gameObject, CatsPreview.gameObject);
+        BaseSceneCatsController.Current.BuyCatItem(itemKey, buyCatCallback, new GameObject[] { gameObject, CatsPreview.gameObject });
     }
     
     /// <summary>
@@ -431,7 +431,7 @@ public class ShopWindow : PopupWindow, IPaging
         else
         {
             var popup = PopupDialog.GetInstance("GUI/Popups/PopupNeedLogin");
-            popup.Init(null, Language.Get("shop.login_fail", "Customization"), string.Empty, string.Empty, string.Empty, 0, gameObject);
+            popup.Init(null, Language.Get("shop.login_fail", "Customization"), string.Empty, string.Empty, string.Empty, 0, new GameObject[] { gameObject });
             GUIManager.Instance.HidePanel(gameObject);
         }
     }

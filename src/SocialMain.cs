@@ -210,7 +210,7 @@ public sealed class SocialMain : SimpleEventGenerator
         }
     }
 
-    public void ShareScreenshot(string imageURl, OnFeedDelegate onFeed)
+    public void ShareScreenshot(string imageURl, OnFeedDelegate onFeed = null)
     {
         if (IsLoggedIn())
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Steamworks;
+using UnityEngine;
 
 public class SteamPayments : IPaymentManager
 {

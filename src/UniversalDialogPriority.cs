@@ -3,5 +3,6 @@
 /// </summary>
 public enum UniversalDialogPriority {
     Low = 1,
+    Normal = 3,
     High = 5
 }

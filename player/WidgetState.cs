@@ -1,0 +1,37 @@
+// What the player's `show` command prints of a component: the state a person would see on screen.
+using System.Globalization;
+using UnityEngine;
+
+namespace Player
+{
+    public static class WidgetState
+    {
+        static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
+
+        public static string Describe(Component c)
+        {
+            var label = c as UILabel;
+            if (label != null) return "[label \"" + label.text.Replace("\n", "\\n") + "\"]";
+            var sprite = c as UISprite;
+            if (sprite != null) return "[sprite " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + F(sprite.fillAmount) : "") + "]";
+            var texture = c as UITexture;
+            if (texture != null) return "[texture" + (texture.mainTexture != null ? " " + texture.mainTexture.name : "") + "]";
+            var panel = c as UIPanel;
+            if (panel != null) return "[panel alpha " + F(panel.alpha) + (panel.showHideState != UIPanel.PanelShowHideState.None ? " " + panel.showHideState : "") + "]";
+            var toggle = c as UIToggle;
+            if (toggle != null) return "[toggle " + (toggle.value ? "on" : "off") + "]";
+            var bar = c as UIProgressBar;
+            if (bar != null) return "[" + (c is UISlider ? "slider " : c is UIScrollBar ? "scrollbar " : "progress ") + F(bar.value) + "]";
+            var input = c as UIInput;
+            if (input != null) return "[input \"" + input.value + "\"]";
+            var button = c as UIButton;
+            if (button != null && !button.isEnabled) return "[button disabled]";
+            var audio = c as AudioSource;
+            if (audio != null && audio.isPlaying && audio.clip != null) return "[plays " + audio.clip.name + "]";
+            var anim = c as Animation;
+            if (anim != null && anim.isPlaying)
+                foreach (AnimationState s in anim) if (s.enabled) return "[animation " + s.name + "]";
+            return null;
+        }
+    }
+}

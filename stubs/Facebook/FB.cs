@@ -1,0 +1,123 @@
+// Stand-in for the Facebook SDK for Unity: the global FB class, FBResult and OGActionType. No
+// Facebook is reached. FB.Init calls back at once; nobody is signed in until FB.Login, which
+// signs in the stand-in's one user; FB.API, FB.Feed and FB.AppRequestM answer from the stand-in's
+// own data (Facebook.FacebookStandIn); FB.Canvas.Pay never reports a purchase.
+using System.Collections.Generic;
+using Facebook;
+using UnityEngine;
+
+public enum OGActionType
+{
+    Send,
+    AskFor,
+    Turn,
+}
+
+public class FBResult
+{
+    public FBResult(string text, string error = null)
+    {
+        Text = text;
+        Error = error;
+    }
+
+    public string Text { get; private set; }
+
+    public string Error { get; private set; }
+}
+
+public static class FB
+{
+    static bool _isLoggedIn;
+    static string _userId = string.Empty;
+    static string _accessToken = string.Empty;
+
+    public static string AppId { get { return FacebookStandIn.AppId; } }
+
+    public static bool IsLoggedIn { get { return _isLoggedIn; } }
+
+    public static string UserId { get { return _userId; } }
+
+    public static string AccessToken { get { return _accessToken; } }
+
+    public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+    {
+        if (onInitComplete != null)
+            onInitComplete();
+    }
+
+    /// <summary>Signs in the stand-in's user with the permissions asked for in scope.</summary>
+    public static void Login(string scope = "", FacebookDelegate callback = null)
+    {
+        FacebookStandIn.Grant(scope);
+        _isLoggedIn = true;
+        _userId = FacebookStandIn.UserId;
+        _accessToken = FacebookStandIn.AccessToken;
+        var answer = new Dictionary<string, object>
+        {
+            { "is_logged_in", true },
+            { "user_id", _userId },
+            { "access_token", _accessToken },
+            { "granted_scopes", string.Join(",", FacebookStandIn.Granted.ToArray()) },
+        };
+        Answer(callback, new FBResult(Facebook.MiniJSON.Json.Serialize(answer)));
+    }
+
+    public static void Logout()
+    {
+        _isLoggedIn = false;
+        _userId = string.Empty;
+        _accessToken = string.Empty;
+        FacebookStandIn.Granted.Clear();
+    }
+
+    /// <summary>A Graph API call, answered from the stand-in's data.</summary>
+    public static void API(string query, HttpMethod method, FacebookDelegate callback = null, WWWForm formData = null)
+    {
+        Answer(callback, _isLoggedIn ? FacebookStandIn.Graph(query, method) : FacebookStandIn.NoSession());
+    }
+
+    /// <summary>The feed dialog: the post is made on the stand-in user's wall.</summary>
+    public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "",
+        string picture = "", string mediaSource = "", string actionName = "", string actionLink = "", string reference = "",
+        Dictionary<string, string[]> properties = null, FacebookDelegate callback = null)
+    {
+        Answer(callback, _isLoggedIn ? FacebookStandIn.Post("feed") : FacebookStandIn.NoSession());
+    }
+
+    /// <summary>
+    /// The request dialog. Requests to the given ids are sent; with no ids the user would pick
+    /// friends, and having none, cancels.
+    /// </summary>
+    public static void AppRequestM(string message, string[] to = null, List<object> filters = null, string[] excludeIds = null,
+        int? maxRecipients = null, string data = "", string title = "", FacebookDelegate callback = null)
+    {
+        Answer(callback, _isLoggedIn ? FacebookStandIn.Request(to) : FacebookStandIn.NoSession());
+    }
+
+    static void Answer(FacebookDelegate callback, FBResult result)
+    {
+        if (callback != null)
+            callback(result);
+    }
+
+    public static class Canvas
+    {
+        /// <summary>The pay dialog: the order is always cancelled, never paid.</summary>
+        public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null,
+            int? quantityMax = null, string requestId = null, string pricepointId = null, string testCurrency = null,
+            FacebookDelegate callback = null)
+        {
+            Answer(callback, FacebookStandIn.PayCancelled());
+        }
+    }
+
+    /// <summary>
+    /// Loads a platform's IFacebook. The stand-in's FB answers by itself, so the loader only keeps
+    /// the shape that loaders derive from.
+    /// </summary>
+    public abstract class CompiledFacebookLoader : MonoBehaviour
+    {
+        protected abstract IFacebook fb { get; }
+    }
+}
