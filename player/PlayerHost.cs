@@ -18,10 +18,23 @@ namespace Player
         /// <summary>Starts a fresh engine with the game's scenes and prefabs at the given scene (the boot scene by default).</summary>
         public static void Start(string scene)
         {
+            Prepare();
+            Begin(scene);
+        }
+
+        /// <summary>A fresh engine with the game's scenes and prefabs registered.</summary>
+        public static void Prepare()
+        {
             Ended = false;
             Engine.Reset();
+            Arena.ArenaServer.Register();
             Scenes.Register();
             Prefabs.Register();
+        }
+
+        /// <summary>Loads the first scene.</summary>
+        public static void Begin(string scene)
+        {
             Engine.LoadScene(string.IsNullOrEmpty(scene) ? BootScene : scene);
         }
 

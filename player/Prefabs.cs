@@ -1,5 +1,6 @@
 // The player's prefab registry: every prefab that Resources.Load asks for on a job's path, each
 // made with only the children, components and fields that the scripts read. Art is blank.
+using System;
 using UnityEngine;
 
 namespace Player
@@ -8,6 +9,29 @@ namespace Player
     {
         public static void Register()
         {
+            foreach (var sound in new[] { "button_tap", "buy_item", "count_loop", "star1", "star2", "star3" })
+            {
+                var name = sound;
+                Engine.RegisterPrefab(name, () => Clip(name));
+            }
+            Engine.RegisterPrefab("GameMusic", GameMusic);
+        }
+
+        /// <summary>A blank sound of the given name (the game's sounds are missing art).</summary>
+        public static AudioClip Clip(string name)
+        {
+            return new AudioClip { name = name };
+        }
+
+        /// <summary>The music player: an audio source that loops the menu or a game clip.</summary>
+        static GameObject GameMusic()
+        {
+            var go = new GameObject("GameMusic", typeof(AudioSource));
+            go.audio.loop = true;
+            var music = go.AddComponent<GameMusic>();
+            music.menuClip = Clip("menu_music");
+            music.gameClips = new[] { Clip("game_music") };
+            return go;
         }
     }
 }

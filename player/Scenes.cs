@@ -11,11 +11,29 @@ namespace Player
             Engine.RegisterScene(PlayerHost.BootScene, Boot);
         }
 
-        /// <summary>The boot scene, the first of the built game.</summary>
+        /// <summary>The boot scene, the first of the built game: the loading screen and analytics.</summary>
         static void Boot()
         {
-            var camera = new GameObject("Main Camera", typeof(Camera));
-            camera.tag = "MainCamera";
+            var ui = Ui.Root("UI Root");
+            var loading = Ui.Child(ui, "Loading Screen").AddComponent<LoadingScene>();
+            loading.progressBar = Ui.Sprite(ui, "Progress Bar", "progress_bar");
+            loading.progressBar.fillAmount = 0f;
+            loading.paws = new UISprite[4];
+            loading.values = new float[loading.paws.Length];
+            for (int i = 0; i < loading.paws.Length; i++)
+            {
+                loading.paws[i] = Ui.Sprite(ui, "Paw " + (i + 1), "paw");
+                loading.paws[i].gameObject.SetActive(false);
+                loading.values[i] = (i + 1) / (float)(loading.paws.Length + 1);
+            }
+            Analytics();
+        }
+
+        /// <summary>The analytics object with its tracker prefab, as the boot and menu scenes hold it.</summary>
+        static void Analytics()
+        {
+            var wrapper = new GameObject("GoogleAnalytics").AddComponent<GoogleAnalyticsWrapper>();
+            wrapper.gav3 = Engine.Asset(() => new GameObject("GAv3").AddComponent<GoogleAnalyticsV3>());
         }
     }
 }

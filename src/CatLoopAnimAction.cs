@@ -10,6 +10,16 @@ public partial class CatLoopAnimAction : CatSimpleAnimAction
 {
     private float _endTime;
 
+    /// <summary>
+    /// Loops the animation for duration seconds (by default until something else interrupts it).
+    /// </summary>
+    public CatLoopAnimAction(CatControllerNew cat, string animationName, float duration = float.MaxValue, float fadeLength = 0.5f, bool notInterruptible = false, string clipName = "", float clipDelay = -1, float clipVolumeFactor = 1, bool clipLooped = false)
+        : base(cat, animationName, fadeLength, notInterruptible: notInterruptible, clipName: clipName, clipDelay: clipDelay, clipVolumeFactor: clipVolumeFactor, clipLooped: clipLooped)
+    {
+        _isLooped = true;
+        _duration = duration;
+    }
+
     public override void Enter()
     {
         base.Enter();

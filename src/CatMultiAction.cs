@@ -14,6 +14,16 @@ public partial class CatMultiAction : CatAction
     private List<CatMultiAction> _scenarioMultiActions;
     private bool _scenarionInerrupted;
 
+    /// <summary>
+    /// actions may stay null for a subclass that builds them on Enter.
+    /// </summary>
+    public CatMultiAction(CatControllerNew cat, CatAction[] actions = null, bool notInterruptible = false)
+        : base(cat, false, notInterruptible)
+    {
+        _actions = actions;
+        _scenarioMultiActions = new List<CatMultiAction>();
+    }
+
     public CatAction GetCurrent()
     {
         // An index past the end yields null; GetNext keeps advancing even past the end.

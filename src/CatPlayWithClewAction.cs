@@ -12,6 +12,19 @@ public partial class CatPlayWithClewAction : CatSimpleAnimAction
     private Rigidbody _rig;
     private bool _isClewPooled;
 
+    /// <summary>
+    /// Plays the cat's animation and clewAnimName on its clew root. Without a clew of its own the
+    /// action takes one from the pool on Enter and returns it on Exit.
+    /// </summary>
+    public CatPlayWithClewAction(CatControllerNew cat, string animationName, string clewAnimName, CatClew clew, bool notInterruptible, string clipName, float clipDelay, float clipVolumeFactor, bool clipLooped, string backgroundMusicClipName, bool bgClipLooped)
+        : base(cat, animationName, notInterruptible: notInterruptible, clipName: clipName, clipDelay: clipDelay, clipVolumeFactor: clipVolumeFactor, clipLooped: clipLooped, backgroundMusicClipName: backgroundMusicClipName, bgClipLooped: bgClipLooped)
+    {
+        _goClewRoot = cat.goClewRoot;
+        _clewAnimName = clewAnimName;
+        Clew = clew;
+        _isClewPooled = !clew;
+    }
+
     #region Overrides of CatAction
     public override void Enter()
     {

@@ -24,6 +24,25 @@ public partial class CatSimpleMoveAction : CatAction
   private Func<float, Vector3> _posFunction;
   private Func<float, Func<Vector3, float>, float> _derivativeFunction;
 
+  /// <summary>
+  /// A negative velocity takes the cat's default speed for the mode. Unless useTargetRotation is
+  /// set, the cat ends up facing along the way from where it stands now to the target.
+  /// </summary>
+  public CatSimpleMoveAction(CatControllerNew cat, Vector3 targetPosition, Quaternion targetRotation, CatMoveMode moveMode, float velocity = -1f, bool notInterruptible = false, float fadeLength = 0.5f, bool useTargetRotation = false, bool useControlPoints = true, bool waitIfPathBlocked = false)
+    : base(cat, false, notInterruptible)
+  {
+    _moveMode = moveMode;
+    _targetVelocity = velocity < 0f ? (moveMode == CatMoveMode.Run ? cat.defaultRunVelocity : cat.defaultWalkVelocity) : velocity;
+    _fadeLength = fadeLength;
+    _useControlPoints = useControlPoints;
+    _waitIfPathBlocked = waitIfPathBlocked;
+    _targetPosition = targetPosition;
+    Vector3 delta = targetPosition - cat.charController.transform.position;
+    _targetDirection = new Vector3(delta.x, 0.0f, delta.z).normalized;
+    // The model's forward is -X, so this turns -X onto the flat direction to the target.
+    _targetRotation = useTargetRotation ? targetRotation : Quaternion.LookRotation(new Vector3(delta.z, 0.0f, -delta.x));
+  }
+
   public CatSimpleMoveAction(CatControllerNew cat, Transform wayPoint, CatMoveMode moveMode, float velocity = -1f, bool notInterruptible = false, float fadeLenght = 0.5f, bool _useTargetRotationFromTransform = false, bool useControlPoints = true, bool waitIfPathBlocked = false)
     : this(cat, wayPoint.position, wayPoint.rotation, moveMode, velocity, notInterruptible, fadeLenght, _useTargetRotationFromTransform, useControlPoints, waitIfPathBlocked)
   {

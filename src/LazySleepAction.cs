@@ -8,6 +8,17 @@ public class LazySleepAction : CatLoopAnimAction
   private CatClew _interactiveClew;
   private List<ColliderEventGenerator> _cehs;
 
+  /// <summary>
+  /// The sleep ends early when interactiveClew hits one of the cat's ColliderEventGenerators.
+  /// </summary>
+  public LazySleepAction(CatControllerNew cat, string animationName, float duration, CatClew interactiveClew, bool notInterruptible, string clipName, float clipDelay, float clipVolumeFactor, bool clipLooped)
+    : base(cat, animationName, duration, notInterruptible: notInterruptible, clipName: clipName, clipDelay: clipDelay, clipVolumeFactor: clipVolumeFactor, clipLooped: clipLooped)
+  {
+    _interactiveClew = interactiveClew;
+    _cehs = new List<ColliderEventGenerator>(cat.GetComponentsInChildren<ColliderEventGenerator>());
+    _cehs.ForEach(_SubscribeClewHit);
+  }
+
   public override void Enter()
   {
     base.Enter();

@@ -156,13 +156,13 @@ public class ProgressUtil
 	}
 
 	/// <summary>
-	/// Fails and changes nothing when cost is negative or above the balance. On success the
+	/// Fails and changes nothing when cost is above the balance. On success the
 	/// discount given is used up.
 	/// </summary>
 	public bool TrySpendStars(int cost, string inventoryItem, int count, Discount discount = null)
 	{
 		int balance = GetStarsBalance();
-		if (cost < 0 || cost > balance)
+		if (cost > balance)
 		{
 			return false;
 		}

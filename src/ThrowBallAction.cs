@@ -8,6 +8,28 @@ public class ThrowBallAction : CatSimpleAnimAction
   private Rigidbody _rig;
   private float _forceFactor;
 
+  /// <summary>
+  /// The clew is kicked at ceh (a cat's hit box), or along -X without one. A hit raises "hit";
+  /// with trendyAttractPoint and the trendy cat unlocked, the clew then bounces to it, and
+  /// reaching it raises "attract_to_trendy".
+  /// </summary>
+  public ThrowBallAction(CatControllerNew cat, string animationName, string clewAnimName, CatClew clew = null, ColliderEventGenerator ceh = null, ColliderEventGenerator trendyAttractPoint = null, bool notInterruptible = false, float forceFactor = 20f)
+    : base(cat, animationName, notInterruptible: notInterruptible)
+  {
+    _goClewRoot = cat.goClewRoot;
+    _clewAnimName = clewAnimName;
+    Clew = clew;
+    _ceh = ceh;
+    _forceFactor = forceFactor;
+    ThrowBallAction.ClewCollisionHandler handler = new ThrowBallAction.ClewCollisionHandler();
+    handler.action = this;
+    handler.trendyAttractPoint = trendyAttractPoint;
+    if ((bool) ceh)
+      ceh.OnCollisionEnterEvent += handler.OnCollisionEnter;
+    if ((bool) trendyAttractPoint)
+      trendyAttractPoint.OnTriggerEnterEvent += handler.OnTriggerEnter;
+  }
+
   public CatClew Clew { get; set; }
 
   public override void Enter()

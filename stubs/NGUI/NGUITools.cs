@@ -21,7 +21,7 @@ public static class NGUITools
 
     public static bool GetActive(GameObject go) { return go && go.activeInHierarchy; }
 
-    internal static bool GetActive(Behaviour mb) { return mb && mb.enabled && mb.gameObject.activeInHierarchy; }
+    public static bool GetActive(Behaviour mb) { return mb && mb.enabled && mb.gameObject.activeInHierarchy; }
 
     public static GameObject AddChild(GameObject parent)
     {

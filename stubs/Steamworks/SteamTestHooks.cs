@@ -4,6 +4,11 @@ namespace Steamworks
 {
     public static class SteamTestHooks
     {
+        static readonly System.Collections.Generic.HashSet<ulong> _authorized = new System.Collections.Generic.HashSet<ulong>();
+
+        /// <summary>Whether the user authorised this order on Steam; the game's server asks before it finalises.</summary>
+        public static bool IsMicroTxnAuthorized(ulong orderId) { return _authorized.Contains(orderId); }
+
         /// <summary>
         /// For tests only: raises the client's MicroTxnAuthorizationResponse_t callback at once, as
         /// if the user had answered the Steam overlay for order orderId. This is the only way a
@@ -11,6 +16,7 @@ namespace Steamworks
         /// </summary>
         public static void RaiseMicroTxnAuthorizationResponse(ulong orderId, bool authorized)
         {
+            if (authorized) _authorized.Add(orderId);
             var response = new MicroTxnAuthorizationResponse_t();
             response.m_ulOrderID = orderId;
             response.m_bAuthorized = (byte)(authorized ? 1 : 0);
@@ -21,6 +27,7 @@ namespace Steamworks
         public static void ForgetMicroTxnCallbacks()
         {
             Callback<MicroTxnAuthorizationResponse_t>.UnregisterAll();
+            _authorized.Clear();
         }
     }
 }

@@ -86,6 +86,14 @@ namespace UnityEngine
 
         internal static bool BuildingAsset { get { return _assetDepth > 0; } }
 
+        /// <summary>Builds an asset (a prefab the scene refers to): its objects are not in the scene and do not run.</summary>
+        public static T Asset<T>(Func<T> build) where T : Object
+        {
+            _assetDepth++;
+            try { return build(); }
+            finally { _assetDepth--; }
+        }
+
         internal static IEnumerable<GameObject> SceneObjects() { return _objects.Where(g => !g._destroyed).ToArray(); }
 
         internal static void Register(GameObject go) { if (!go._isAsset) _objects.Add(go); }
@@ -98,9 +106,7 @@ namespace UnityEngine
             if (_prefabs.TryGetValue(path, out cached) && cached) return cached;
             Func<Object> factory;
             if (!_prefabFactories.TryGetValue(path, out factory)) return null;
-            _assetDepth++;
-            try { cached = factory(); }
-            finally { _assetDepth--; }
+            cached = Asset(factory);
             if (cached != null && string.IsNullOrEmpty(cached.name)) cached.name = path.Substring(path.LastIndexOf('/') + 1);
             _prefabs[path] = cached;
             return cached;

@@ -90,7 +90,16 @@ namespace UnityEngine
 
         public Component[] GetComponents(Type type)
         {
-            return _components.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToArray();
+            return Typed(type, _components.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToList());
+        }
+
+        // An array of the asked type, as Unity returns, so that callers may cast it.
+        static Component[] Typed(Type type, List<Component> list)
+        {
+            if (!typeof(Component).IsAssignableFrom(type)) return list.ToArray();
+            var typed = Array.CreateInstance(type, list.Count);
+            for (int i = 0; i < list.Count; i++) typed.SetValue(list[i], i);
+            return (Component[])typed;
         }
 
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
@@ -105,7 +114,7 @@ namespace UnityEngine
         {
             var list = new List<Component>();
             Collect(_transform, type, includeInactive, list);
-            return list.ToArray();
+            return Typed(type, list);
         }
 
         static void Collect(Transform t, Type type, bool includeInactive, List<Component> list)

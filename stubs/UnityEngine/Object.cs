@@ -88,7 +88,9 @@ namespace UnityEngine
                 foreach (var c in go._components)
                     if (!c._destroyed && type.IsInstanceOfType(c)) found.Add(c);
             }
-            return found.ToArray();
+            var typed = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+            return (Object[])typed;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
