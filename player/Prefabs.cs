@@ -15,6 +15,7 @@ namespace Player
                 Engine.RegisterPrefab(name, () => Clip(name));
             }
             Engine.RegisterPrefab("GameMusic", GameMusic);
+            OptionsPrefabs.Register();
         }
 
         /// <summary>A blank sound of the given name (the game's sounds are missing art).</summary>

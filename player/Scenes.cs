@@ -9,6 +9,7 @@ namespace Player
         public static void Register()
         {
             Engine.RegisterScene(PlayerHost.BootScene, Boot);
+            MenuScene.Register();
         }
 
         /// <summary>The boot scene, the first of the built game: the loading screen and analytics.</summary>
@@ -30,7 +31,7 @@ namespace Player
         }
 
         /// <summary>The analytics object with its tracker prefab, as the boot and menu scenes hold it.</summary>
-        static void Analytics()
+        public static void Analytics()
         {
             var wrapper = new GameObject("GoogleAnalytics").AddComponent<GoogleAnalyticsWrapper>();
             wrapper.gav3 = Engine.Asset(() => new GameObject("GAv3").AddComponent<GoogleAnalyticsV3>());

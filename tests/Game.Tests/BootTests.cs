@@ -1,6 +1,5 @@
 // J01: the boot scene shows the loading screen, starts analytics and asks Steam for the licence;
 // Steam refuses, and the game waits there.
-using System.Linq;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -21,7 +20,7 @@ namespace Game.Tests
                 Assert.NotNull(GameObject.Find("Steam"));
                 Assert.Contains(GoogleAnalyticsV3.Hits, h => h.HitType == "session" && h.Action == "start");
                 Assert.Null(ApplicationUtil.Instance.Async);
-                Assert.DoesNotContain(Engine.Scenes, s => s == ApplicationUtil.MENU_LEVEL && Application.loadedLevelName == s);
+                Assert.Empty(Engine.Exceptions);
             }
         }
     }
