@@ -61,12 +61,12 @@ namespace Player
                         Need(words, 2);
                         Engine.Step(Math.Max(0, Int(words[1])) - 1);
                         break;
-                    case "click": Need(words, 2); UICamera.HostClick(Find(words[1])); break;
-                    case "press": Need(words, 2); UICamera.HostPress(Find(words[1])); break;
-                    case "release": Need(words, 2); UICamera.HostRelease(Find(words[1])); break;
+                    case "click": Need(words, 2); UICamera.HostClick(Find(Path(words, words.Length - 1))); break;
+                    case "press": Need(words, 2); UICamera.HostPress(Find(Path(words, words.Length - 1))); break;
+                    case "release": Need(words, 2); UICamera.HostRelease(Find(Path(words, words.Length - 1))); break;
                     case "drag":
                         Need(words, 4);
-                        UICamera.HostDrag(Find(words[1]), new Vector2(Float(words[2]), Float(words[3])));
+                        UICamera.HostDrag(Find(Path(words, words.Length - 3)), new Vector2(Float(words[words.Length - 2]), Float(words[words.Length - 1])));
                         break;
                     case "mouse":
                         Need(words, 4);
@@ -84,7 +84,7 @@ namespace Player
                         Input.SetKey(key, false);
                         return "";
                     case "show":
-                        output = Show(words.Length > 1 ? Find(words[1]) : null);
+                        output = Show(words.Length > 1 ? Find(Path(words, words.Length - 1)) : null);
                         break;
                     case "prefs":
                         output = string.Concat(PlayerPrefs.All().Select(kv => kv.Key + " = " + kv.Value + "\n"));
@@ -105,6 +105,12 @@ namespace Player
         static void Need(string[] words, int count)
         {
             if (words.Length < count) throw new ArgumentException(words[0] + " needs " + (count - 1) + " argument(s)");
+        }
+
+        /// <summary>The PATH of a command: the given number of words after the command's name, so that names may hold spaces.</summary>
+        static string Path(string[] words, int count)
+        {
+            return string.Join(" ", words, 1, count);
         }
 
         static int Int(string s)

@@ -15,6 +15,7 @@ namespace Player
                 Engine.RegisterPrefab(name, () => Clip(name));
             }
             Engine.RegisterPrefab("GameMusic", GameMusic);
+            Engine.RegisterPrefab("OriginalFonts", OriginalFonts);
             OptionsPrefabs.Register();
         }
 
@@ -22,6 +23,14 @@ namespace Player
         public static AudioClip Clip(string name)
         {
             return new AudioClip { name = name };
+        }
+
+        /// <summary>The fonts that localised labels switch to: a label with the default font (blank art).</summary>
+        static GameObject OriginalFonts()
+        {
+            var go = new GameObject("OriginalFonts");
+            go.AddComponent<OriginalFonts>().labelUnityDefaultFont = Ui.Label(go, "DefaultFont", "");
+            return go;
         }
 
         /// <summary>The music player: an audio source that loops the menu or a game clip.</summary>

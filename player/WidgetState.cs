@@ -28,6 +28,9 @@ namespace Player
             if (button != null && !button.isEnabled) return "[button disabled]";
             var audio = c as AudioSource;
             if (audio != null && audio.isPlaying && audio.clip != null) return "[plays " + audio.clip.name + "]";
+            if (audio != null && audio.LastPlayed != null) return "[played " + audio.LastPlayed.name + ", " + audio.Played.Count + " sounds]";
+            if (c is GoogleAnalyticsV3 && GoogleAnalyticsV3.Hits.Count > 0)
+                return "[analytics " + GoogleAnalyticsV3.Hits.Count + " hits, last " + GoogleAnalyticsV3.Hits[GoogleAnalyticsV3.Hits.Count - 1] + "]";
             var anim = c as Animation;
             if (anim != null && anim.isPlaying)
                 foreach (AnimationState s in anim) if (s.enabled) return "[animation " + s.name + "]";

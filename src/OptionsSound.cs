@@ -204,12 +204,16 @@ public class OptionsSound : MonoBehaviour
 
         SoundUtil.Instance.MusicMuteSwitch(_musicOnPrefs);
         musicCheckbox.value = _musicOnPrefs;
+        if ( soundSlider ) {soundSlider.value = _soundOnPrefs ? SoundUtil.Instance.GetVolume() : 0.0f;}
+        if ( musicSlider ) {musicSlider.value = _musicOnPrefs ? SoundUtil.Instance.gameMusic.VolumeFromUserPrefs : 0.0f;}
     }
 
     public void SetSoundByChecked()
     {
         SoundUtil.Instance.SoundMuteSwitch(soundCheckbox.value);
         SoundUtil.Instance.MusicMuteSwitch(musicCheckbox.value);
+        _soundOnPrefs = soundCheckbox.value;
+        _musicOnPrefs = musicCheckbox.value;
         if ( GoogleAnalyticsWrapper.instance ) {GoogleAnalyticsWrapper.instance.LogOptionsEvent("sound", soundCheckbox.value);}
         if (GoogleAnalyticsWrapper.instance) {GoogleAnalyticsWrapper.instance.LogOptionsEvent("music", musicCheckbox.value);}
     }

@@ -1,8 +1,10 @@
 // A run of the game for one test: its own PlayerPrefs file, the game's static state as at a fresh
 // start of the program, and the engine started through the player's own scene and prefab registry.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -32,18 +34,38 @@ namespace Game.Tests
             PlayerHost.Begin(scene);
         }
 
-        /// <summary>Static fields as a new process has them: cleared, then the static constructors run again.</summary>
+        static Dictionary<FieldInfo, object> _initial;
+
+        /// <summary>Static fields as a new process has them: each takes again the value that its initializer gave
+        /// (a collection or array as a fresh copy); any other object is null, made again on first use as the game's
+        /// singletons are. (The runtime runs a static constructor once only: invoking it again does nothing.)</summary>
         static void FreshStatics(Assembly assembly)
         {
             const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            foreach (var type in assembly.GetTypes())
+            if (_initial == null)
             {
-                if (type.ContainsGenericParameters) continue;
-                foreach (var f in type.GetFields(flags))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                // Reading a static field runs its class's initializers: this takes the values that they give.
+                _initial = new Dictionary<FieldInfo, object>();
+                foreach (var type in assembly.GetTypes())
+                {
+                    if (type.ContainsGenericParameters) continue;
+                    foreach (var f in type.GetFields(flags))
+                        if (!f.IsLiteral && !f.IsInitOnly) _initial[f] = f.GetValue(null);
+                }
+                // Those initializers may have made objects (SoundUtil's music player): the engine starts afresh.
+                PlayerHost.Prepare();
             }
-            foreach (var type in assembly.GetTypes())
-                if (!type.ContainsGenericParameters && type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+            foreach (var kv in _initial) kv.Key.SetValue(null, Fresh(kv.Value));
+        }
+
+        static object Fresh(object value)
+        {
+            if (value == null || value is string || value is Regex || value.GetType().IsValueType) return value;
+            var array = value as Array;
+            if (array != null) return array.Clone();
+            var type = value.GetType();
+            if (type.IsGenericType && type.Namespace == "System.Collections.Generic") return Activator.CreateInstance(type, value);
+            return null;
         }
 
         public void Frames(int count) { Engine.Step(count); }
