@@ -46,6 +46,11 @@ namespace Player
             promo.animCrossPromo = promo.gameObject.AddComponent<Animation>();
             promo.offset = 10f;
 
+            // The room's ambient loop: it follows the sound setting and volume.
+            var ambience = new GameObject("BackgroundSound", typeof(AudioSource), typeof(VolumeChangeListener), typeof(BackgroundSound));
+            ambience.audio.clip = Prefabs.Clip("menu_ambience");
+            ambience.audio.loop = true;
+
             // Toasts: the queue stays active while its panel shows and hides.
             var toasts = Ui.Child(cam, "Notifications").AddComponent<ShortNotificationsQueue>();
             toasts.goNotification = Ui.Child(toasts.gameObject, "Toast", typeof(UIPanel));

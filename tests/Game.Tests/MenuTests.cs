@@ -70,11 +70,12 @@ namespace Game.Tests
             using (var run = new GameRun(ApplicationUtil.MENU_LEVEL))
             {
                 run.Frames(2);
-                run.Do("click Image Button Rating");
-
                 var music = SoundUtil.Instance.gameMusic.audio;
                 Assert.True(music.isPlaying);
                 Assert.Equal("menu_music", music.clip.name);
+                Assert.True(GameObject.Find("BackgroundSound").audio.isPlaying);
+
+                run.Do("click Image Button Rating");
                 Assert.Equal("button_tap", GameObject.Find("MainAudioListener").GetComponent<AudioSource>().LastPlayed.name);
                 Assert.Empty(Engine.Exceptions);
             }
