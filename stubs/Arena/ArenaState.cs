@@ -150,10 +150,10 @@ namespace Arena
                                 Quantity = StarsProducts[i, 0] * multiplier,
                                 Price = (cents / 100m).ToString("F2", CultureInfo.InvariantCulture),
                             });
-                // Links to the game on the other platforms, the store pages the game itself names.
+                // Links to the game on the other platforms' stores.
                 game.AppData["cross_promo"] = JsonDocument.Parse(
-                    "{\"ios\":\"https://itunes.apple.com/us/app/let-the-cat-in/id876426151\"," +
-                    "\"android\":\"https://play.google.com/store/apps/details?id=com.nortato.ltcip\"}").RootElement.Clone();
+                    "{\"ios\":\"https://apps.example/ios/" + key + "\"," +
+                    "\"android\":\"https://apps.example/android/" + key + "\"}").RootElement.Clone();
                 Games[key] = game;
             }
         }

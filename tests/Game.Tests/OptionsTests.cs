@@ -145,7 +145,7 @@ namespace Game.Tests
                 run.Frames(20);
                 run.Do("click IconGooglePlay");
                 Assert.Equal(ApplicationUtil.Instance.CrossPromo["android"], Application.LastOpenedURL);
-                Assert.StartsWith("https://play.google.com/", Application.LastOpenedURL);
+                Assert.StartsWith("https://apps.example/android/", Application.LastOpenedURL);
                 Assert.Empty(Engine.Exceptions);
             }
         }
