@@ -328,7 +328,7 @@ namespace UnityEngine
             bool stub = t.Assembly == _stubAssembly;
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+                if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                 if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                 if (!stub && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                 f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
@@ -356,7 +356,7 @@ namespace UnityEngine
                 foreach (var item in (IList)v) list.Add(CloneValue(item, map, depth + 1));
                 return list;
             }
-            if (type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && !(v is IDictionary))
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && !(v is IDictionary))
             {
                 var copy = RuntimeHelpers.GetUninitializedObject(type);
                 for (var t = type; t != null && t != typeof(object); t = t.BaseType)
