@@ -130,36 +130,9 @@ namespace Player
         /// <summary>An active object by name, or by a path from a root ("Root/Child/Grandchild").</summary>
         public static GameObject Find(string path)
         {
-            GameObject found = null;
-            if (path.Contains("/"))
-            {
-                var parts = path.Split(new[] { '/' }, 2);
-                foreach (var root in Engine.RootObjects())
-                {
-                    if (root.name != parts[0] || !root.activeInHierarchy) continue;
-                    var t = root.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) { found = t.gameObject; break; }
-                }
-            }
-            else
-            {
-                foreach (var root in Engine.RootObjects())
-                    if ((found = FindIn(root.transform, path)) != null) break;
-            }
+            var found = GameObject.Find(path);
             if (found == null) throw new ArgumentException("no such object: " + path);
             return found;
-        }
-
-        static GameObject FindIn(Transform t, string name)
-        {
-            if (!t.gameObject.activeInHierarchy) return null;
-            if (t.name == name) return t.gameObject;
-            foreach (Transform child in t)
-            {
-                var found = FindIn(child, name);
-                if (found != null) return found;
-            }
-            return null;
         }
 
         /// <summary>The active hierarchy below an object (or every root) with positions and widget state.</summary>

@@ -5,29 +5,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>A component singleton on its own kept game object, made on first use.</summary>
-public class ISN_Singleton<T> : MonoBehaviour where T : MonoBehaviour
-{
-    static T _instance;
-
-    public static T Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = FindObjectOfType(typeof(T)) as T;
-                if (_instance == null)
-                {
-                    var go = new GameObject(typeof(T).Name);
-                    DontDestroyOnLoad(go);
-                    _instance = go.AddComponent<T>();
-                }
-            }
-            return _instance;
-        }
-    }
-}
+/// <summary>The iOS plug-in's component singleton: the same as the Android plug-in's.</summary>
+public class ISN_Singleton<T> : SA_Singleton<T> where T : MonoBehaviour { }
 
 public class ISN_Error
 {

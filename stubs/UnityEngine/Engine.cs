@@ -27,7 +27,7 @@ namespace UnityEngine
         static readonly List<string> _sceneOrder = new List<string>();
         static readonly Dictionary<string, Func<Object>> _prefabFactories = new Dictionary<string, Func<Object>>();
         static readonly Dictionary<string, Object> _prefabs = new Dictionary<string, Object>();
-        static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, bool), MethodInfo> _methods = new Dictionary<(Type, string, bool), MethodInfo>();
         static int _deferDepth;
         static int _assetDepth;
         static bool _inFrame;
@@ -370,7 +370,7 @@ namespace UnityEngine
 
         static MethodInfo FindMethod(Type type, string name, bool withArg)
         {
-            string key = type.FullName + ":" + name + ":" + withArg;
+            var key = (type, name, withArg);
             MethodInfo found;
             if (_methods.TryGetValue(key, out found)) return found;
             MethodInfo any = null;
@@ -568,10 +568,10 @@ namespace UnityEngine
             }
             foreach (var go in RootObjects())
                 if (!go._dontDestroy) DestroyNow(go);
-            Application.SetLoaded(name, SceneIndex(name));
+            int index = SceneIndex(name);
+            Application.SetLoaded(name, index);
             Time.LevelLoaded();
             Deferred(build);
-            int index = SceneIndex(name);
             foreach (var mb in _behaviours.ToArray())
                 if (!mb._destroyed && mb.gameObject.activeInHierarchy) CallMethod(mb, "OnLevelWasLoaded", index, true);
         }
@@ -597,15 +597,13 @@ namespace UnityEngine
                     _fixedAccumulator -= Time.fixedDeltaTime;
                     Time.FixedStep();
                     CallAll("FixedUpdate");
-                    foreach (var go in SceneObjects())
-                        if (go.activeInHierarchy) foreach (var c in go._components.ToArray()) if (!c._destroyed) c.EngineFixedUpdate();
+                    ForActiveComponents(c => c.EngineFixedUpdate());
                     Physics.EngineStep();
                 }
                 CallAll("Update");
                 RunInvokes();
                 RunCoroutines(false);
-                foreach (var go in SceneObjects())
-                    if (go.activeInHierarchy) foreach (var c in go._components.ToArray()) if (!c._destroyed) c.EngineUpdate();
+                ForActiveComponents(c => c.EngineUpdate());
                 CallAll("LateUpdate");
                 RunCoroutines(true);
                 foreach (var td in _timedDestroy.Where(d => Time.time >= d.time).ToArray())
@@ -637,6 +635,12 @@ namespace UnityEngine
                 _inFrame = false;
                 Input.EndFrame();
             }
+        }
+
+        static void ForActiveComponents(Action<Component> act)
+        {
+            foreach (var go in SceneObjects())
+                if (go.activeInHierarchy) foreach (var c in go._components.ToArray()) if (!c._destroyed) act(c);
         }
 
         static void RunStarts()

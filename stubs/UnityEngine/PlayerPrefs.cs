@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's PlayerPrefs: kept in a file, so progress lasts between runs.
-// The file is named by the environment variable PLAYERPREFS_PATH, or lies in the user's local data folder.
+// Stand-in for the Unity engine's PlayerPrefs: kept in a file, written by Save and when the game
+// quits (as Unity does), so progress lasts between runs. The file is named by the environment variable PLAYERPREFS_PATH, or lies in the user's local data folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,7 +33,7 @@ namespace UnityEngine
             catch (JsonException) { Debug.LogWarning("PlayerPrefs file is not readable: " + _loadedFrom); }
         }
 
-        static void Ensure() { if (_loadedFrom != FilePath) Reload(); }
+        static void Ensure() { if (_loadedFrom == null) Reload(); }
 
         /// <summary>Every key with its value, for the player's prefs command.</summary>
         public static IEnumerable<KeyValuePair<string, string>> All()
@@ -49,7 +49,6 @@ namespace UnityEngine
         {
             Ensure();
             _values[key] = JsonSerializer.SerializeToElement(value);
-            Save();
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
@@ -89,18 +88,17 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             Ensure();
-            if (_values.Remove(key)) Save();
+            _values.Remove(key);
         }
 
         public static void DeleteAll()
         {
             _values.Clear();
-            Save();
         }
 
         public static void Save()
         {
-            if (_loadedFrom == null) return;
+            Ensure();
             var dir = Path.GetDirectoryName(_loadedFrom);
             if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
             File.WriteAllText(_loadedFrom, JsonSerializer.Serialize(_values, new JsonSerializerOptions { WriteIndented = true }));
