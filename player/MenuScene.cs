@@ -24,8 +24,9 @@ namespace Player
             var menu = Ui.Child(cam, "MainMenu", typeof(UIPanel));
             menu.AddComponent<MainMenu>().key = GUIConst.MAIN_MENU;
             At(Button<ButtonBase>(menu, "Image Button Play", "sLevelLoad", ApplicationUtil.HALL_LEVEL), 0, 100);
-            // The rating window (RatingListWithScroll) comes with the leaderboards' issue.
-            At(Button<ButtonBase>(menu, "Image Button Rating", "gaScreen", "rating"), 0, 40);
+            At(Button<ButtonBase>(menu, "Image Button Rating", "popupWindowName", AchievementPrefabs.RatingWindow,
+                "hideObjects", new[] { menu }, "gaScreen", "rating"), 0, 40);
+            At(Button<ButtonBase>(menu, "Image Button Achievements", "popupWindowName", GUIConst.POPUP_ACHIEVING_WINDOW_NAME, "hideObjects", new[] { menu }), -150, 40);
             At(Button<ButtonBase>(menu, "OptionsButton", "popupWindowName", GUIConst.POPUP_OPTIONS_WINDOW,
                 "hideObjects", new[] { menu }, "gaScreen", "options"), 0, -20);
 

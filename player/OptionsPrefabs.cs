@@ -106,7 +106,7 @@ namespace Player
         }
 
         /// <summary>The window's close button: it hides the window and shows what the opener hid.</summary>
-        static ButtonBase Close(GameObject window)
+        public static ButtonBase Close(GameObject window)
         {
             var close = MenuScene.Button<ButtonBase>(window, "Button Close", "hideObjects", new[] { window });
             close.transform.localPosition = new Vector3(200, 150, 0);

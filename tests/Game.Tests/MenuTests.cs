@@ -88,6 +88,9 @@ namespace Game.Tests
             {
                 run.Frames(2);
                 run.Do("click Image Button Rating");
+                run.Frames(20);
+                run.Do("click Button Close");
+                run.Frames(20);
                 run.Do("click IconAppStore");
                 run.Do("click Image Button Play");
 
