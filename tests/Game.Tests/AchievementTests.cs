@@ -87,6 +87,8 @@ namespace Game.Tests
                 run.Do("click Button Close");
                 run.Frames(20);
                 Assert.True(ended);
+                // The free version's ad after the last one: ads never show.
+                Assert.Equal(0, KillAdNotification.adsShown);
                 Assert.False(AchievingNotification.Instance.IsAchievementReached());
                 Assert.Empty(Engine.Exceptions);
             }
