@@ -154,6 +154,8 @@ namespace Arena
                 game.AppData["cross_promo"] = JsonDocument.Parse(
                     "{\"ios\":\"https://apps.example/ios/" + key + "\"," +
                     "\"android\":\"https://apps.example/android/" + key + "\"}").RootElement.Clone();
+                // No Steam sale runs until one is set (ArenaServer.SetAppGameData with {"stars_multiplier":n}).
+                game.AppData["steam_sales"] = JsonDocument.Parse("{}").RootElement.Clone();
                 Games[key] = game;
             }
         }
