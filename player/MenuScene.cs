@@ -30,7 +30,6 @@ namespace Player
             At(Button<ButtonBase>(menu, "OptionsButton", "popupWindowName", GUIConst.POPUP_OPTIONS_WINDOW,
                 "hideObjects", new[] { menu }, "gaScreen", "options"), 0, -20);
 
-            // The bank and sales buttons open GUI/Popups/PopupBank, which comes with the bank's issue.
             var bank = At(Button<ButtonOpenBank>(menu, "BankButton", "hideObjects", new[] { menu }, "gaScreen", ConstGA.SCREEN_BANK), 300, 250);
             bank.labelStarsBalance = Ui.Label(bank.gameObject, "StarsBalance", "0");
             At(Button<RestorePurchases>(menu, "RestoreButton"), 300, 190);

@@ -18,6 +18,7 @@ namespace Player
             Engine.RegisterPrefab("OriginalFonts", OriginalFonts);
             OptionsPrefabs.Register();
             AchievementPrefabs.Register();
+            BankPrefabs.Register();
         }
 
         /// <summary>A blank sound of the given name (the game's sounds are missing art).</summary>
