@@ -8,7 +8,7 @@ namespace Player
         public static void Register()
         {
             Engine.RegisterScene(ApplicationUtil.MENU_LEVEL, Menu);
-            Engine.RegisterScene(ApplicationUtil.HALL_LEVEL, Hall);
+            HallScene.Register();
             Engine.RegisterPrefab("GUILoader", Loader);
             Engine.RegisterPrefab("GUI/Fade", () => new GameObject("Fade", typeof(UIPanel)));
         }
@@ -58,17 +58,8 @@ namespace Player
             toasts.goNotification.SetActive(false);
         }
 
-        /// <summary>The hall, only as far as the way there and back. The Hall issue completes it (HallSceneScript, floors, doors).</summary>
-        static void Hall()
-        {
-            Init();
-            var ui = Ui.Root("UI Root");
-            var cam = ui.transform.Find("Camera").gameObject;
-            Button<ButtonBase>(cam, "BackButton", "sLevelLoad", ApplicationUtil.MENU_LEVEL);
-        }
-
         /// <summary>The scene's InitObject, with the level storage prefab that LevelStorage.GetInstance falls back to.</summary>
-        static void Init()
+        internal static void Init()
         {
             new GameObject("InitObject").AddComponent<InitObject>().prefabLevelStorage = Engine.Asset(Storage);
         }

@@ -1,0 +1,274 @@
+// The Hall scene (the tower of level doors) and the prefabs that it loads, for the player's registry.
+using UnityEngine;
+
+namespace Player
+{
+    public static class HallScene
+    {
+        /// <summary>The hall camera looks along +z from this distance; a door's centre lies this far above its floor.</summary>
+        const float CameraZ = -30f, DoorY = 7f;
+
+        static readonly string[] CatModels =
+        {
+            CatCustomizationKit.LAZY_CAT, CatCustomizationKit.PRANKSTER, CatCustomizationKit.TRENDY_CAT, CatCustomizationKit.HOUSE_CAT
+        };
+
+        public static void Register()
+        {
+            Engine.RegisterScene(ApplicationUtil.HALL_LEVEL, Hall);
+            Engine.RegisterPrefab("GUI/HallAvatar", Avatar);
+            Engine.RegisterPrefab(GUIConst.BUY_POPUP_DIALOG, () => Dialog("BuyPopupDialog"));
+            Engine.RegisterPrefab(GUIConst.SIMPLE_POPUP_DIALOG, () => Dialog("SimplePopupDialog"));
+            foreach (var model in CatModels)
+            {
+                var key = model;
+                Engine.RegisterPrefab("cc_" + key, () => Cat(key));
+            }
+        }
+
+        /// <summary>The hall: the floors with their doors (HallSceneScript builds them, its poolers lend the models),
+        /// the camera that the drag moves, the elevator, the back button and the windows that the doors open.</summary>
+        public static void Hall()
+        {
+            MenuScene.Init();
+            var camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener));
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0f, 14f, CameraZ);
+            camera.camera.farClipPlane = 200f;
+            Ui.Set(camera.AddComponent<HallCamera>(), "leftPoint", new Vector3(-30f, 0f, 0f), "rightPoint", new Vector3(30f, 0f, 0f));
+
+            // The UI lies below the tower, so that the hall camera's rays and the UI camera's do not meet.
+            var ui = Ui.Root("UI Root");
+            ui.transform.position = new Vector3(0f, -1000f, 0f);
+            var cam = ui.transform.Find("Camera").gameObject;
+            var menu = Ui.Child(cam, "HallMenu", typeof(UIPanel));
+            MenuScene.Button<ButtonBase>(menu, "BackButton", "sLevelLoad", ApplicationUtil.MENU_LEVEL).transform.localPosition = new Vector3(-560f, 320f, 0f);
+
+            // A drag anywhere else moves the camera, or a cat that it hits; a tap goes through to the door below it.
+            var drag = Ui.Button(cam, "DragHall", Screen.width, Screen.height);
+            drag.transform.localPosition = new Vector3(0f, 0f, 5f);
+            drag.AddComponent<CatInteractionScript>();
+            var dragHall = Ui.Set(drag.AddComponent<DragHallVertical>(), "camera2", camera.transform);
+
+            var elevator = Ui.Button(menu, "HallNavigationPanel", 60, 600);
+            elevator.transform.localPosition = new Vector3(580f, 0f, 0f);
+            elevator.AddComponent<UIPanel>();
+            var arrow = Ui.Sprite(elevator, "Arrow", "arrow").transform;
+            Ui.Set(elevator.AddComponent<HallNavigationPanel>(), "transformArrow", arrow, "arrowOffset", 25f);
+
+            var toasts = Ui.Child(cam, "Notifications").AddComponent<ShortNotificationsQueue>();
+            toasts.goNotification = Ui.Child(toasts.gameObject, "Toast", typeof(UIPanel));
+            toasts.label = Ui.Label(toasts.goNotification, "ToastLabel", "");
+            toasts.goNotification.SetActive(false);
+
+            var hall = new GameObject("HallSceneScript");
+            hall.AddComponent<ObjectPooler>().prefab = Engine.Asset(() => Floor(4));
+            Ui.Child(hall, "BonusFloorPooler").AddComponent<ObjectPooler>().prefab = Engine.Asset(() => Floor(1));
+            Ui.Child(hall, "CatPooler").AddComponent<CatPooler>();
+            var script = hall.AddComponent<HallSceneScript>();
+            script.topPoint = Point(hall, "TopPoint", 31f);
+            script.bottomPoint = Point(hall, "BottomPoint", -3f);
+            script.topFloorPoint = Point(hall, "TopFloorPoint", 0f);
+            script.bottomFloorPoint = Point(hall, "BottomFloorPoint", 18f);
+            script.dragSystem = hall.AddComponent<HallCatDragSystem>();
+            script.goMainMenu = menu;
+            script.dragHall = dragHall;
+            script.goPopupNeedStars = NeedStars(cam);
+            script.popupDancingCats = Popup(cam, "PopupDancingCats");
+            DancingCats(cam);
+            AskFriends(cam);
+        }
+
+        static Transform Point(GameObject parent, string name, float y)
+        {
+            var t = Ui.Child(parent, name).transform;
+            t.localPosition = new Vector3(0f, y, 0f);
+            return t;
+        }
+
+        /// <summary>A floor model: its doors side by side, each with its label, stars, lock, animations and confetti.</summary>
+        static GameObject Floor(int doors)
+        {
+            var go = new GameObject(doors == 1 ? "BonusFloor" : "HallFloorModel");
+            var group = go.AddComponent<HallDoorsGroup>();
+            group.labelFloorNum = Ui.Label(go, "FloorNum", "");
+            group.renderers = new Renderer[] { Ui.Child(go, "FloorMesh").AddComponent<MeshRenderer>() };
+            group.levelMaterials = new Material[LevelStorage.ROOMS_AMOUNT];
+            for (int i = 0; i < group.levelMaterials.Length; i++) group.levelMaterials[i] = new Material((Shader)null) { name = "room_" + (i + 1) };
+            group.doors = new HallDoor[doors];
+            for (int i = 0; i < doors; i++) group.doors[i] = Door(go, i, doors == 1 ? 0f : -18f + 12f * i);
+            return go;
+        }
+
+        static HallDoor Door(GameObject floor, int index, float x)
+        {
+            var go = Ui.Child(floor, "Door " + index);
+            go.transform.localPosition = new Vector3(x, DoorY, 0f);
+            go.AddComponent<BoxCollider>().size = new Vector3(8f, 12f, 1f);
+            var door = go.AddComponent<HallDoor>();
+            door.dragEnabled = true;
+            door.showObjects = new GameObject[0];
+            door.goCompleted = new GameObject[0];
+            door.goNotCompleted = new GameObject[0];
+            var labelRoot = Ui.Child(go, "LabelRoot");
+            door.label = Ui.Label(labelRoot, "Label", "");
+            door.spriteStars = new UISprite[3];
+            for (int i = 0; i < 3; i++) door.spriteStars[i] = Ui.Sprite(labelRoot, "Star " + (i + 1), "hall_star_empty");
+            door.openDoorAnimation = Animated(Ui.Child(go, "Leaf"), "door_open");
+            door.knobAnimation = Animated(Ui.Child(go, "Knob"), "knob");
+            door.goLockAvatar = Animated(Ui.Child(go, "Lock"), "lock_open").gameObject;
+            door.soundOpenDoor = Prefabs.Clip("door_open");
+            door.soundLock = Prefabs.Clip("door_locked");
+            door.soundUnlock = Prefabs.Clip("door_unlock");
+            door.confettiController = Confetti(go);
+            return door;
+        }
+
+        static Animation Animated(GameObject go, string clip)
+        {
+            var animation = go.AddComponent<Animation>();
+            animation.playAutomatically = false;
+            animation.clip = new AnimationClip { name = clip };
+            animation.AddClip(animation.clip, clip);
+            return animation;
+        }
+
+        /// <summary>The door's confetti: three start points, the ground and ceiling heights, one burst prefab.</summary>
+        static HallConfetti Confetti(GameObject door)
+        {
+            var confetti = Ui.Child(door, "Confetti").AddComponent<HallConfetti>();
+            confetti.startPoints = new[] { Point(confetti.gameObject, "Start 1", 0f), Point(confetti.gameObject, "Start 2", 2f), Point(confetti.gameObject, "Start 3", 4f) };
+            confetti.collisionGround = Point(confetti.gameObject, "Ground", -DoorY);
+            confetti.collisionCeiling = Point(confetti.gameObject, "Ceiling", 18f - DoorY);
+            confetti.confettiClip = Prefabs.Clip("confetti");
+            var burst = new GameObject("ConfettiBurst", typeof(ParticleSystem), typeof(HallConfittiRotation));
+            Ui.Child(burst, "GroundPlane");
+            Ui.Child(burst, "CeilingPlane");
+            confetti.confettiPrefabs = new[] { burst };
+            return confetti;
+        }
+
+        /// <summary>The need-stars dialog of a bonus door: the stars collected of those needed, the buy button, ask friends.</summary>
+        static GameObject NeedStars(GameObject cam)
+        {
+            var go = Ui.Child(cam, "NESDialog", typeof(UIPanel));
+            go.SetActive(false);
+            var dialog = go.AddComponent<NESDialog>();
+            Dialog(dialog, go);
+            dialog.labelStars = Ui.Label(go, "LabelStars", "");
+            dialog.unlockButton = MenuScene.Button<ButtonUnlockNew>(go, "UnlockButton", "hideObjects", new[] { go });
+            dialog.unlockButton.transform.localPosition = new Vector3(0f, -140f, 0f);
+            dialog.askHelpButton = MenuScene.Button<ButtonBase>(go, "AskHelpButton", "hideObjects", new[] { go });
+            dialog.askHelpButton.transform.localPosition = new Vector3(0f, -200f, 0f);
+            return go;
+        }
+
+        /// <summary>A yes/no dialog of the scene, kept inactive until Init shows it.</summary>
+        static PopupDialog Popup(GameObject cam, string name)
+        {
+            var go = Ui.Child(cam, name, typeof(UIPanel));
+            go.SetActive(false);
+            return Dialog(go.AddComponent<PopupDialog>(), go);
+        }
+
+        static PopupDialog Dialog(PopupDialog dialog, GameObject go)
+        {
+            dialog.label = Ui.Label(go, "Label", "");
+            dialog.labelCost = Ui.Label(go, "LabelCost", "");
+            var yes = Confirm(go, "Button Yes", true, -100f);
+            var no = Confirm(go, "Button No", false, 100f);
+            dialog.labelYes = Ui.Label(yes.gameObject, "Label", "");
+            dialog.labelNo = Ui.Label(no.gameObject, "Label", "");
+            dialog.buttons = new[] { yes, no };
+            dialog.closeButtons = new ButtonBase[0];
+            return dialog;
+        }
+
+        static ButtonConfirm Confirm(GameObject dialog, string name, bool confirm, float x)
+        {
+            var button = MenuScene.Button<ButtonConfirm>(dialog, name, "confirm", confirm, "hideObjects", new[] { dialog });
+            button.transform.localPosition = new Vector3(x, -80f, 0f);
+            return button;
+        }
+
+        /// <summary>The buy and simple dialogs: the default dialog's layout under their own names.</summary>
+        static GameObject Dialog(string name)
+        {
+            var go = new GameObject(name, typeof(UIPanel));
+            Dialog(go.AddComponent<PopupDialog>(), go);
+            go.SetActive(false);
+            return go;
+        }
+
+        /// <summary>The dancing cats' stage: one slot per cat model, the dance and music of each room with a bonus level.</summary>
+        static void DancingCats(GameObject cam)
+        {
+            var go = Ui.Child(cam, GUIConst.DANCING_CATS_WINDOW, typeof(UIPanel));
+            go.AddComponent<PanelBase>().key = GUIConst.DANCING_CATS_WINDOW;
+            var dance = go.AddComponent<DancingCatsController>();
+            dance.cats = new DancingCatController[CatModels.Length];
+            for (int i = 0; i < CatModels.Length; i++)
+            {
+                dance.cats[i] = Ui.Add<DancingCatController>(go, "Dancer " + CatModels[i], "modelKey", CatModels[i]);
+                dance.cats[i].parentTransform = dance.cats[i].transform;
+            }
+            dance.catsDanceAnimNames = new[] { "dance_rnb", "dance_disco", "dance_rock" };
+            dance.musicClips = new AudioClip[dance.catsDanceAnimNames.Length];
+            for (int i = 0; i < dance.musicClips.Length; i++) dance.musicClips[i] = Prefabs.Clip(dance.catsDanceAnimNames[i]);
+            dance.audioSource = go.AddComponent<AudioSource>();
+            dance.goAvatar = Ui.Child(go, "Avatar");
+            dance.rTexture = Ui.Child(dance.goAvatar, "RenderTexture").AddComponent<UITexture>();
+            dance.enabled = false;
+            go.SetActive(false);
+        }
+
+        /// <summary>The window that asks friends to open a room.</summary>
+        static void AskFriends(GameObject cam)
+        {
+            var go = Ui.Child(cam, "AskFriends", typeof(UIPanel));
+            go.AddComponent<PanelBase>().key = "AskFriends";
+            var list = Ui.Child(go, "FriendsList").AddComponent<FriendsList>();
+            list.friendsItems = new FriendsItem[0];
+            list.offsets = new float[0];
+            list.buttonClose = MenuScene.Button<ButtonBase>(go, "Button Close", "hideObjects", new[] { go });
+            go.SetActive(false);
+        }
+
+        /// <summary>The name plate over a hall cat: its panel, the player's picture and name.</summary>
+        static GameObject Avatar()
+        {
+            var go = new GameObject("HallAvatar", typeof(UIPanel));
+            var sprite = Ui.Sprite(go, "Sprite", "avatar_frame").gameObject;
+            Ui.Label(sprite, "Label", "");
+            Ui.Child(sprite, "Texture").AddComponent<UITexture>();
+            return go;
+        }
+
+        /// <summary>A cat of the catalogue as the hall and the dance put it on stage: its animations, sounds,
+        /// touch collider and customizer (a material per skin, blank art).</summary>
+        static GameObject Cat(string model)
+        {
+            var go = new GameObject("cc_" + model);
+            var customizer = go.AddComponent<CatCustomizer>();
+            customizer.catModelKey = model;
+            customizer.skinRenderers = new Renderer[] { Ui.Child(go, "Body").AddComponent<SkinnedMeshRenderer>() };
+            customizer.skinMaterials = new Material[17];
+            for (int i = 0; i < customizer.skinMaterials.Length; i++) customizer.skinMaterials[i] = new Material((Shader)null) { name = "skin_" + (i + 1) };
+            var audio = go.AddComponent<CatAudioController>();
+            audio.audioSource = go.AddComponent<AudioSource>();
+            audio.audioSourceLoop = go.AddComponent<AudioSource>();
+            audio.catClips = new AudioClip[0];
+            var mob = Ui.Child(go, "MobCollider").AddComponent<BoxCollider>();
+            mob.size = new Vector3(6f, 6f, 6f);
+            mob.enabled = false;
+            var cat = go.AddComponent<CatControllerNew>();
+            cat.catAnimation = go.AddComponent<Animation>();
+            foreach (var clip in new[] { CatTouchAnimations.Idle, "dance_rnb", "dance_disco", "dance_rock" })
+                cat.catAnimation.AddClip(new AnimationClip { name = clip }, clip);
+            cat.charController = go.AddComponent<CharacterController>();
+            cat.audioController = audio;
+            cat.mobCollider = mob;
+            return go;
+        }
+    }
+}
