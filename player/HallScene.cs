@@ -31,10 +31,9 @@ namespace Player
         public static void Hall()
         {
             MenuScene.Init();
-            var camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener));
+            var camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 14f, CameraZ);
-            camera.camera.farClipPlane = 200f;
             Ui.Set(camera.AddComponent<HallCamera>(), "leftPoint", new Vector3(-30f, 0f, 0f), "rightPoint", new Vector3(30f, 0f, 0f));
 
             // The UI lies below the tower, so that the hall camera's rays and the UI camera's do not meet.
@@ -44,17 +43,18 @@ namespace Player
             var menu = Ui.Child(cam, "HallMenu", typeof(UIPanel));
             MenuScene.Button<ButtonBase>(menu, "BackButton", "sLevelLoad", ApplicationUtil.MENU_LEVEL).transform.localPosition = new Vector3(-560f, 320f, 0f);
 
-            // A drag anywhere else moves the camera, or a cat that it hits; a tap goes through to the door below it.
+            // A drag anywhere else goes to a cat that it hits, or else moves the camera (the wheel too);
+            // a tap goes through to the door below it.
             var drag = Ui.Button(cam, "DragHall", Screen.width, Screen.height);
             drag.transform.localPosition = new Vector3(0f, 0f, 5f);
             drag.AddComponent<CatInteractionScript>();
-            var dragHall = Ui.Set(drag.AddComponent<DragHallVertical>(), "camera2", camera.transform);
+            var dragHall = Ui.Set(new GameObject("DragHallVertical").AddComponent<DragHallVertical>(), "camera2", camera.transform, "enabledScroll", true);
 
             var elevator = Ui.Button(menu, "HallNavigationPanel", 60, 600);
             elevator.transform.localPosition = new Vector3(580f, 0f, 0f);
             elevator.AddComponent<UIPanel>();
-            var arrow = Ui.Sprite(elevator, "Arrow", "arrow").transform;
-            Ui.Set(elevator.AddComponent<HallNavigationPanel>(), "transformArrow", arrow, "arrowOffset", 25f);
+            var arrow = Ui.Sprite(Point(elevator, "ArrowBottom", -300f).gameObject, "Arrow", "arrow").transform;
+            Ui.Set(elevator.AddComponent<HallNavigationPanel>(), "transformArrow", arrow, "arrowOffset", 27f);
 
             var toasts = Ui.Child(cam, "Notifications").AddComponent<ShortNotificationsQueue>();
             toasts.goNotification = Ui.Child(toasts.gameObject, "Toast", typeof(UIPanel));
@@ -76,7 +76,8 @@ namespace Player
             script.goPopupNeedStars = NeedStars(cam);
             script.popupDancingCats = Popup(cam, "PopupDancingCats");
             DancingCats(cam);
-            AskFriends(cam);
+            AskFriends(cam, "AskFriends", false, 3);
+            AskFriends(cam, "AskFriendsBig", true, 20);
         }
 
         static Transform Point(GameObject parent, string name, float y)
@@ -107,6 +108,7 @@ namespace Player
             go.AddComponent<BoxCollider>().size = new Vector3(8f, 12f, 1f);
             var door = go.AddComponent<HallDoor>();
             door.dragEnabled = true;
+            door.sLevelLoad = "";
             door.showObjects = new GameObject[0];
             door.goCompleted = new GameObject[0];
             door.goNotCompleted = new GameObject[0];
@@ -203,8 +205,7 @@ namespace Player
         /// <summary>The dancing cats' stage: one slot per cat model, the dance and music of each room with a bonus level.</summary>
         static void DancingCats(GameObject cam)
         {
-            var go = Ui.Child(cam, GUIConst.DANCING_CATS_WINDOW, typeof(UIPanel));
-            go.AddComponent<PanelBase>().key = GUIConst.DANCING_CATS_WINDOW;
+            var go = Window(cam, GUIConst.DANCING_CATS_WINDOW);
             var dance = go.AddComponent<DancingCatsController>();
             dance.cats = new DancingCatController[CatModels.Length];
             for (int i = 0; i < CatModels.Length; i++)
@@ -219,19 +220,37 @@ namespace Player
             dance.goAvatar = Ui.Child(go, "Avatar");
             dance.rTexture = Ui.Child(dance.goAvatar, "RenderTexture").AddComponent<UITexture>();
             dance.enabled = false;
-            go.SetActive(false);
         }
 
-        /// <summary>The window that asks friends to open a room.</summary>
-        static void AskFriends(GameObject cam)
+        /// <summary>A window that GUIManager finds by its key: it wakes with the scene, so that it registers, then hides.</summary>
+        static GameObject Window(GameObject cam, string key)
         {
-            var go = Ui.Child(cam, "AskFriends", typeof(UIPanel));
-            go.AddComponent<PanelBase>().key = "AskFriends";
+            var go = Ui.Child(cam, key, typeof(UIPanel));
+            go.AddComponent<PanelBase>().key = key;
+            go.AddComponent<HiddenAtLoad>();
+            return go;
+        }
+
+        /// <summary>The window that asks friends to open a bonus level: a slot per friend needed (GetFriendsAmount:
+        /// three, or five a room in the big one), the big one placed by how many slots show.</summary>
+        static void AskFriends(GameObject cam, string key, bool big, int slots)
+        {
+            var go = Window(cam, key);
             var list = Ui.Child(go, "FriendsList").AddComponent<FriendsList>();
-            list.friendsItems = new FriendsItem[0];
-            list.offsets = new float[0];
+            list.big = big;
+            list.offsets = new[] { 0f, 40f, 80f, 120f };
+            list.friendsItems = new FriendsItem[slots];
+            for (int i = 0; i < slots; i++)
+            {
+                var item = Ui.Child(list.gameObject, "Friend " + (i + 1)).AddComponent<FriendsItem>();
+                item.transform.localPosition = new Vector3(-200f + 100f * (i % 5), 0f - 60f * (i / 5), 0f);
+                item.spriteBack = Ui.Sprite(item.gameObject, "Back", "friend_back");
+                item.spriteMark = Ui.Sprite(item.gameObject, "Mark", "friend_helped");
+                item.goQuestMark = Ui.Sprite(item.gameObject, "QuestMark", "friend_quest").gameObject;
+                item.goBuyHelperButton = Ui.Child(item.gameObject, "BuyHelper");
+                list.friendsItems[i] = item;
+            }
             list.buttonClose = MenuScene.Button<ButtonBase>(go, "Button Close", "hideObjects", new[] { go });
-            go.SetActive(false);
         }
 
         /// <summary>The name plate over a hall cat: its panel, the player's picture and name.</summary>
@@ -245,7 +264,7 @@ namespace Player
         }
 
         /// <summary>A cat of the catalogue as the hall and the dance put it on stage: its animations, sounds,
-        /// touch collider and customizer (a material per skin, blank art).</summary>
+        /// touch collider and customizer (a material per skin, an attach point per accessory type; blank art).</summary>
         static GameObject Cat(string model)
         {
             var go = new GameObject("cc_" + model);
@@ -254,6 +273,12 @@ namespace Player
             customizer.skinRenderers = new Renderer[] { Ui.Child(go, "Body").AddComponent<SkinnedMeshRenderer>() };
             customizer.skinMaterials = new Material[17];
             for (int i = 0; i < customizer.skinMaterials.Length; i++) customizer.skinMaterials[i] = new Material((Shader)null) { name = "skin_" + (i + 1) };
+            foreach (CatAttachPointType type in System.Enum.GetValues(typeof(CatAttachPointType)))
+            {
+                if (type == CatAttachPointType.None) continue;
+                var point = Ui.Add<CatAttachPoint>(go, "Attach " + type, "attachType", type);
+                point.subPoints = new System.Collections.Generic.List<CatAttachSubPoint>();
+            }
             var audio = go.AddComponent<CatAudioController>();
             audio.audioSource = go.AddComponent<AudioSource>();
             audio.audioSourceLoop = go.AddComponent<AudioSource>();
@@ -269,6 +294,15 @@ namespace Player
             cat.audioController = audio;
             cat.mobCollider = mob;
             return go;
+        }
+    }
+
+    /// <summary>A scene's window saved hidden once awake: it has registered with GUIManager when it hides.</summary>
+    public class HiddenAtLoad : MonoBehaviour
+    {
+        void Awake()
+        {
+            gameObject.SetActive(false);
         }
     }
 }

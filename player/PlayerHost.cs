@@ -75,6 +75,7 @@ namespace Player
                         else if (words[3] == "up") Input.SetMouseButton(0, false);
                         else if (words[3] != "move") throw new ArgumentException("mouse takes down, up or move, not " + words[3]);
                         break;
+                    case "scroll": Need(words, 2); Input.SetScroll(Float(words[1])); break;
                     case "key":
                         Need(words, 2);
                         KeyCode key;
