@@ -14,6 +14,16 @@ public class CatAdvancedMoveAction : CatAction
 	private Vector3 _targetDirection;
 	private Quaternion _targetRotation;
 
+	public CatAdvancedMoveAction(CatControllerNew cat, Transform targetPoint, CatMoveMode moveMode, float velocity, float rotateFactor, float fadeLength = 0.5f, bool notInterruptible = false)
+		: base(cat, false, notInterruptible)
+	{
+		_targetPoint = targetPoint;
+		_moveMode = moveMode;
+		_targetVelocity = velocity;
+		_rotateFactor = rotateFactor;
+		_fadeLength = fadeLength;
+	}
+
 	public override void Enter() 
 	{
 		// Direction is fixed here from the current position. Later moves of the target are not
