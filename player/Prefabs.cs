@@ -16,6 +16,7 @@ namespace Player
             }
             Engine.RegisterPrefab("GameMusic", GameMusic);
             Engine.RegisterPrefab("OriginalFonts", OriginalFonts);
+            Engine.RegisterPrefab("FBSettingsSO", FBSettings);
             OptionsPrefabs.Register();
         }
 
@@ -31,6 +32,14 @@ namespace Player
             var go = new GameObject("OriginalFonts");
             go.AddComponent<OriginalFonts>().labelUnityDefaultFont = Ui.Label(go, "DefaultFont", "");
             return go;
+        }
+
+        /// <summary>The Facebook build's settings: the permissions that its sign-in asks for; not a canvas app.</summary>
+        static FBSettingsSO FBSettings()
+        {
+            var settings = ScriptableObject.CreateInstance<FBSettingsSO>();
+            settings.Permissions = new[] { "public_profile", "user_friends", "publish_actions" };
+            return settings;
         }
 
         /// <summary>The music player: an audio source that loops the menu or a game clip.</summary>

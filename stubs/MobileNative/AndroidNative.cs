@@ -1,6 +1,7 @@
 // Stand-in for the Android Native plug-in (Google Play billing and native pop-ups). No store is
 // reached: setup finishes, the inventory holds no purchase, every purchase comes back cancelled
-// by the user and every consume fails as not owned. Pop-ups are only logged.
+// by the user and every consume fails as not owned. As from the plug-in's Java side, each answer
+// comes on the next frame. Pop-ups are only logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -77,6 +78,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 
     readonly List<string> _products = new List<string>();
     readonly AndroidInventory _inventory = new AndroidInventory();
+    readonly List<Action> _answers = new List<Action>();
 
     public AndroidInventory inventory { get { return _inventory; } }
 
@@ -88,30 +90,38 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 
     public void loadStore(string base64EncodedPublicKey)
     {
-        Raise(ActionBillingSetupFinished, new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_OK, "Setup successful."));
+        Raise(() => ActionBillingSetupFinished, new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_OK, "Setup successful."));
     }
 
     public void retrieveProducDetails()
     {
-        Raise(ActionRetrieveProducsFinished, new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_OK, "Inventory refresh done."));
+        Raise(() => ActionRetrieveProducsFinished, new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_OK, "Inventory refresh done."));
     }
 
     public void purchase(string SKU)
     {
         var template = new GooglePurchaseTemplate { SKU = SKU, state = GooglePurchaseState.CANCELED };
-        Raise(ActionProductPurchased, new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_USER_CANCELED, "User canceled.", template));
+        Raise(() => ActionProductPurchased, new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_USER_CANCELED, "User canceled.", template));
     }
 
     public void consume(string SKU)
     {
         var template = new GooglePurchaseTemplate { SKU = SKU, state = GooglePurchaseState.CANCELED };
-        Raise(ActionProductConsumed, new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_ITEM_NOT_OWNED, "Item not owned.", template));
+        Raise(() => ActionProductConsumed, new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_ITEM_NOT_OWNED, "Item not owned.", template));
     }
 
-    static void Raise(Action<BillingResult> action, BillingResult result)
+    /// <summary>Answers on the next frame, to whoever listens to the event then.</summary>
+    void Raise(Func<Action<BillingResult>> listeners, BillingResult result)
     {
-        if (action != null)
-            action(result);
+        _answers.Add(() => { var action = listeners(); if (action != null) action(result); });
+    }
+
+    void Update()
+    {
+        var answers = _answers.ToArray();
+        _answers.Clear();
+        foreach (var answer in answers)
+            answer();
     }
 }
 
