@@ -50,6 +50,7 @@ namespace Player
             var ambience = new GameObject("BackgroundSound", typeof(AudioSource), typeof(VolumeChangeListener), typeof(BackgroundSound));
             ambience.audio.clip = Prefabs.Clip("menu_ambience");
             ambience.audio.loop = true;
+            VoicePrefabs.Voice();
 
             // Toasts: the queue stays active while its panel shows and hides.
             var toasts = Ui.Child(cam, "Notifications").AddComponent<ShortNotificationsQueue>();

@@ -58,6 +58,15 @@ public class Recorder : MonoBehaviour
     public void StartRecord()
     {
         record = false;
+        // The default device, at its highest frequency (0 means it takes any), into a looping clip.
+        Microphone.GetDeviceCaps(_deviceName, out _minFreq, out _maxFreq);
+        if (_maxFreq == 0)
+            _maxFreq = 44100;
+        recordedClip = Microphone.Start(_deviceName, true, _recordDuration, _maxFreq);
+        _recordStartTime = Time.time;
+        _freqWithChannels = recordedClip.frequency * recordedClip.channels;
+        _qSamples = 1024;
+        samplesArray = new float[_qSamples];
     }
 
     public void StopRecord()

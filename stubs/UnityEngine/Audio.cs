@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine's audio: AudioSource, AudioClip, AudioListener and Microphone. Nothing is
-// heard; a source knows what it plays and for how long, a clip keeps its sample data, and the microphone
-// (there is no device) records silence.
+// Stand-in for the Unity engine's audio: AudioSource, AudioClip and AudioListener (the microphone is in
+// Microphone.cs). Nothing is heard; a source knows what it plays and for how long, a clip keeps its sample data.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -169,45 +168,5 @@ namespace UnityEngine
         public static bool pause { get; set; }
 
         internal static void ResetStatic() { _volume = 1f; pause = false; }
-    }
-
-    /// <summary>
-    /// The stand-in has no microphone: devices is empty, and a recording (from the default device)
-    /// gives a silent clip whose position moves with the game's clock.
-    /// </summary>
-    public static class Microphone
-    {
-        class Recording { public AudioClip clip; public bool loop; public float start; }
-
-        static readonly Dictionary<string, Recording> _recordings = new Dictionary<string, Recording>();
-
-        public static string[] devices { get { return new string[0]; } }
-
-        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
-        {
-            if (lengthSec <= 0 || frequency <= 0) { Debug.LogError("Microphone.Start: length and frequency must be positive."); return null; }
-            var clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false, false);
-            _recordings[deviceName ?? ""] = new Recording { clip = clip, loop = loop, start = Time.realtimeSinceStartup };
-            return clip;
-        }
-
-        public static void End(string deviceName) { _recordings.Remove(deviceName ?? ""); }
-
-        public static bool IsRecording(string deviceName)
-        {
-            Recording r;
-            return _recordings.TryGetValue(deviceName ?? "", out r) && (r.loop || Time.realtimeSinceStartup - r.start < r.clip.length);
-        }
-
-        /// <summary>The sample that the recording has reached in its clip.</summary>
-        public static int GetPosition(string deviceName)
-        {
-            Recording r;
-            if (!_recordings.TryGetValue(deviceName ?? "", out r)) return 0;
-            long pos = (long)((Time.realtimeSinceStartup - r.start) * r.clip.frequency);
-            return (int)(r.loop ? pos % r.clip.samples : Math.Min(pos, r.clip.samples));
-        }
-
-        internal static void ResetDevices() { _recordings.Clear(); }
     }
 }

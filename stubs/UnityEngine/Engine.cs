@@ -188,11 +188,13 @@ namespace UnityEngine
             }
         }
 
+        // Takes the queue whole, so that an Instantiate during an Awake wakes only its own clone, as in Unity.
         static void ProcessDeferred()
         {
-            while (_deferred.Count > 0)
+            var pending = _deferred.ToArray();
+            _deferred.Clear();
+            foreach (var c in pending)
             {
-                var c = _deferred.Dequeue();
                 if (!c._destroyed && c.gameObject != null && !c.gameObject._destroyed && c.gameObject.activeInHierarchy) Activate(c);
             }
         }
@@ -590,6 +592,7 @@ namespace UnityEngine
             try
             {
                 Time.Advance(FrameTime);
+                Microphone.Feed();
                 RunStarts();
                 _fixedAccumulator += Time.deltaTime;
                 while (Time.fixedDeltaTime > 0f && _fixedAccumulator >= Time.fixedDeltaTime)
