@@ -23,6 +23,9 @@ namespace Facebook
     {
         int DialogMode { get; set; }
         bool LimitEventUsage { get; set; }
+        bool IsLoggedIn { get; }
+        string UserId { get; }
+        string AccessToken { get; }
 
         void Init(InitDelegate onInitComplete, string appId, bool cookie = false, bool logging = true, bool status = true,
             bool xfbml = false, string channelUrl = "", string authResponse = null, bool frictionlessRequests = false,
@@ -55,6 +58,9 @@ namespace Facebook
 
         public abstract int DialogMode { get; set; }
         public abstract bool LimitEventUsage { get; set; }
+        public bool IsLoggedIn { get { return isLoggedIn; } }
+        public string UserId { get { return userId; } }
+        public string AccessToken { get { return accessToken; } }
 
         protected void Awake()
         {

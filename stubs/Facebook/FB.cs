@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK for Unity: the global FB class, FBResult and OGActionType. No
 // Facebook is reached. FB.Init calls back at once; nobody is signed in until FB.Login, which
 // signs in the stand-in's one user; FB.API, FB.Feed and FB.AppRequestM answer from the stand-in's
-// own data (Facebook.FacebookStandIn); FB.Canvas.Pay never reports a purchase.
+// own data (Facebook.FacebookStandIn); FB.Canvas.Pay never reports a purchase. Once a platform's
+// loader has run (the web build's), sign-in, feed and pay go to the implementation it handed over.
 using System.Collections.Generic;
 using Facebook;
 using UnityEngine;
@@ -31,24 +32,35 @@ public static class FB
     static bool _isLoggedIn;
     static string _userId = string.Empty;
     static string _accessToken = string.Empty;
+    static IFacebook _platform;
+
+    /// <summary>The implementation that a loader handed over, while its component lives.</summary>
+    static IFacebook Platform { get { return _platform as Object != null ? _platform : null; } }
 
     public static string AppId { get { return FacebookStandIn.AppId; } }
 
-    public static bool IsLoggedIn { get { return _isLoggedIn; } }
+    public static bool IsLoggedIn { get { return Platform != null ? Platform.IsLoggedIn : _isLoggedIn; } }
 
-    public static string UserId { get { return _userId; } }
+    public static string UserId { get { return Platform != null ? Platform.UserId : _userId; } }
 
-    public static string AccessToken { get { return _accessToken; } }
+    public static string AccessToken { get { return Platform != null ? Platform.AccessToken : _accessToken; } }
 
     public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
     {
-        if (onInitComplete != null)
+        if (Platform != null)
+            Platform.Init(onInitComplete, AppId, hideUnityDelegate: onHideUnity, authResponse: authResponse);
+        else if (onInitComplete != null)
             onInitComplete();
     }
 
     /// <summary>Signs in the stand-in's user with the permissions asked for in scope.</summary>
     public static void Login(string scope = "", FacebookDelegate callback = null)
     {
+        if (Platform != null)
+        {
+            Platform.Login(scope, callback);
+            return;
+        }
         FacebookStandIn.Grant(scope);
         _isLoggedIn = true;
         _userId = FacebookStandIn.UserId;
@@ -65,6 +77,8 @@ public static class FB
 
     public static void Logout()
     {
+        if (Platform != null)
+            Platform.Logout();
         _isLoggedIn = false;
         _userId = string.Empty;
         _accessToken = string.Empty;
@@ -74,7 +88,7 @@ public static class FB
     /// <summary>A Graph API call, answered from the stand-in's data.</summary>
     public static void API(string query, HttpMethod method, FacebookDelegate callback = null, WWWForm formData = null)
     {
-        Answer(callback, _isLoggedIn ? FacebookStandIn.Graph(query, method) : FacebookStandIn.NoSession());
+        Answer(callback, IsLoggedIn ? FacebookStandIn.Graph(query, method) : FacebookStandIn.NoSession());
     }
 
     /// <summary>The feed dialog: the post is made on the stand-in user's wall.</summary>
@@ -82,7 +96,10 @@ public static class FB
         string picture = "", string mediaSource = "", string actionName = "", string actionLink = "", string reference = "",
         Dictionary<string, string[]> properties = null, FacebookDelegate callback = null)
     {
-        Answer(callback, _isLoggedIn ? FacebookStandIn.Post("feed") : FacebookStandIn.NoSession());
+        if (Platform != null)
+            Platform.FeedRequest(toId, link, linkName, linkCaption, linkDescription, picture, mediaSource, actionName, actionLink, reference, properties, callback);
+        else
+            Answer(callback, _isLoggedIn ? FacebookStandIn.Post("feed") : FacebookStandIn.NoSession());
     }
 
     /// <summary>
@@ -92,7 +109,7 @@ public static class FB
     public static void AppRequestM(string message, string[] to = null, List<object> filters = null, string[] excludeIds = null,
         int? maxRecipients = null, string data = "", string title = "", FacebookDelegate callback = null)
     {
-        Answer(callback, _isLoggedIn ? FacebookStandIn.Request(to) : FacebookStandIn.NoSession());
+        Answer(callback, IsLoggedIn ? FacebookStandIn.Request(to) : FacebookStandIn.NoSession());
     }
 
     static void Answer(FacebookDelegate callback, FBResult result)
@@ -108,16 +125,21 @@ public static class FB
             int? quantityMax = null, string requestId = null, string pricepointId = null, string testCurrency = null,
             FacebookDelegate callback = null)
         {
-            Answer(callback, FacebookStandIn.PayCancelled());
+            if (Platform != null)
+                Platform.Pay(product, action, quantity, quantityMin, quantityMax, requestId, pricepointId, testCurrency, callback);
+            else
+                Answer(callback, FacebookStandIn.PayCancelled());
         }
     }
 
-    /// <summary>
-    /// Loads a platform's IFacebook. The stand-in's FB answers by itself, so the loader only keeps
-    /// the shape that loaders derive from.
-    /// </summary>
+    /// <summary>Loads a platform's IFacebook: when its component starts, FB uses that implementation.</summary>
     public abstract class CompiledFacebookLoader : MonoBehaviour
     {
         protected abstract IFacebook fb { get; }
+
+        void Start()
+        {
+            _platform = fb;
+        }
     }
 }

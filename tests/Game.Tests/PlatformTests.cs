@@ -1,6 +1,7 @@
 // J38: the platforms that the Steam build leaves unselected, each made as its own build would make
 // it: the stores answer unpaid, Facebook signs its one user in to the game's server and posts to
-// the feed. J01: the boot of the builds without the Steam gate holds, then loads the Menu.
+// the feed, the web build's sign-in asks its page, which is not here. J01: the boot of the builds
+// without the Steam gate holds, then loads the Menu.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -87,6 +88,25 @@ namespace Game.Tests
                 {
                     FB.Logout();
                 }
+            }
+        }
+
+        [Fact]
+        public void WebBuild_SignsInThroughItsPage_WhichIsNotHere()
+        {
+            using (var run = new GameRun(ApplicationUtil.MENU_LEVEL))
+            {
+                new GameObject("FacebookLoader").AddComponent<WebPlayerFacebookLoader>();
+                run.Frames(2);
+                typeof(SocialMain).GetField("_socialPlatform", Private).SetValue(SocialMain.Instance, new FacebookPlatform());
+
+                SocialMain.Instance.Login(SocialPlatformType.Login);
+                run.Frames(10);
+
+                Assert.Contains(GoogleAnalyticsV3.Hits, h => h.HitType == "social" && h.Action == "login fail");
+                Assert.False(FB.IsLoggedIn);
+                Assert.False(ArenaConnect.Instance.IsLoggedIn);
+                Assert.Empty(Engine.Exceptions);
             }
         }
 
