@@ -11,6 +11,7 @@ namespace Player
             Engine.RegisterScene(ApplicationUtil.HALL_LEVEL, Hall);
             Engine.RegisterPrefab("GUILoader", Loader);
             Engine.RegisterPrefab("GUI/Fade", () => new GameObject("Fade", typeof(UIPanel)));
+            MenuCats.Register();
         }
 
         /// <summary>The main menu: its window with the buttons to the hall, the options, the bank and the links.</summary>
@@ -56,6 +57,7 @@ namespace Player
             toasts.goNotification = Ui.Child(toasts.gameObject, "Toast", typeof(UIPanel));
             toasts.label = Ui.Label(toasts.goNotification, "ToastLabel", "");
             toasts.goNotification.SetActive(false);
+            MenuCats.Build(cam);
         }
 
         /// <summary>The hall, only as far as the way there and back. The Hall issue completes it (HallSceneScript, floors, doors).</summary>

@@ -33,7 +33,12 @@ namespace Player
                 return "[analytics " + GoogleAnalyticsV3.Hits.Count + " hits, last " + GoogleAnalyticsV3.Hits[GoogleAnalyticsV3.Hits.Count - 1] + "]";
             var anim = c as Animation;
             if (anim != null && anim.isPlaying)
-                foreach (AnimationState s in anim) if (s.enabled) return "[animation " + s.name + "]";
+            {
+                // The one that plays most: in a cross-fade, the one fading in once it passes half.
+                AnimationState top = null;
+                foreach (AnimationState s in anim) if (s.enabled && (top == null || s.weight >= top.weight)) top = s;
+                return "[animation " + top.name + "]";
+            }
             return null;
         }
     }

@@ -8,6 +8,18 @@ public class MainMenuCustomizeController : MonoBehaviour
 {
     public CatControllerNew SelectedCat { get; private set; }
 
+    /// <summary>
+    /// Shows the menu cats that the player owns (the free cat always), dressed as saved, and hides the others.
+    /// </summary>
+    void Start()
+    {
+        MainMenuCatsController catsController = BaseSceneCatsController.Current as MainMenuCatsController;
+        foreach (CatControllerNew cat in catsController.Cats)
+        {
+            catsController.Unlock(cat, CatCustomizationKit.Instance.GetItemByNameKey(cat.Customizer.catModelKey).Selectable());
+        }
+    }
+
     public void SelectCat(CatControllerNew cat)
     {
         SelectedCat = cat;

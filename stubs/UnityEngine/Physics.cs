@@ -276,6 +276,39 @@ namespace UnityEngine
             return true;
         }
 
+        // ---- resting contact ----
+
+        /// <summary>A moving body does not sink into a still solid collider (one without a body) on a layer that
+        /// meets its own: it is put back to that collider's face along the axis of least overlap (touching it, so
+        /// the collision is still heard) and its velocity into the face ends. No bounce, friction or spin.</summary>
+        internal static void KeepOut(Rigidbody body)
+        {
+            var still = ActiveColliders().FindAll(c => !c.isTrigger && c.attachedRigidbody == null && !(c is CharacterController));
+            foreach (var own in body.GetComponentsInChildren<Collider>())
+            {
+                if (own.isTrigger || !own.enabled || own.attachedRigidbody != body) continue;
+                foreach (var other in still)
+                {
+                    if (GetIgnoreLayerCollision(own.gameObject.layer, other.gameObject.layer)) continue;
+                    Bounds a = own.bounds, b = other.bounds;
+                    if (!a.Intersects(b)) continue;
+                    int axis = 0;
+                    float depth = float.MaxValue, side = 0f;
+                    for (int i = 0; i < 3; i++)
+                    {
+                        float up = b.max[i] - a.min[i], down = a.max[i] - b.min[i];
+                        if (up < depth) { depth = up; axis = i; side = 1f; }
+                        if (down < depth) { depth = down; axis = i; side = -1f; }
+                    }
+                    var p = body.transform.position;
+                    p[axis] += side * Mathf.Max(depth - 1e-4f, 0f);
+                    body.transform.position = p;
+                    var v = body.velocity;
+                    if (v[axis] * side < 0f) { v[axis] = 0f; body.velocity = v; }
+                }
+            }
+        }
+
         // ---- trigger and collision messages ----
 
         /// <summary>

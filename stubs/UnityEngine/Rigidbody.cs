@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Rigidbody: settings, forces, and motion by velocity, gravity and drag; no solver.
+// Stand-in for the Unity engine's Rigidbody: settings, forces, and motion by velocity, gravity and drag, kept out of still solid colliders; no solver.
 using System;
 
 namespace UnityEngine
@@ -153,6 +153,7 @@ namespace UnityEngine
             _velocity = v;
             _angularVelocity = w;
             transform.position += v * dt;
+            Physics.KeepOut(this);
             float turn = w.magnitude * dt * Mathf.Rad2Deg;
             if (turn > 0f) transform.rotation = Quaternion.AngleAxis(turn, w) * transform.rotation;
         }
