@@ -152,7 +152,9 @@ namespace Player
             cat.charController.height = 2.4f;
             cat.catCollider = cat.charController;
             cat.catAnimation = go.AddComponent<Animation>();
-            // The prankster's throw lasts past the clew's flight to its paw (1 s), so the clew leaves the paw.
+            // Idle, walk and run are loops; the prankster's throw lasts past the clew's flight to its paw (1 s).
+            foreach (var loop in new[] { "idle", "walk", "run" })
+                cat.catAnimation.AddClip(new AnimationClip { name = loop, wrapMode = WrapMode.Loop }, loop);
             cat.catAnimation.AddClip(new AnimationClip { name = "throw_ball", length = 2f }, "throw_ball");
             cat.catAnimationController = go.AddComponent<CatAnimationController>();
             cat.catAnimationController.anim = cat.catAnimation;
