@@ -44,7 +44,7 @@ namespace Player
             uiCamera.GetComponent<UICamera>().eventReceiverMask = 1;
             var area = Ui.Child(uiCamera, "CatsTouchArea");
             area.transform.localPosition = new Vector3(0, 0, 10);
-            area.AddComponent<BoxCollider>().size = new Vector3(Screen.width * 2, Screen.height * 2, 1f);
+            area.AddComponent<BoxCollider>().size = new Vector3(Screen.width, Screen.height, 1f);
             area.AddComponent<CatInteractionScript>();
             Dialog(uiCamera);
             new GameObject("FUILoader").AddComponent<FUILoaderMainMenu>();
@@ -150,7 +150,6 @@ namespace Player
             cat.charController.center = new Vector3(0, 1.2f, 0);
             cat.charController.radius = 1f;
             cat.charController.height = 2.4f;
-            cat.catCollider = cat.charController;
             cat.catAnimation = go.AddComponent<Animation>();
             // Idle, walk and run are loops; the prankster's throw lasts past the clew's flight to its paw (1 s).
             foreach (var loop in new[] { "idle", "walk", "run" })

@@ -10,6 +10,8 @@ namespace Game.Tests
 {
     public class MenuCatsTests
     {
+        const float CatMinY = -2.57f;
+
         static CatControllerNew Cat(string name) { return PlayerHost.Find(name).GetComponent<CatControllerNew>(); }
 
         static string Shows(Component c) { return WidgetState.Describe(c); }
@@ -42,8 +44,9 @@ namespace Game.Tests
         {
             using (var run = new GameRun(ApplicationUtil.MENU_LEVEL))
             {
+                // An idle cat shows a tip about half the times it could start its scene.
                 Random.InitState(1);
-                run.Frames(160);
+                for (int i = 0; i < 3000 && Tip == ""; i++) run.Frames(1);
                 var cat = Cat("lazy_cat");
                 Assert.StartsWith("fui.cat_", Tip);
 
@@ -160,8 +163,6 @@ namespace Game.Tests
                 Assert.Empty(Engine.Exceptions);
             }
         }
-
-        const float CatMinY = -2.57f;
 
         [Fact]
         public void ALockedCat_TakesNoPartInTheIdleScenes()
