@@ -19,11 +19,6 @@ namespace Player
             Engine.RegisterPrefab("GUI/HallAvatar", Avatar);
             Engine.RegisterPrefab(GUIConst.BUY_POPUP_DIALOG, () => Dialog("BuyPopupDialog"));
             Engine.RegisterPrefab(GUIConst.SIMPLE_POPUP_DIALOG, () => Dialog("SimplePopupDialog"));
-            foreach (var model in CatModels)
-            {
-                var key = model;
-                Engine.RegisterPrefab("cc_" + key, () => Cat(key));
-            }
         }
 
         /// <summary>The hall: the floors with their doors (HallSceneScript builds them, its poolers lend the models),
@@ -260,39 +255,6 @@ namespace Player
             var sprite = Ui.Sprite(go, "Sprite", "avatar_frame").gameObject;
             Ui.Label(sprite, "Label", "");
             Ui.Child(sprite, "Texture").AddComponent<UITexture>();
-            return go;
-        }
-
-        /// <summary>A cat of the catalogue as the hall and the dance put it on stage: its animations, sounds,
-        /// touch collider and customizer (a material per skin, an attach point per accessory type; blank art).</summary>
-        static GameObject Cat(string model)
-        {
-            var go = new GameObject("cc_" + model);
-            var customizer = go.AddComponent<CatCustomizer>();
-            customizer.catModelKey = model;
-            customizer.skinRenderers = new Renderer[] { Ui.Child(go, "Body").AddComponent<SkinnedMeshRenderer>() };
-            customizer.skinMaterials = new Material[17];
-            for (int i = 0; i < customizer.skinMaterials.Length; i++) customizer.skinMaterials[i] = new Material((Shader)null) { name = "skin_" + (i + 1) };
-            foreach (CatAttachPointType type in System.Enum.GetValues(typeof(CatAttachPointType)))
-            {
-                if (type == CatAttachPointType.None) continue;
-                var point = Ui.Add<CatAttachPoint>(go, "Attach " + type, "attachType", type);
-                point.subPoints = new System.Collections.Generic.List<CatAttachSubPoint>();
-            }
-            var audio = go.AddComponent<CatAudioController>();
-            audio.audioSource = go.AddComponent<AudioSource>();
-            audio.audioSourceLoop = go.AddComponent<AudioSource>();
-            audio.catClips = new AudioClip[0];
-            var mob = Ui.Child(go, "MobCollider").AddComponent<BoxCollider>();
-            mob.size = new Vector3(6f, 6f, 6f);
-            mob.enabled = false;
-            var cat = go.AddComponent<CatControllerNew>();
-            cat.catAnimation = go.AddComponent<Animation>();
-            foreach (var clip in new[] { CatTouchAnimations.Idle, "dance_rnb", "dance_disco", "dance_rock" })
-                cat.catAnimation.AddClip(new AnimationClip { name = clip }, clip);
-            cat.charController = go.AddComponent<CharacterController>();
-            cat.audioController = audio;
-            cat.mobCollider = mob;
             return go;
         }
     }

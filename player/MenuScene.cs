@@ -11,6 +11,7 @@ namespace Player
             HallScene.Register();
             Engine.RegisterPrefab("GUILoader", Loader);
             Engine.RegisterPrefab("GUI/Fade", () => new GameObject("Fade", typeof(UIPanel)));
+            MenuCats.Register();
         }
 
         /// <summary>The main menu: its window with the buttons to the hall, the options, the bank and the links.</summary>
@@ -57,6 +58,7 @@ namespace Player
             toasts.goNotification = Ui.Child(toasts.gameObject, "Toast", typeof(UIPanel));
             toasts.label = Ui.Label(toasts.goNotification, "ToastLabel", "");
             toasts.goNotification.SetActive(false);
+            MenuCats.Build(cam);
         }
 
         /// <summary>The scene's InitObject, with the level storage prefab that LevelStorage.GetInstance falls back to.</summary>

@@ -31,6 +31,7 @@ namespace Game.Tests
             FreshStatics(typeof(ProgressUtil).Assembly);
             Steamworks.SteamTestHooks.ForgetMicroTxnCallbacks();
             GoogleAnalyticsV3.Hits.Clear();
+            UnityEngine.Random.InitState(1); // the same random draws in every run, so a test sees what it saw before
             PlayerHost.Begin(scene);
         }
 

@@ -34,8 +34,8 @@ namespace Game.Tests
         /// bonus floor's one door at 640.</summary>
         static void Tap(GameRun run, int x)
         {
-            run.Do("mouse " + x + " 210 down");
-            run.Do("mouse " + x + " 210 up");
+            run.Do("mouse " + x + " 300 down");
+            run.Do("mouse " + x + " 300 up");
             run.Frames(15);
         }
 
