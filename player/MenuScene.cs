@@ -28,6 +28,7 @@ namespace Player
             At(Button<ButtonBase>(menu, "Image Button Rating", "gaScreen", "rating"), 0, 40);
             At(Button<ButtonBase>(menu, "OptionsButton", "popupWindowName", GUIConst.POPUP_OPTIONS_WINDOW,
                 "hideObjects", new[] { menu }, "gaScreen", "options"), 0, -20);
+            ShopPrefabs.MenuButton(menu);
 
             // The bank and sales buttons open GUI/Popups/PopupBank, which comes with the bank's issue.
             var bank = At(Button<ButtonOpenBank>(menu, "BankButton", "hideObjects", new[] { menu }, "gaScreen", ConstGA.SCREEN_BANK), 300, 250);

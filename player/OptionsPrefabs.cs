@@ -89,7 +89,7 @@ namespace Player
 
         /// <summary>The default yes/no dialog, kept inactive so that Init fades it in. "Button No" carries the
         /// label that OptionsMenu's ButtonTimer counts down on.</summary>
-        static GameObject Dialog()
+        public static GameObject Dialog()
         {
             var go = new GameObject("DefaultPopupDialog", typeof(UIPanel));
             var dialog = go.AddComponent<PopupDialog>();

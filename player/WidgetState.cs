@@ -34,6 +34,11 @@ namespace Player
             var anim = c as Animation;
             if (anim != null && anim.isPlaying)
                 foreach (AnimationState s in anim) if (s.enabled) return "[animation " + s.name + "]";
+            var renderer = c as Renderer;
+            if (renderer != null && renderer.sharedMaterial != null) return "[material " + renderer.sharedMaterial.name + "]";
+            var t = c as Transform;
+            if (t != null && t.localRotation != Quaternion.identity)
+                return "[rotation " + F(t.localEulerAngles.x) + ", " + F(t.localEulerAngles.y) + ", " + F(t.localEulerAngles.z) + "]";
             return null;
         }
     }

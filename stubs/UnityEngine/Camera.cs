@@ -83,7 +83,12 @@ namespace UnityEngine
         public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
 
-        public void Render() { }
+        /// <summary>Renders a frame (nothing is drawn), then sends OnPostRender to the camera's enabled scripts, as Unity does.</summary>
+        public void Render()
+        {
+            foreach (var mb in GetComponents<MonoBehaviour>())
+                if (mb.enabled) Engine.CallMethod(mb, "OnPostRender", null, false);
+        }
 
         // Half the width and height of the view at a distance along it.
         Vector2 HalfSize(float distance)

@@ -583,7 +583,7 @@ namespace UnityEngine
             for (int i = 0; i < frames && !QuitRequested; i++) Step();
         }
 
-        /// <summary>Plays one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame.</summary>
+        /// <summary>Plays one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, the cameras' render, end of frame.</summary>
         public static void Step()
         {
             _inFrame = true;
@@ -605,6 +605,7 @@ namespace UnityEngine
                 RunCoroutines(false);
                 ForActiveComponents(c => c.EngineUpdate());
                 CallAll("LateUpdate");
+                foreach (var cam in Camera.allCameras) cam.Render();
                 RunCoroutines(true);
                 foreach (var td in _timedDestroy.Where(d => Time.time >= d.time).ToArray())
                 {

@@ -1,0 +1,216 @@
+// The shop: its window with the item lists and the 3-D preview of the cats, the buy and need-login
+// dialogs, the cats that the preview loads and the accessory models that the catalogue loads by key,
+// for the player's prefab registry. Art is blank.
+using System;
+using UnityEngine;
+
+namespace Player
+{
+    public static class ShopPrefabs
+    {
+        /// <summary>The category windows in the order that ShopWindow opens them, with the item type of each.</summary>
+        static readonly string[] Categories = { "Cats", "Accessories", "Skins" };
+        static readonly CatItemType[] Types = { CatItemType.CatModel, CatItemType.CatAccessory, CatItemType.CatSkin };
+
+        public static void Register()
+        {
+            Engine.RegisterPrefab(GUIConst.POPUP_SHOP_WINDOW_NAME, Shop);
+            Engine.RegisterPrefab(GUIConst.BUY_POPUP_DIALOG, () => Named(OptionsPrefabs.Dialog(), "BuyPopupDialog"));
+            Engine.RegisterPrefab(GUIConst.NEED_LOGIN_POPUP, () => Named(OptionsPrefabs.Dialog(), "PopupNeedLogin"));
+            foreach (var key in CatCustomizationKit.Instance.CatModelsList)
+            {
+                var model = key;
+                Engine.RegisterPrefab("cc_" + model, () => Cat(model));
+            }
+            foreach (CatAccessory accessory in CatCustomizationKit.Instance.GetCatItemsByType(CatItemType.CatAccessory))
+            {
+                var id = accessory.ModelId;
+                Engine.RegisterPrefab(id, () => new GameObject(id));
+            }
+        }
+
+        /// <summary>The menu's shop button: it opens the shop and hides the menu, which the shop's close button shows
+        /// again. Buying goes through BaseSceneCatsController.Current, the menu cats' controller; a plain one stands
+        /// in while the menu has none.</summary>
+        public static void MenuButton(GameObject menu)
+        {
+            var button = MenuScene.Button<ButtonBase>(menu, "ShopButton", "popupWindowName", GUIConst.POPUP_SHOP_WINDOW_NAME,
+                "hideObjects", new[] { menu }, "gaScreen", "shop");
+            button.transform.localPosition = new Vector3(0, -80, 0);
+            if (BaseSceneCatsController.Current == null) button.gameObject.AddComponent<BaseSceneCatsController>();
+        }
+
+        /// <summary>The shop window: category tabs and windows (each with the shop's and the player's own items), the
+        /// selected item's name, cost and buttons, the cat switcher, look reset and save, the photo buttons, and its
+        /// collider, which turns the previewed cat on a drag.</summary>
+        static GameObject Shop()
+        {
+            var go = new GameObject("ShopWindow", typeof(UIPanel));
+            go.AddComponent<BoxCollider>().size = new Vector3(300, 250, 1);
+            var shop = go.AddComponent<ShopWindow>();
+            shop.shop3DPrefab = Preview();
+            shop.labelItemTitle = At(Ui.Label(go, "ItemTitle", ""), 0, 300);
+            shop.labelItemDescription = At(Ui.Label(go, "ItemDescription", ""), 0, 270);
+
+            shop.categoryWindows = new GameObject[Categories.Length];
+            shop.categoryViews = new ShopItemView[Categories.Length * 2];
+            for (int i = 0; i < Categories.Length; i++)
+            {
+                At(Button(go, Categories[i] + "Tab", new[] { "OpenModelsWindow", "OpenAccessoryWindow", "OpenSkinWindow" }[i]), -560, 250 - 60 * i);
+                var window = shop.categoryWindows[i] = Ui.Child(go, Categories[i] + "Window");
+                shop.categoryViews[2 * i] = View(window, "Shop", Types[i], ShopItemView.ShopSelection.Shop, -350);
+                shop.categoryViews[2 * i + 1] = View(window, "MyStuff", Types[i], ShopItemView.ShopSelection.MyStuff, 350);
+                window.SetActive(false);
+            }
+
+            shop.buyButton = At(MenuScene.Button<ButtonBase>(go, "BuyButton"), 0, -200);
+            shop.labelCost = At(Ui.Label(go, "Cost", ""), 100, -200);
+            shop.discountSprite = At(Ui.Sprite(go, "Discount", "discount"), 160, -200);
+            shop.discountLabel = Ui.Label(shop.discountSprite.gameObject, "DiscountLabel", "");
+            shop.askFriendsButton = At(Button(go, "AskFriendsButton", "AskForGift"), -150, -260);
+            shop.makeGiftButton = At(Button(go, "MakeGiftButton", "MakeGift"), 0, -260);
+            shop.goResetButton = At(Button(go, "ResetButton", "ResetCustomization"), 150, -260).gameObject;
+            At(Button(go, "SaveButton", "SaveCustomization"), 300, -260);
+            shop.goTakeScreenshot = At(Button(go, "TakeScreenshot", "TakeScreenshot"), -300, -200).gameObject;
+            shop.goShareScreenshot = At(Button(go, "ShareScreenshot", "ShareScreenshot"), -300, -260).gameObject;
+            shop.goCatSwithcher = Ui.Child(go, "CatSwitcher");
+            At(MenuScene.Button<ButtonPaging>(shop.goCatSwithcher, "CatPrev", "goPaging", go, "step", -1), -200, -140);
+            At(MenuScene.Button<ButtonPaging>(shop.goCatSwithcher, "CatNext", "goPaging", go, "step", 1), 200, -140);
+            shop.screenshotMaker = Photo(go);
+
+            shop.getInactive = true;
+            shop.buttons = new[] { At(MenuScene.Button<ButtonBase>(go, "Button Close", "hideObjects", new[] { go }), 560, 300) };
+            return go;
+        }
+
+        /// <summary>A list of one category's items: a clipped scroll view two cells wide and two high, its grid of
+        /// rows (made from the row prefab when the list fills) and its page buttons.</summary>
+        static ShopItemView View(GameObject window, string name, CatItemType type, ShopItemView.ShopSelection selection, float x)
+        {
+            var go = At(Ui.Child(window, name, typeof(UIPanel)).transform, x, 0).gameObject;
+            var panel = go.GetComponent<UIPanel>();
+            panel.clipping = UIDrawCall.Clipping.AlphaClip;
+            panel.baseClipRegion = new Vector4(30, -30, 120, 120);
+            go.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+            var grid = Ui.Child(go, "Grid").AddComponent<UIGrid>();
+            grid.maxPerLine = 2;
+            grid.cellWidth = grid.cellHeight = 60;
+            var view = go.AddComponent<ShopItemView>();
+            view.itemType = type;
+            view.shopSelection = selection;
+            view.prefabItem = Row();
+            view.buttonsPaging = new[]
+            {
+                At(MenuScene.Button<ButtonPaging>(go, name + "Up", "goPaging", go, "step", -1), 150, 0),
+                At(MenuScene.Button<ButtonPaging>(go, name + "Down", "goPaging", go, "step", 1), 150, -60)
+            };
+            return view;
+        }
+
+        /// <summary>A row of a list: the item's button with its sprite and the marks that the list sets on it.</summary>
+        static GameObject Row()
+        {
+            var go = Ui.Child(null, "ShopItem");
+            var row = go.AddComponent<ShopItemUI>();
+            row.mainButton = MenuScene.Button<ButtonBase>(go, "ItemButton");
+            row.itemSprite = Ui.Sprite(go, "Item", "");
+            row.emptyItemSprite = Ui.Sprite(go, "Empty", "empty");
+            row.selectionSprite = Ui.Sprite(go, "Selection", "selection");
+            row.pawSprite = Ui.Sprite(go, "Paw", "paw");
+            row.pawSpriteBuy = Ui.Sprite(go, "PawBuy", "paw_buy");
+            row.discountSprite = Ui.Sprite(go, "Discount", "discount");
+            row.discountLabel = Ui.Label(row.discountSprite.gameObject, "DiscountLabel", "");
+            foreach (var mark in new[] { row.selectionSprite, row.pawSprite, row.pawSpriteBuy, row.discountSprite }) mark.gameObject.SetActive(false);
+            return go;
+        }
+
+        /// <summary>The 3-D preview, kept apart from the UI: a platform per cat of the catalogue (the cat's parent
+        /// turns with it), the camera that films the selected cat and the one that films the photo's passport text.</summary>
+        static GameObject Preview()
+        {
+            var go = new GameObject("ShopPreview");
+            go.transform.position = new Vector3(0, -1000, 0);
+            var preview = go.AddComponent<CatsPreviewController>();
+            preview.catCamera = Ui.Child(go, "CatCamera").AddComponent<Camera>();
+            preview.catCameraTransform = preview.catCamera.transform;
+            preview.textCamera = Ui.Child(go, "TextCamera").AddComponent<Camera>();
+            preview.shLabel = Ui.Label(preview.textCamera.gameObject, "Passport", "");
+            preview.textCamera.gameObject.SetActive(false);
+            preview.platformMaterials = new[] { Blank("platform_cats"), Blank("platform_accessories"), Blank("platform_skins") };
+
+            var models = CatCustomizationKit.Instance.CatModelsList;
+            preview.cats = new CatShopController[models.Count];
+            preview.platforms = new MeshRenderer[models.Count];
+            for (int i = 0; i < models.Count; i++)
+            {
+                var cat = preview.cats[i] = At(Ui.Child(go, models[i]).transform, 10 * i, 0).gameObject.AddComponent<CatShopController>();
+                cat.modelKey = models[i];
+                preview.platforms[i] = Ui.Child(cat.gameObject, "Platform").AddComponent<MeshRenderer>();
+                cat.rotatingPlatform = preview.platforms[i].transform;
+                cat.catParentTransform = Ui.Child(cat.rotatingPlatform.gameObject, "Cat").transform;
+            }
+            return go;
+        }
+
+        /// <summary>The photo's layers, blank: a background per category, the border, where the cat goes.</summary>
+        static CatScreenshotMaker Photo(GameObject shop)
+        {
+            var maker = shop.AddComponent<CatScreenshotMaker>();
+            maker.screenshotBgs = new[] { new Texture2D(64, 64), new Texture2D(64, 64), new Texture2D(64, 64) };
+            maker.topFlags = new[] { true, true, true };
+            maker.screenshotBorder = new Texture2D(64, 64);
+            maker.catTextureRect = new Rect(16, 8, 32, 16);
+            return maker;
+        }
+
+        /// <summary>A cat of the catalogue, "cc_" + its key: its animation, its character controller, its fur with a
+        /// material per skin, and an attach point for each accessory type (two for the boots; wings and belt on the back).</summary>
+        static GameObject Cat(string model)
+        {
+            var go = new GameObject("cc_" + model, typeof(Animation), typeof(CharacterController));
+            var customizer = go.AddComponent<CatCustomizer>();
+            customizer.catModelKey = model;
+            customizer.skinRenderers = new Renderer[] { Ui.Child(go, "Fur").AddComponent<MeshRenderer>() };
+            customizer.skinMaterials = new Material[CatCustomizationKit.Instance.GetCatItemsByType(CatItemType.CatSkin).Length];
+            for (int i = 0; i < customizer.skinMaterials.Length; i++) customizer.skinMaterials[i] = Blank("skin_" + (i + 1));
+            foreach (CatAttachPointType type in Enum.GetValues(typeof(CatAttachPointType)))
+            {
+                if (type == CatAttachPointType.None) continue;
+                var point = Ui.Add<CatAttachPoint>(go, type.ToString(), "attachType", type);
+                if (type == CatAttachPointType.Boots) Ui.Add<CatAttachPoint>(go, "Boots2", "attachType", type);
+                if (type == CatAttachPointType.Back)
+                    point.subPoints = new System.Collections.Generic.List<CatAttachSubPoint>
+                    {
+                        Ui.Add<CatAttachSubPoint>(point.gameObject, "Wings", "attachSubType", CatAttachPointSubType.Wings),
+                        Ui.Add<CatAttachSubPoint>(point.gameObject, "Belt", "attachSubType", CatAttachPointSubType.Belt)
+                    };
+            }
+            var cat = go.AddComponent<CatControllerNew>();
+            cat.catAnimation = go.GetComponent<Animation>();
+            cat.charController = go.GetComponent<CharacterController>();
+            return go;
+        }
+
+        static ButtonBase Button(GameObject shop, string name, string method)
+        {
+            return MenuScene.Button<ButtonBase>(shop, name, "goEventReciever", shop, "sMethodName", method);
+        }
+
+        static Material Blank(string name)
+        {
+            return new Material(Shader.Find("Diffuse")) { name = name };
+        }
+
+        static GameObject Named(GameObject go, string name)
+        {
+            go.name = name;
+            return go;
+        }
+
+        static T At<T>(T component, float x, float y) where T : Component
+        {
+            component.transform.localPosition = new Vector3(x, y, 0);
+            return component;
+        }
+    }
+}
