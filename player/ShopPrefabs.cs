@@ -84,10 +84,11 @@ namespace Player
         }
 
         /// <summary>A list of one category's items: a clipped scroll view two cells wide and two high, its grid of
-        /// rows (made from the row prefab when the list fills) and its page buttons.</summary>
+        /// rows (made from the row prefab when the list fills), and beside it its page buttons.</summary>
         static ShopItemView View(GameObject window, string name, CatItemType type, ShopItemView.ShopSelection selection, float x)
         {
-            var go = At(Ui.Child(window, name, typeof(UIPanel)).transform, x, 0).gameObject;
+            var list = At(Ui.Child(window, name + "List").transform, x, 0).gameObject;
+            var go = Ui.Child(list, name, typeof(UIPanel));
             var panel = go.GetComponent<UIPanel>();
             panel.clipping = UIDrawCall.Clipping.AlphaClip;
             panel.baseClipRegion = new Vector4(30, -30, 120, 120);
@@ -101,8 +102,8 @@ namespace Player
             view.prefabItem = Row();
             view.buttonsPaging = new[]
             {
-                At(MenuScene.Button<ButtonPaging>(go, name + "Up", "goPaging", go, "step", -1), 150, 0),
-                At(MenuScene.Button<ButtonPaging>(go, name + "Down", "goPaging", go, "step", 1), 150, -60)
+                At(MenuScene.Button<ButtonPaging>(list, name + "Up", "goPaging", go, "step", -1), 150, 0),
+                At(MenuScene.Button<ButtonPaging>(list, name + "Down", "goPaging", go, "step", 1), 150, -60)
             };
             return view;
         }

@@ -146,7 +146,7 @@ public abstract class BaseScrollView<T> : MonoBehaviour, IPaging
 			{
 				if (useSpring) 
 				{
-					SpringPanel.Begin (gameObject, new Vector3(0, -Grid.cellHeight*apPage,0), 6);
+					SpringPanel.Begin (gameObject, new Vector3(0, Grid.cellHeight*apPage,0), 6);
 				} else
 				{
 					ScrollView.MoveRelative (new Vector3(0, Grid.cellHeight*delta));

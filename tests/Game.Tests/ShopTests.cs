@@ -43,11 +43,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J06_TryOnRotateAndBuy_ThenSaveAndResetTheLook_AndABoughtCatJoinsTheSwitcher()
+        public void J06_PageTryOnRotateAndBuy_ThenSaveAndResetTheLook_AndABoughtCatJoinsTheSwitcher()
         {
             using (var run = OpenShop(200))
             {
                 run.Do("click AccessoriesTab");
+                run.Do("click ShopDown");
+                run.Frames(30);
+                Assert.True(Shown("ShopUp"));
                 ClickItem(run, "baseball");
                 Assert.Equal("cap_baseball", Hat.transform.GetChild(0).name);
                 Assert.Equal("15", PlayerHost.Find("Cost").GetComponent<UILabel>().text);
