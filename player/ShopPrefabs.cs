@@ -8,9 +8,11 @@ namespace Player
 {
     public static class ShopPrefabs
     {
-        /// <summary>The category windows in the order that ShopWindow opens them, with the item type of each.</summary>
+        /// <summary>The category windows in the order that ShopWindow opens them, with the item type of each and the
+        /// method that its tab sends.</summary>
         static readonly string[] Categories = { "Cats", "Accessories", "Skins" };
         static readonly CatItemType[] Types = { CatItemType.CatModel, CatItemType.CatAccessory, CatItemType.CatSkin };
+        static readonly string[] Openers = { "OpenModelsWindow", "OpenAccessoryWindow", "OpenSkinWindow" };
 
         public static void Register()
         {
@@ -56,7 +58,7 @@ namespace Player
             shop.categoryViews = new ShopItemView[Categories.Length * 2];
             for (int i = 0; i < Categories.Length; i++)
             {
-                At(Button(go, Categories[i] + "Tab", new[] { "OpenModelsWindow", "OpenAccessoryWindow", "OpenSkinWindow" }[i]), -560, 250 - 60 * i);
+                At(Button(go, Categories[i] + "Tab", Openers[i]), -560, 250 - 60 * i);
                 var window = shop.categoryWindows[i] = Ui.Child(go, Categories[i] + "Window");
                 shop.categoryViews[2 * i] = View(window, "Shop", Types[i], ShopItemView.ShopSelection.Shop, -350);
                 shop.categoryViews[2 * i + 1] = View(window, "MyStuff", Types[i], ShopItemView.ShopSelection.MyStuff, 350);
