@@ -17,8 +17,7 @@ namespace Player
         {
             Engine.RegisterScene(ApplicationUtil.HALL_LEVEL, Hall);
             Engine.RegisterPrefab("GUI/HallAvatar", Avatar);
-            Engine.RegisterPrefab(GUIConst.BUY_POPUP_DIALOG, () => Dialog("BuyPopupDialog"));
-            Engine.RegisterPrefab(GUIConst.SIMPLE_POPUP_DIALOG, () => Dialog("SimplePopupDialog"));
+            Engine.RegisterPrefab(GUIConst.SIMPLE_POPUP_DIALOG, () => OptionsPrefabs.Dialog("SimplePopupDialog"));
         }
 
         /// <summary>The hall: the floors with their doors (HallSceneScript builds them, its poolers lend the models),
@@ -151,7 +150,7 @@ namespace Player
             var go = Ui.Child(cam, "NESDialog", typeof(UIPanel));
             go.SetActive(false);
             var dialog = go.AddComponent<NESDialog>();
-            Dialog(dialog, go);
+            OptionsPrefabs.Dialog(dialog, go);
             dialog.labelStars = Ui.Label(go, "LabelStars", "");
             dialog.unlockButton = MenuScene.Button<ButtonUnlockNew>(go, "UnlockButton", "hideObjects", new[] { go });
             dialog.unlockButton.transform.localPosition = new Vector3(0f, -140f, 0f);
@@ -165,36 +164,7 @@ namespace Player
         {
             var go = Ui.Child(cam, name, typeof(UIPanel));
             go.SetActive(false);
-            return Dialog(go.AddComponent<PopupDialog>(), go);
-        }
-
-        static PopupDialog Dialog(PopupDialog dialog, GameObject go)
-        {
-            dialog.label = Ui.Label(go, "Label", "");
-            dialog.labelCost = Ui.Label(go, "LabelCost", "");
-            var yes = Confirm(go, "Button Yes", true, -100f);
-            var no = Confirm(go, "Button No", false, 100f);
-            dialog.labelYes = Ui.Label(yes.gameObject, "Label", "");
-            dialog.labelNo = Ui.Label(no.gameObject, "Label", "");
-            dialog.buttons = new[] { yes, no };
-            dialog.closeButtons = new ButtonBase[0];
-            return dialog;
-        }
-
-        static ButtonConfirm Confirm(GameObject dialog, string name, bool confirm, float x)
-        {
-            var button = MenuScene.Button<ButtonConfirm>(dialog, name, "confirm", confirm, "hideObjects", new[] { dialog });
-            button.transform.localPosition = new Vector3(x, -80f, 0f);
-            return button;
-        }
-
-        /// <summary>The buy and simple dialogs: the default dialog's layout under their own names.</summary>
-        static GameObject Dialog(string name)
-        {
-            var go = new GameObject(name, typeof(UIPanel));
-            Dialog(go.AddComponent<PopupDialog>(), go);
-            go.SetActive(false);
-            return go;
+            return OptionsPrefabs.Dialog(go.AddComponent<PopupDialog>(), go);
         }
 
         /// <summary>The dancing cats' stage: one slot per cat model, the dance and music of each room with a bonus level.</summary>

@@ -169,12 +169,22 @@ namespace Player
 
             var customizer = go.AddComponent<CatCustomizer>();
             customizer.catModelKey = model;
-            customizer.skinRenderers = new Renderer[] { Ui.Child(go, "Skin").AddComponent<SkinnedMeshRenderer>() };
+            customizer.skinRenderers = new Renderer[] { Ui.Child(go, "Fur").AddComponent<SkinnedMeshRenderer>() };
             customizer.skinMaterials = Enumerable.Range(1, 17).Select(i => new Material(Shader.Find("Diffuse")) { name = "skin_" + i }).ToArray();
 
+            // An attach point for each accessory type: two for the boots; wings and belt on the back.
             foreach (CatAttachPointType type in System.Enum.GetValues(typeof(CatAttachPointType)))
-                if (type != CatAttachPointType.None)
-                    Ui.Add<CatAttachPoint>(go, "Attach " + type, "attachType", type).subPoints = new System.Collections.Generic.List<CatAttachSubPoint>();
+            {
+                if (type == CatAttachPointType.None) continue;
+                var point = Ui.Add<CatAttachPoint>(go, type + " Point", "attachType", type);
+                if (type == CatAttachPointType.Boots) Ui.Add<CatAttachPoint>(go, "Boots Point 2", "attachType", type);
+                point.subPoints = new System.Collections.Generic.List<CatAttachSubPoint>();
+                if (type == CatAttachPointType.Back)
+                {
+                    point.subPoints.Add(Ui.Add<CatAttachSubPoint>(point.gameObject, "Wings", "attachSubType", CatAttachPointSubType.Wings));
+                    point.subPoints.Add(Ui.Add<CatAttachSubPoint>(point.gameObject, "Belt", "attachSubType", CatAttachPointSubType.Belt));
+                }
+            }
 
             // Stroking the body plays a purr.
             var purr = go.AddComponent<AnimationInfoComponent>();

@@ -59,6 +59,7 @@ namespace Player
             toasts.label = Ui.Label(toasts.goNotification, "ToastLabel", "");
             toasts.goNotification.SetActive(false);
             MenuCats.Build(cam);
+            ShopPrefabs.MenuButton(menu);
         }
 
         /// <summary>The scene's InitObject, with the level storage prefab that LevelStorage.GetInstance falls back to.</summary>

@@ -16,7 +16,7 @@ namespace Player
         {
             Engine.RegisterPrefab(GUIConst.POPUP_OPTIONS_WINDOW, Options);
             Engine.RegisterPrefab(GUIConst.POPUP_LICENSE_WINDOW, License);
-            Engine.RegisterPrefab(GUIConst.DEFAULT_POPUP_DIALOG, Dialog);
+            Engine.RegisterPrefab(GUIConst.DEFAULT_POPUP_DIALOG, () => Dialog());
         }
 
         /// <summary>The options window: sound and music, voice, quality and anti-aliasing, the language pager,
@@ -89,10 +89,17 @@ namespace Player
 
         /// <summary>The default yes/no dialog, kept inactive so that Init fades it in. "Button No" carries the
         /// label that OptionsMenu's ButtonTimer counts down on.</summary>
-        static GameObject Dialog()
+        public static GameObject Dialog(string name = "DefaultPopupDialog")
         {
-            var go = new GameObject("DefaultPopupDialog", typeof(UIPanel));
-            var dialog = go.AddComponent<PopupDialog>();
+            var go = new GameObject(name, typeof(UIPanel));
+            Dialog(go.AddComponent<PopupDialog>(), go);
+            go.SetActive(false);
+            return go;
+        }
+
+        /// <summary>A dialog's label, cost and its yes and no buttons.</summary>
+        public static PopupDialog Dialog(PopupDialog dialog, GameObject go)
+        {
             dialog.label = Ui.Label(go, "Label", "");
             dialog.labelCost = Ui.Label(go, "LabelCost", "");
             var yes = Confirm(go, "Button Yes", true, -100);
@@ -101,8 +108,7 @@ namespace Player
             dialog.labelNo = Localized(no.gameObject, "Label", "common.no");
             dialog.buttons = new[] { yes, no };
             dialog.closeButtons = new ButtonBase[0];
-            go.SetActive(false);
-            return go;
+            return dialog;
         }
 
         /// <summary>The window's close button: it hides the window and shows what the opener hid.</summary>

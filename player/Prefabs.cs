@@ -20,6 +20,7 @@ namespace Player
             OptionsPrefabs.Register();
             AchievementPrefabs.Register();
             BankPrefabs.Register();
+            ShopPrefabs.Register();
         }
 
         /// <summary>A blank sound of the given name (the game's sounds are missing art).</summary>

@@ -39,6 +39,11 @@ namespace Player
                 foreach (AnimationState s in anim) if (s.enabled && (top == null || s.weight >= top.weight)) top = s;
                 return "[animation " + top.name + "]";
             }
+            var renderer = c as Renderer;
+            if (renderer != null && renderer.sharedMaterial != null) return "[material " + renderer.sharedMaterial.name + "]";
+            var t = c as Transform;
+            if (t != null && t.localRotation != Quaternion.identity)
+                return "[rotation " + F(t.localEulerAngles.x) + ", " + F(t.localEulerAngles.y) + ", " + F(t.localEulerAngles.z) + "]";
             return null;
         }
     }
