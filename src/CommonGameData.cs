@@ -76,7 +76,8 @@ public class CommonGameData : BaseGameData
 
         if (myData.ContainsKey(COMPLETED_TUTORIALS))
         {
-            var completedTutorials = myData[COMPLETED_TUTORIALS] as List<string>;
+            var completedTutorials = myData[COMPLETED_TUTORIALS] as List<object>;
+            if (completedTutorials != null) this._completedTutorials = completedTutorials.ConvertAll(x => x as string);
         }
     }
 
@@ -161,7 +162,7 @@ public class CommonGameData : BaseGameData
                 ProgressUtil.Instance.SetActiveDiscount(key, this._discounts.ContainsKey(key) ? this._discounts[key] : null);
             }
             //Restore completed tutorials
-            foreach(var key in ProgressUtil.Instance.GetAllTutorialsKeys())
+            foreach(var key in this._completedTutorials)
             {
                 ProgressUtil.Instance.SetFUICompleted(key, true);
             }

@@ -34,6 +34,13 @@ namespace Arena
             State = new ArenaState();
         }
 
+        /// <summary>Ends every session, as when they lapse: a call with an old session cookie answers 403 until its
+        /// game signs in again.</summary>
+        public static void EndSessions()
+        {
+            State.Sessions.Clear();
+        }
+
         /// <summary>Sets the game's own data under name (such as "steam_sales" with {"stars_multiplier":2}, which
         /// starts a Steam sale), or removes it when json is null.</summary>
         public static void SetAppGameData(string gameKey, string name, string json)

@@ -1,0 +1,68 @@
+// The sign-in and friends popups, for the player's prefab registry: the dialog that asks which
+// progress to keep when the server's and the local one both changed, and the friends' requests.
+using UnityEngine;
+
+namespace Player
+{
+    public static class SocialPrefabs
+    {
+        public static void Register()
+        {
+            Engine.RegisterPrefab(GUIConst.OVERLAY_POPUP_DIALOG, Overlay);
+            Engine.RegisterPrefab(GUIConst.POPUP_APP_REQ_WINDOW_NAME, AppRequests);
+        }
+
+        /// <summary>The dialog over everything (UniversalDialog): the default yes/no dialog under its own name.</summary>
+        static GameObject Overlay()
+        {
+            var go = Object.Instantiate(Resources.Load(GUIConst.DEFAULT_POPUP_DIALOG) as GameObject);
+            go.name = "OverlayPopupDialog";
+            return go;
+        }
+
+        /// <summary>The friends' requests: a list of rows (AppRequestsView) and the close button.</summary>
+        static GameObject AppRequests()
+        {
+            var go = new GameObject("AppReqWindow", typeof(UIPanel));
+            var window = go.AddComponent<PopupAppRequests>();
+            var close = MenuScene.Button<ButtonBase>(go, "Button Close", "hideObjects", new[] { go });
+            close.transform.localPosition = new Vector3(200, 150, 0);
+            window.buttons = new[] { close };
+            window.getInactive = true;
+
+            var list = Ui.Child(go, "Requests", typeof(UIPanel), typeof(UIScrollView));
+            Ui.Add<UIGrid>(list, "Grid", "cellHeight", 100f);
+            window.appReqView = Ui.Set(list.AddComponent<AppRequestsView>(),
+                "prefabItem", Engine.Asset(Row), "buttonsPaging", new ButtonPaging[0], "transitionButton", close);
+            return go;
+        }
+
+        /// <summary>A request's row: the text, and per kind of request its buttons (each group shown by the view).</summary>
+        static GameObject Row()
+        {
+            var go = new GameObject("AppRequestRow");
+            var row = go.AddComponent<AppRequestUI>();
+            row.spriteBack = Ui.Sprite(go, "Back", "request_back");
+            row.giftLabel = Ui.Label(go, "RequestText", "");
+            row.spriteMark = Ui.Sprite(go, "Mark", "mark");
+            row.spriteMark.gameObject.SetActive(false);
+
+            row.groupMakeGift = Ui.Child(go, "MakeGift");
+            row.getButton = At(MenuScene.Button<ButtonBase>(row.groupMakeGift, "GetButton"), 100);
+            row.sendBackButton = At(MenuScene.Button<ButtonBase>(row.groupMakeGift, "SendBackButton"), 200);
+            row.groupAskForGift = Ui.Child(go, "AskForGift");
+            row.makeGiftButton = At(MenuScene.Button<ButtonBase>(row.groupAskForGift, "MakeGiftButton"), 100);
+            row.groupAskForBonusLevels = Ui.Child(go, "AskForHelp");
+            row.helpButton = At(MenuScene.Button<ButtonBase>(row.groupAskForBonusLevels, "HelpButton"), 100);
+            Ui.Label(row.helpButton.gameObject, "HelpLabel", "").gameObject.AddComponent<NGUILocalizeM2H>().key = "hall.help";
+            foreach (var group in new[] { row.groupMakeGift, row.groupAskForGift, row.groupAskForBonusLevels }) group.SetActive(false);
+            return go;
+        }
+
+        static ButtonBase At(ButtonBase button, float x)
+        {
+            button.transform.localPosition = new Vector3(x, 0, 0);
+            return button;
+        }
+    }
+}
