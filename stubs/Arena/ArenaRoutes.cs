@@ -131,6 +131,7 @@ namespace Arena
             {
                 Need(r, "GET");
                 r.QueryParams.TryGetValue("token", out token);
+                // The real server asks Steam whose ticket it is; here a ticket stands for its holder's Steam id.
                 externalId = token;
             }
             else throw NotFound();

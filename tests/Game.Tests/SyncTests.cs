@@ -3,6 +3,7 @@
 // the saved ones. Steam refuses the licence, so the tests sign in as SteamworkSocialPlatform2 does
 // once Steam has given it a ticket; a ticket stands for its holder's Steam id.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using Arena;
@@ -18,11 +19,20 @@ namespace Game.Tests
         static string Collector { get { return Achieving.Instance[AchievementType.Collector].Name; } }
 
         /// <summary>SteamworkSocialPlatform2.Login past Steam: Arena's Steam sign-in, then the login data, taken
-        /// as on every sign-in (the local user becomes the account, then the progress is synced).</summary>
+        /// as _OnSuccessLogin takes it: my profile under my Steam id and my account's id, the local user becomes
+        /// the account and the progress is synced, and the Steam accounts know me by my Steam id.</summary>
         internal static void SignIn(GameRun run, string ticket)
         {
             var arena = ArenaConnect.Instance;
-            arena.ArenaLoginSteam(ticket, () => arena.GetLoginData(data => arena.OnGetLoginData(data, true)));
+            var accounts = ProgressUtil.Instance.Accounts;
+            var steamId = new UserProfileId(ticket, UserProfileIdType.Steam);
+            arena.ArenaLoginSteam(ticket, () => arena.GetLoginData(data =>
+            {
+                var arenaId = new UserProfileId(((Dictionary<string, object>)data)[ArenaConnect.FIELD_ARENA_ID].ToString(), UserProfileIdType.Arena);
+                accounts.AddUserProfile(arenaId, new UserProfile(steamId), steamId);
+                arena.OnGetLoginData(data, true);
+                accounts.MyInternalId = steamId.value;
+            }));
             run.Frames(10);
         }
 
