@@ -70,19 +70,27 @@ namespace Game.Tests
                 progress.SetRoomOpened(2, true, true);
                 progress.SetCompletedDirectly(2, 9);
                 int floor = LevelStorage.GetInstance().GetFloor(progress.IsRoomOpened, progress.GetCompleted);
+                var kit = CatCustomizationKit.Instance;
+                string cat = kit.CatModelsList.First(x => !kit.GetItemByNameKey(x).IsFree());
+                kit.GetItemByNameKey(cat).Unlock();
                 SignIn(run, SteamB);
 
                 Next(run, SteamA);
                 var map = Befriend(run, SteamB, "76561190000000099");
                 Assert.Equal(new Dictionary<string, string> { { SteamB, "1" } }, map);
+                // As HallSceneScript reads them for the friends' cats on their floors.
                 Dictionary<string, RoomsData> rooms = null;
-                ProgressUtil.Instance.UsersGameData.GetGameDataForFriends<RoomsData>("rooms", r => rooms = r);
+                Dictionary<string, CustomizationData> looks = null;
+                var data = ProgressUtil.Instance.UsersGameData;
+                data.GetGameDataForFriends<RoomsData>("rooms", r => data.GetGameDataForFriends<CustomizationData>("customizationData", c => { rooms = r; looks = c; }));
                 run.Frames(5);
 
                 var friend = Assert.Single(rooms);
                 Assert.Equal("1", friend.Key);
                 Assert.Equal(13, floor);
                 Assert.Equal(floor, LevelStorage.GetInstance().GetFloor(friend.Value.IsUnlocked, friend.Value.GetCompleted));
+                Assert.True(looks["1"].IsCatUnlocked(cat));
+                Assert.False(ProgressUtil.Instance.IsCatItemUnlocked(cat));
                 var accounts = ProgressUtil.Instance.Accounts;
                 Assert.Equal("Player 1", accounts.GetFriendProfile(friend.Key, accounts.GameDataIdType).Name);
                 Assert.Empty(Engine.Exceptions);

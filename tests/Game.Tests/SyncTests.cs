@@ -89,7 +89,8 @@ namespace Game.Tests
                     Assert.Equal(25, progress.GetStarsBalance());
                     Assert.Equal(7, progress.GetAchievementValue(Collector));
 
-                    // The session lapses: the next save is refused and drops it; signing in again saves once more.
+                    // The session lapses: the next save is refused (403) and the game drops the session; signed in
+                    // again as SteamworkSocialPlatform2.Relogin does with a new ticket, it saves once more.
                     ArenaServer.EndSessions();
                     progress.AddStarsBalance(5);
                     run.Frames(5);
