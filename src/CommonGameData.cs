@@ -76,8 +76,7 @@ public class CommonGameData : BaseGameData
 
         if (myData.ContainsKey(COMPLETED_TUTORIALS))
         {
-            var completedTutorials = myData[COMPLETED_TUTORIALS] as List<object>;
-            if (completedTutorials != null) this._completedTutorials = completedTutorials.ConvertAll(x => x as string);
+            this._completedTutorials = (myData[COMPLETED_TUTORIALS] as List<object> ?? new List<object>()).ConvertAll(x => x as string);
         }
     }
 
