@@ -21,6 +21,7 @@ namespace Player
             AchievementPrefabs.Register();
             BankPrefabs.Register();
             ShopPrefabs.Register();
+            SocialPrefabs.Register();
         }
 
         /// <summary>A blank sound of the given name (the game's sounds are missing art).</summary>
