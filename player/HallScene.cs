@@ -107,6 +107,7 @@ namespace Player
             go.AddComponent<BoxCollider>().size = new Vector3(8f, 12f, 1f);
             var door = go.AddComponent<HallDoor>();
             door.dragEnabled = true;
+            door.sLevelLoad = "";
             door.showObjects = new GameObject[0];
             door.goCompleted = new GameObject[0];
             door.goNotCompleted = new GameObject[0];

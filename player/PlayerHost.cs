@@ -83,6 +83,16 @@ namespace Player
                         Engine.Step();
                         Input.SetKey(key, false);
                         return "";
+                    case "pinch":
+                        Need(words, 2);
+                        float d = Float(words[1]);
+                        // Two fingers either side of the screen's centre move apart by D pixels (together when negative), for one frame.
+                        var mid = new Vector2(Screen.width / 2f, Screen.height / 2f);
+                        Input.SetTouches(new Touch { fingerId = 0, position = mid - new Vector2(100f + d / 2f, 0f), deltaPosition = new Vector2(-d / 2f, 0f), phase = TouchPhase.Moved },
+                            new Touch { fingerId = 1, position = mid + new Vector2(100f + d / 2f, 0f), deltaPosition = new Vector2(d / 2f, 0f), phase = TouchPhase.Moved });
+                        Engine.Step();
+                        Input.SetTouches();
+                        return "";
                     case "show":
                         output = Show(words.Length > 1 ? Find(Path(words, words.Length - 1)) : null);
                         break;

@@ -17,6 +17,7 @@ namespace Player
             Engine.RegisterPrefab("GameMusic", GameMusic);
             Engine.RegisterPrefab("OriginalFonts", OriginalFonts);
             OptionsPrefabs.Register();
+            LevelScenes.RegisterPrefabs();
         }
 
         /// <summary>A blank sound of the given name (the game's sounds are missing art).</summary>

@@ -10,6 +10,7 @@ namespace Player
         {
             Engine.RegisterScene(PlayerHost.BootScene, Boot);
             MenuScene.Register();
+            LevelScenes.Register();
         }
 
         /// <summary>The boot scene, the first of the built game: the loading screen and analytics.</summary>

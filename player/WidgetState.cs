@@ -31,6 +31,14 @@ namespace Player
             if (audio != null && audio.LastPlayed != null) return "[played " + audio.LastPlayed.name + ", " + audio.Played.Count + " sounds]";
             if (c is GoogleAnalyticsV3 && GoogleAnalyticsV3.Hits.Count > 0)
                 return "[analytics " + GoogleAnalyticsV3.Hits.Count + " hits, last " + GoogleAnalyticsV3.Hits[GoogleAnalyticsV3.Hits.Count - 1] + "]";
+            var mos = c as MovableObjectScript;
+            if (mos != null) return "[" + (mos.Fixed ? "fixed" : "movable") + (mos.IsOverlapped ? " overlapped" : "") + " rot " + F(mos.transform.eulerAngles.z) + "]";
+            var harpoon = c as Harpoon;
+            if (harpoon != null) return "[harpoon direction " + harpoon.Direction + " force " + F(harpoon.cutter.harpoonForce) + "]";
+            var cam = c as Camera;
+            if (cam != null && !cam.orthographic) return "[camera fov " + F(cam.fieldOfView) + "]";
+            var rope = c as RopeGenerator;
+            if (rope != null) return "[rope " + string.Join(" - ", rope.startControlPoints.ConvertAll(p => p.name)) + (rope.Fixed ? " fixed" : "") + "]";
             var anim = c as Animation;
             if (anim != null && anim.isPlaying)
                 foreach (AnimationState s in anim) if (s.enabled) return "[animation " + s.name + "]";

@@ -67,6 +67,7 @@ public class MovableObjectScript : MonoBehaviour
 	public DragItem Item { get; set; }
 
 	private Vector2 _pressPosition;
+	private Vector3? _dragStart;
 	private float _lastClickTime = float.MinValue;
 
 	public static void SetOccupied(GameObject go)
@@ -132,7 +133,10 @@ public class MovableObjectScript : MonoBehaviour
 			touchOffset = Vector2.zero;
 
 		if (mode == SelectMode.Follow)
+		{
+			_dragStart = fromInventory ? (Vector3?)null : transform.position;
 			_Select();
+		}
 
 		selectMode = mode;
 		SetOccupied(gameObject);
@@ -165,6 +169,13 @@ public class MovableObjectScript : MonoBehaviour
 				return clickAndDrag;
 		}
 		return null;
+	}
+
+	void FixedUpdate()
+	{
+		// While the room is arranged its bodies hold still where they are put.
+		if (timescale == 0f && rigidbody)
+			rigidbody.Sleep();
 	}
 
 	void Update()
@@ -273,6 +284,19 @@ public class MovableObjectScript : MonoBehaviour
 
 		selectMode = SelectMode.Select;
 		IsOverlapped = PhysicsUtil.Instance.CheckOverlap(gameObject);
+		// A drop onto another object or outside the setup zones is refused: the object goes back
+		// where the drag began, a new one back to its item.
+		if (IsOverlapped && Item != null)
+		{
+			if (!_dragStart.HasValue)
+			{
+				_ReturnToInventory();
+				HistoryManager.Save();
+				return;
+			}
+			transform.position = _dragStart.Value;
+			IsOverlapped = PhysicsUtil.Instance.CheckOverlap(gameObject);
+		}
 		HistoryManager.Save(true);
 	}
 

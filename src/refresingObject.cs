@@ -37,6 +37,11 @@ public class refresingObject : MonoBehaviour
 		{
 			OnGameStopMain();
 		}
+		// Between runs the object holds still.
+		if (MovableObjectScript.timescale == 0f && rigidbody)
+		{
+			rigidbody.Sleep();
+		}
 		_previousTimescale = MovableObjectScript.timescale;
 	}
 
