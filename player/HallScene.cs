@@ -293,6 +293,7 @@ namespace Player
             cat.charController = go.AddComponent<CharacterController>();
             cat.audioController = audio;
             cat.mobCollider = mob;
+            Ui.Set(cat, "defaultWalkVelocity", 2f, "defaultRunVelocity", 4f, "movColliders", new Collider[0]);
             return go;
         }
     }

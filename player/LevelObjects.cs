@@ -27,6 +27,10 @@ namespace Player
             new Kind { Id = 40, Name = "Kettlebell", Build = Kettlebell },
             new Kind { Id = 9, Name = "Hook", Build = Hook },
             new Kind { Id = 90, Name = "SetupZone", Build = Zone },
+            new Kind { Id = 12, Name = "Hammer", Build = Hammer },
+            new Kind { Id = 13, Name = "Scissors", Build = Scissors },
+            new Kind { Id = 44, Name = "Magnet", Build = Magnet },
+            new Kind { Id = 45, Name = "MagneticBox", Build = MagneticBox },
         };
 
         public static void Register()
@@ -40,16 +44,17 @@ namespace Player
             var go = new GameObject(name);
             go.layer = Layers.LayerMovable;
             go.AddComponent<BoxCollider>().size = size;
-            if (body) go.AddComponent<Rigidbody>();
+            // A body goes back to where it was arranged when the run stops.
+            if (body) go.AddComponent<Rigidbody>().gameObject.AddComponent<refresingObject>().Fixed = false;
             go.AddComponent<SaveScript>().saveName = name;
             go.AddComponent<MovableObjectScript>();
             return go;
         }
 
         /// <summary>An object that the player sets up: it may not overlap others, and must stand in a setup zone.</summary>
-        static GameObject Placed(string name, Vector3 size)
+        static GameObject Placed(string name, Vector3 size, bool body = true)
         {
-            var go = Object(name, size, true);
+            var go = Object(name, size, body);
             go.AddComponent<OverlapCheck>();
             go.AddComponent<CheckSetupZones>();
             return go;
@@ -65,7 +70,7 @@ namespace Player
         /// <summary>The harpoon: its gun turns to face left or right, its arrow (a rope cutter) flies with the set force.</summary>
         static GameObject Harpoon()
         {
-            var go = Placed("Harpoon", new Vector3(1.5f, 1f, 1f));
+            var go = Placed("Harpoon", new Vector3(1.5f, 1f, 1f), false);
             var harpoon = go.AddComponent<Harpoon>();
             harpoon.rotatePart = Ui.Child(go, "Gun");
             var arrow = Ui.Child(harpoon.rotatePart, "Arrow", typeof(Rigidbody));
@@ -79,6 +84,63 @@ namespace Player
             harpoon.cutter.aimPoint = Ui.Child(harpoon.rotatePart, "AimPoint").transform;
             harpoon.cutter.aimPoint.localPosition = new Vector3(3f, 0f, 0f);
             arrow.AddComponent<refresingObject>();
+            // A body that falls on the harpoon's top fires it.
+            Trigger(go, new Vector3(0f, 0.75f, 0f)).cutter = harpoon.cutter;
+            return go;
+        }
+
+        static RopeCutterTrigger Trigger(GameObject parent, Vector3 position)
+        {
+            var trigger = Ui.Child(parent, "Trigger");
+            trigger.transform.localPosition = position;
+            trigger.AddComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 1f);
+            return trigger.AddComponent<RopeCutterTrigger>();
+        }
+
+        /// <summary>A hammer: it hangs still in the run until something hits it, then swings (falls) free.</summary>
+        static GameObject Hammer()
+        {
+            var go = Object("Hammer", new Vector3(1.5f, 1.5f, 1f), true);
+            var hammer = go.AddComponent<Hammer>();
+            hammer.rotationPoint = Ui.Child(go, "RotationPoint").transform;
+            hammer.rotationPoint.localPosition = new Vector3(0f, 2f, 0f);
+            return go;
+        }
+
+        /// <summary>Scissors on the wall: a body that falls on their lever makes the blade cut the rope that crosses it.</summary>
+        static GameObject Scissors()
+        {
+            var go = new GameObject("Scissors");
+            go.layer = Layers.LayerMovable;
+            go.AddComponent<SaveScript>().saveName = "Scissors";
+            go.AddComponent<MovableObjectScript>();
+            var blade = Ui.Child(go, "Blade");
+            blade.AddComponent<BoxCollider>().isTrigger = true;
+            var trigger = Trigger(go, new Vector3(-1.5f, 1f, 0f));
+            trigger.cutter = blade.AddComponent<RopeCutter>();
+            trigger.anim = trigger.gameObject.AddComponent<Animation>();
+            trigger.anim.playAutomatically = false;
+            trigger.anim.clip = new AnimationClip { name = "scissors_cut" };
+            trigger.anim.AddClip(trigger.anim.clip, trigger.anim.clip.name);
+            go.AddComponent<Scissors>();
+            return go;
+        }
+
+        /// <summary>A magnet fixed to the wall (its body does not move): it pulls the magnetic objects in range.</summary>
+        static GameObject Magnet()
+        {
+            var go = Object("Magnet", new Vector3(1f, 1f, 1f), true);
+            go.rigidbody.isKinematic = true;
+            var magnet = go.AddComponent<Magnet>();
+            magnet.magnetPoint = Ui.Child(go, "MagnetPoint").transform;
+            magnet.magnetPoint.localPosition = new Vector3(0.5f, 0f, 0f);
+            return go;
+        }
+
+        static GameObject MagneticBox()
+        {
+            var go = Object("MagneticBox", new Vector3(1f, 1f, 1f), true);
+            go.AddComponent<MagneticObject>().MagneticPoint = go.transform;
             return go;
         }
 

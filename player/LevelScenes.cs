@@ -20,6 +20,12 @@ namespace Player
         {
             Engine.RegisterPrefab("prefab_room_1", RoomShell);
             LevelObjects.Register();
+            // The accessories that a cat puts on (CatAccessory.CreateInstance loads them by model id): blank art.
+            foreach (CatAccessory accessory in CatCustomizationKit.Instance.GetCatItemsByType<CatAccessory>())
+            {
+                var id = accessory.ModelId;
+                Engine.RegisterPrefab(id, () => new GameObject(id));
+            }
         }
 
         /// <summary>A room: its camera, the cats and their basket, the selection with its control panels, and the
@@ -47,15 +53,31 @@ namespace Player
             Inventory(editor);
             new GameObject("SelectManager").AddComponent<SelectManager>().guiPanels = Controls(cam);
             DreamPanel(cam);
+            GameMenu(cam, bed.gameObject, editor);
+            EndRound(cam, bed);
+            // The level's tutorial loader: the GUI that follows the room's objects (the dream cloud) is placed through it.
+            new GameObject("FUILoader").AddComponent<FUILoaderLevel>();
+        }
+
+        /// <summary>The run's buttons: start (the editor GUI goes), stop (it comes back), and the cats' speed-up.</summary>
+        static void GameMenu(GameObject cam, GameObject bed, GameObject editor)
+        {
+            var menu = Ui.Child(cam, "GameMenu", typeof(UIPanel));
+            MenuScene.Button<ButtonBase>(menu, "Button Start Game", "goEventReciever", bed, "sMethodName", "StartGame", "hideObjects", new[] { editor })
+                .transform.localPosition = new Vector3(560f, 320f, 0f);
+            MenuScene.Button<ButtonBase>(menu, "Button Stop Game", "goEventReciever", bed, "sMethodName", "StopGame", "showObjects", new[] { editor })
+                .transform.localPosition = new Vector3(560f, 260f, 0f);
+            MenuScene.Button<ButtonBase>(menu, "Image Button Test Speed Up", "goEventReciever", bed, "sMethodName", "SpeedUp")
+                .transform.localPosition = new Vector3(560f, 200f, 0f);
         }
 
         /// <summary>The four cats' places (RoomCatsController makes the unlocked ones from "cc_" prefabs), with the
-        /// waypoints to the basket in order of falling x.</summary>
+        /// waypoint before the basket.</summary>
         static void Cats(float basketX)
         {
             var room = new GameObject("RoomCats");
             var controller = room.AddComponent<RoomCatsController>();
-            var points = new[] { Point(room, "Waypoint 1", 4f), Point(room, "Waypoint 2", basketX + 1f) };
+            var points = new[] { Point(room, "Waypoint", basketX + 1f) };
             var models = new[] { CatCustomizationKit.LAZY_CAT, CatCustomizationKit.PRANKSTER, CatCustomizationKit.TRENDY_CAT, CatCustomizationKit.HOUSE_CAT };
             var types = new[] { typeof(GameLazyCat), typeof(GamePrankster), typeof(GameTrendyCat), typeof(GameHouseCat) };
             for (int i = 0; i < models.Length; i++)
@@ -105,9 +127,9 @@ namespace Player
         {
             var move = Ui.Child(cam, "MovePanel", typeof(UIPanel));
             Ui.Button(move, "MoveHandle", 40, 40).AddComponent<MovObjControlMove>().transform.localPosition = new Vector3(0f, -70f, 0f);
-            var circle = Ui.Child(cam, "CirclePanel", typeof(UIPanel));
-            var ring = Ui.Child(circle, "Ring");
-            Ui.Button(ring, "RotateHandle", 40, 40).AddComponent<MovObjControlCircle>().transform.localPosition = new Vector3(0f, 110f, 0f);
+            var circle = Ui.Child(cam, "PanelControlCircle", typeof(UIPanel));
+            var ring = Ui.Child(circle, "BallRot");
+            Ui.Button(ring, "SpriteBall", 40, 40).AddComponent<MovObjControlCircle>().transform.localPosition = new Vector3(0f, 110f, 0f);
             var rotate = Ui.Child(cam, "RotatePanel", typeof(UIPanel));
             RotateButton(rotate, "RotateLeft", 15, -70f);
             RotateButton(rotate, "RotateRight", -15, 70f);
@@ -124,11 +146,86 @@ namespace Player
             button.transform.localPosition = new Vector3(x, 70f, 0f);
         }
 
+        /// <summary>The menu at the end of a round, with the level's leaderboard. Its replay button is the one that
+        /// CatBed reads (endRoundMenu): it closes the menu, stops the run, and lists the panels shown after the round.</summary>
+        static void EndRound(GameObject cam, CatBed bed)
+        {
+            var menu = Ui.Child(cam, "EndRoundMenu", typeof(UIPanel));
+            bed.endRoundMenu = MenuScene.Button<ButtonBase>(menu, "Button Replay", "hideObjects", new[] { menu },
+                "goEventReciever", bed.gameObject, "sMethodName", "StopGame", "showObjects", new[] { cam.transform.Find("EditorSystem").gameObject },
+                "achNotificationPanel", Achievements(), "notificationPanels", new BaseNotificationPanel[]
+                {
+                    Notice<LevelPrizeNotification>(), Notice<DiscountNotification>(), Notice<CustomizeNotification>(),
+                    Notice<AchievementSoonNotification>(), Notice<LikeNotification>()
+                });
+            bed.endRoundMenu.transform.localPosition = new Vector3(-100f, -200f, 0f);
+            MenuScene.Button<ButtonBase>(menu, "Button Hall", "sLevelLoad", ApplicationUtil.HALL_LEVEL).transform.localPosition = new Vector3(100f, -200f, 0f);
+
+            bed.levelLeaderboard = Ui.Child(menu, "LevelLeaderboard").AddComponent<LevelLeaderboard>();
+            var board = Ui.Child(bed.levelLeaderboard.gameObject, "LeaderboardPanel").AddComponent<LeaderboardPanel>();
+            board.items = new LeaderboardUI[3];
+            for (int i = 0; i < board.items.Length; i++)
+            {
+                var row = Ui.Child(board.gameObject, "Row " + (i + 1)).AddComponent<LeaderboardUI>();
+                row.transform.localPosition = new Vector3(0f, 100f - 60f * i, 0f);
+                row.labelName = Ui.Label(row.gameObject, "Name", "");
+                row.labelScore = Ui.Label(row.gameObject, "Score", "");
+                row.labelPosition = Ui.Label(row.gameObject, "Position", "");
+                row.spriteBack = Ui.Sprite(row.gameObject, "Back", "");
+                row.avatarTexture = Ui.Child(row.gameObject, "Avatar").AddComponent<UITexture>();
+            }
+            bed.levelLeaderboard.lbPanel = board;
+            board.gameObject.SetActive(false);
+            menu.SetActive(false);
+        }
+
+        /// <summary>The panel of the round's shares (a new best score, reached achievements), one at a time.</summary>
+        static AchievementNotificationPanel Achievements()
+        {
+            return Engine.Asset(() =>
+            {
+                var go = new GameObject("RoundShares", typeof(UIPanel));
+                var panel = go.AddComponent<AchievementNotificationPanel>();
+                panel.label = Ui.Label(go, "ShareText", "");
+                panel.sprite = Ui.Sprite(go, "ShareIcon", "");
+                panel.sprite.atlas = Engine.Asset(() => new GameObject("Atlas").AddComponent<UIAtlas>());
+                panel.hideObjects = new GameObject[0];
+                Ui.Set(MenuScene.Button<ButtonNextNotification>(go, "Button Next Share"), "achievementNotificationPanel", panel);
+                panel.buttonShare = Ui.Button(go, "Button Share");
+                panel.buttonLogin = Ui.Button(go, "Button Login");
+                go.SetActive(false);
+                return panel;
+            });
+        }
+
+        /// <summary>A notice after the round: its labels and sprites (every such field of its script), a yes button
+        /// (the script's OnConfirm) and a close button.</summary>
+        static T Notice<T>() where T : BaseNotificationPanel
+        {
+            return Engine.Asset(() =>
+            {
+                var go = new GameObject(typeof(T).Name, typeof(UIPanel));
+                var panel = go.AddComponent<T>();
+                foreach (var f in typeof(T).GetFields())
+                {
+                    if (f.FieldType == typeof(UILabel)) f.SetValue(panel, Ui.Label(go, f.Name, ""));
+                    else if (f.FieldType == typeof(UISprite)) f.SetValue(panel, Ui.Sprite(go, f.Name, ""));
+                }
+                panel.hideObjects = new GameObject[0];
+                MenuScene.Button<ButtonBase>(go, "Button Yes", "goEventReciever", go, "sMethodName", "OnConfirm");
+                MenuScene.Button<ButtonBase>(go, "Button Close", "goEventReciever", go, "sMethodName", "HideNotification");
+                go.SetActive(false);
+                return panel;
+            });
+        }
+
         /// <summary>The cloud over a dreaming cat: the dreamed item's icon, and the cloud as the button that buys it.</summary>
         static void DreamPanel(GameObject cam)
         {
             var panel = Ui.Child(cam, "DreamPanel", typeof(UIPanel), typeof(Animation));
             panel.GetComponent<UIPanel>().alpha = 0f;
+            // Off the screen until a dream places it over the cat, so that it takes no clicks meant for the room.
+            panel.transform.localPosition = new Vector3(0f, 2000f, 0f);
             panel.AddComponent<PanelBase>().key = "DreamPanel";
             var cloud = MenuScene.Button<ButtonBase>(panel, "SpriteCloud");
             Ui.Sprite(Ui.Child(cloud.gameObject, "Scale"), "SpriteItem", "");
@@ -138,7 +235,7 @@ namespace Player
         static GameObject RoomShell()
         {
             var room = new GameObject("Room");
-            Wall(room, "Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 6f));
+            Wall(room, "Floor", new Vector3(0f, -1.5f, 0f), new Vector3(40f, 1f, 6f));
             Wall(room, "BackWall", new Vector3(0f, 9f, 3f), new Vector3(40f, 20f, 0.2f));
             return room;
         }

@@ -38,7 +38,9 @@ namespace Player
             var cam = c as Camera;
             if (cam != null && !cam.orthographic) return "[camera fov " + F(cam.fieldOfView) + "]";
             var rope = c as RopeGenerator;
-            if (rope != null) return "[rope " + string.Join(" - ", rope.startControlPoints.ConvertAll(p => p.name)) + (rope.Fixed ? " fixed" : "") + "]";
+            if (rope != null) return "[rope " + string.Join(" - ", rope.startControlPoints.ConvertAll(p => p.name)) + (rope.Fixed ? " fixed" : "") + (rope.isBreaked() ? " cut" : "") + "]";
+            var hammer = c as Hammer;
+            if (hammer != null && hammer.activated) return "[hammer hit]";
             var anim = c as Animation;
             if (anim != null && anim.isPlaying)
                 foreach (AnimationState s in anim) if (s.enabled) return "[animation " + s.name + "]";

@@ -77,8 +77,9 @@ public class CatBed : MonoBehaviour
 	{
 		// The board loaded now is the one before this round; after the round it moves to the
 		// previous slots and the new one is loaded.
+		// A board that is not ready (Steam not running) has nothing to load.
 		LevelContainer level = ApplicationUtil.Instance.CurrentLevelContainer;
-		if (levelLeaderboard && level != null)
+		if (levelLeaderboard && level != null && ProgressUtil.Instance.Leaderboard.IsReady())
 		{
 			levelLeaderboard.Init(this, level);
 		}
@@ -89,6 +90,51 @@ public class CatBed : MonoBehaviour
 		if (_instance == this)
 		{
 			_instance = null;
+		}
+	}
+
+	/// <summary>
+	/// The start button: the room's objects go as the physics moves them, and the cats set off for
+	/// the basket.
+	/// </summary>
+	public void StartGame()
+	{
+		MovableObjectScript.timescale = 1f;
+		if (RoomCatsController.CurrentR)
+		{
+			RoomCatsController.CurrentR.CatRunEnabled = true;
+		}
+		_Broadcast("OnGameStart");
+	}
+
+	/// <summary>
+	/// The stop button: the run ends and the objects go back to where they were arranged.
+	/// </summary>
+	public void StopGame()
+	{
+		MovableObjectScript.timescale = 0f;
+		_Broadcast("OnGameStop");
+	}
+
+	/// <summary>
+	/// The speed-up button: the cats run instead of walking.
+	/// </summary>
+	public void SpeedUp()
+	{
+		if (RoomCatsController.CurrentR && MovableObjectScript.timescale == 1f)
+		{
+			RoomCatsController.CurrentR.IsRun = true;
+		}
+	}
+
+	private static void _Broadcast(string message)
+	{
+		foreach (GameObject go in FindObjectsOfType<GameObject>())
+		{
+			if (!go.transform.parent)
+			{
+				go.BroadcastMessage(message, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 	}
 

@@ -31,7 +31,8 @@ public class Magnet : MonoBehaviour, IConfigurableComponent {
 				distance.z = 0;
 				float nearestDistance = distance.magnitude;
 				if (nearestDistance <= range) {
-					Vector3 direction = magneticObject.MagneticPoint.position - magnetPoint.position;
+					// From the object to the magnet: the object is pulled in, the magnet towards it.
+					Vector3 direction = magnetPoint.position - magneticObject.MagneticPoint.position;
 					// z is kept unless the object's Z position is frozen.
 					if (((int)magneticObject.rigidbody.constraints & (int)RigidbodyConstraints.FreezePositionZ) > 0)
 						direction.z = 0;

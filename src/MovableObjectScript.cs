@@ -178,6 +178,12 @@ public class MovableObjectScript : MonoBehaviour
 			rigidbody.Sleep();
 	}
 
+	void OnGameStart()
+	{
+		if (rigidbody)
+			rigidbody.WakeUp();
+	}
+
 	void Update()
 	{
 		if (occupied != gameObject)

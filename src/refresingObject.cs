@@ -32,6 +32,10 @@ public class refresingObject : MonoBehaviour
 			{
 				_KeepPose();
 			}
+			if (rigidbody)
+			{
+				rigidbody.WakeUp();
+			}
 		}
 		else if (MovableObjectScript.timescale == 0f && _previousTimescale == 1f)
 		{

@@ -10,15 +10,21 @@ namespace Game.Tests
     public class LevelTests
     {
         /// <summary>The first level, opened through its door in the Hall.</summary>
-        internal static GameRun FirstLevel()
+        internal static GameRun FirstLevel() { return Open("Door 0", "1_a"); }
+
+        /// <summary>A level opened through its door in the Hall, after the given progress.</summary>
+        internal static GameRun Open(string door, string room, System.Action<ProgressUtil> progress = null)
         {
             var run = new GameRun(ApplicationUtil.MENU_LEVEL);
+            if (progress != null) progress(ProgressUtil.Instance);
+            // The cats' idle picks and dreams draw random numbers: each test plays the same ones.
+            Random.InitState(11);
             run.Frames(3);
             run.Do("click Image Button Play");
             run.Frames(20);
-            run.Do("click Door 0");
+            run.Do("click " + door);
             run.Frames(30);
-            Assert.Equal("1_a", Application.loadedLevelName);
+            Assert.Equal(room, Application.loadedLevelName);
             return run;
         }
 
