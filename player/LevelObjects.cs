@@ -23,6 +23,7 @@ namespace Player
         {
             new Kind { Id = 321, Name = "Book", Build = Book },
             new Kind { Id = 30, Name = "Harpoon", Build = Harpoon },
+            new Kind { Id = 15, Name = "Plank", Build = Plank },
             new Kind { Id = RopeId, Name = "Rope", Build = Rope },
             new Kind { Id = 40, Name = "Kettlebell", Build = Kettlebell },
             new Kind { Id = 9, Name = "Hook", Build = Hook },
@@ -63,6 +64,14 @@ namespace Player
         static GameObject Book()
         {
             var go = Placed("Book", new Vector3(2f, 0.5f, 1f));
+            go.AddComponent<RopeAttachableObject>();
+            return go;
+        }
+
+        /// <summary>A plank, the object that the first levels' tutorials have the player drag in.</summary>
+        static GameObject Plank()
+        {
+            var go = Placed("Plank", new Vector3(3f, 0.4f, 1f));
             go.AddComponent<RopeAttachableObject>();
             return go;
         }

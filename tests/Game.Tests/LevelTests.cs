@@ -149,7 +149,7 @@ namespace Game.Tests
         {
             using (var run = FirstLevel())
             {
-                Drag(run, Screen("Item Book"), Screen(-10f, 4f));
+                Drag(run, Screen("Item Book"), Screen(0f, 14f));
                 Assert.Empty(All("Book(Clone)"));
                 Assert.Equal("2", Count("Item Book"));
             }
