@@ -32,6 +32,7 @@ namespace Player
             new Kind { Id = 13, Name = "Scissors", Build = Scissors },
             new Kind { Id = 44, Name = "Magnet", Build = Magnet },
             new Kind { Id = 45, Name = "MagneticBox", Build = MagneticBox },
+            new Kind { Id = 46, Name = "Train", Build = Train },
         };
 
         public static void Register()
@@ -143,6 +144,22 @@ namespace Player
             var magnet = go.AddComponent<Magnet>();
             magnet.magnetPoint = Ui.Child(go, "MagnetPoint").transform;
             magnet.magnetPoint.localPosition = new Vector3(0.5f, 0f, 0f);
+            return go;
+        }
+
+        /// <summary>A toy train: a body that falls on its trigger opens the gate and sets the wagon going along the
+        /// train's z (the level turns the train so that z runs along the room).</summary>
+        static GameObject Train()
+        {
+            var go = Object("Train", new Vector3(1f, 0.5f, 4f), false);
+            var train = go.AddComponent<Train>();
+            train.dynamicPart = Ui.Child(go, "Wagon");
+            train.dynamicPart.transform.localPosition = new Vector3(0f, 0f, train.startZ);
+            train.dynamicPart.AddComponent<refresingObject>();
+            var trigger = Ui.Child(go, "Trigger");
+            trigger.transform.localPosition = new Vector3(0f, 0.75f, 0f);
+            trigger.AddComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 1f);
+            Ui.Set(trigger.AddComponent<TrainTrigger>(), "train", train, "dynamicPart", Ui.Child(trigger, "Gate"), "rotatePoint", trigger.transform);
             return go;
         }
 

@@ -38,6 +38,7 @@ namespace Game.Tests
                 var box = GameObject.Find("MagneticBox(Clone)").transform;
                 var arrow = Find<RopeCutter>("Arrow");
                 var kettlebell = GameObject.Find("Kettlebell(Clone)").transform;
+                var wagon = GameObject.Find("Wagon").transform;
 
                 run.Do("click Button Start Game");
                 run.Frames(40);
@@ -46,6 +47,7 @@ namespace Game.Tests
                 Assert.True(hammer.transform.position.y < 3f);
                 Assert.True(box.position.x < -6f);
                 Assert.True(arrow.transform.position.x > 12f);
+                Assert.True(wagon.localPosition.z < 2f);
                 Assert.True(GameObject.Find("lazy_cat").transform.localPosition.x < 8f);
 
                 run.Do("click Button Stop Game");
@@ -56,6 +58,7 @@ namespace Game.Tests
                 Assert.Equal(new Vector3(2f, 7f, 0f), kettlebell.position);
                 Assert.Equal(new Vector3(-5f, 9f, 0f), box.position);
                 Assert.Equal(new Vector3(1f, 0f, 0f), arrow.transform.localPosition);
+                Assert.Equal(2.25f, wagon.localPosition.z);
                 Assert.Equal(7f, Object.FindObjectsOfType<MovableObjectScript>().Single(m => !m.Fixed && m.name == "Book(Clone)").transform.position.y, 1);
                 Assert.Equal(new Vector3(8f, 0f, 0f), GameObject.Find("lazy_cat").transform.localPosition);
                 Assert.Empty(Engine.Exceptions);
