@@ -22,6 +22,7 @@ namespace Player
             BankPrefabs.Register();
             ShopPrefabs.Register();
             SocialPrefabs.Register();
+            LevelScenes.RegisterPrefabs();
         }
 
         /// <summary>A blank sound of the given name (the game's sounds are missing art).</summary>

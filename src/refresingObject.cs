@@ -32,10 +32,19 @@ public class refresingObject : MonoBehaviour
 			{
 				_KeepPose();
 			}
+			if (rigidbody)
+			{
+				rigidbody.WakeUp();
+			}
 		}
 		else if (MovableObjectScript.timescale == 0f && _previousTimescale == 1f)
 		{
 			OnGameStopMain();
+		}
+		// Between runs the object holds still.
+		if (MovableObjectScript.timescale == 0f && rigidbody)
+		{
+			rigidbody.Sleep();
 		}
 		_previousTimescale = MovableObjectScript.timescale;
 	}
