@@ -77,6 +77,7 @@ namespace Game.Tests
                 Buy(run);
                 Assert.Equal(35, ProgressUtil.Instance.GetStarsBalance());
                 Assert.True(ProgressUtil.Instance.IsCatItemUnlocked(CatCustomizationKit.PRANKSTER));
+                Assert.True(Shown(CatCustomizationKit.PRANKSTER)); // the menu's cat
                 run.Frames(100); // the toasts fade in and out; clicks wait for fades
                 run.Do("click CatNext");
                 Assert.Equal(CatCustomizationKit.LAZY_CAT, Shop.SelectedCat.NameKey);
