@@ -78,21 +78,14 @@ namespace Game.Tests
                 Next(run, SteamA);
                 var map = Befriend(run, SteamB, "76561190000000099");
                 Assert.Equal(new Dictionary<string, string> { { SteamB, "1" } }, map);
-                // As HallSceneScript reads them for the friends' cats on their floors.
-                Dictionary<string, RoomsData> rooms = null;
-                Dictionary<string, CustomizationData> looks = null;
-                var data = ProgressUtil.Instance.UsersGameData;
-                data.GetGameDataForFriends<RoomsData>("rooms", r => data.GetGameDataForFriends<CustomizationData>("customizationData", c => { rooms = r; looks = c; }));
-                run.Frames(5);
-
-                var friend = Assert.Single(rooms);
-                Assert.Equal("1", friend.Key);
+                // In the Hall, the friend's cat stands on the friend's floor, with the friend's profile.
+                run.Do("click Image Button Play");
+                run.Frames(30);
                 Assert.Equal(13, floor);
-                Assert.Equal(floor, LevelStorage.GetInstance().GetFloor(friend.Value.IsUnlocked, friend.Value.GetCompleted));
-                Assert.True(looks["1"].IsCatUnlocked(cat));
+                var friend = HallSceneScript.Instance.floors[floor].GetFloorCats().Single(c => !c.CatInfo.Mine);
+                Assert.Equal("Player 1", friend.Profile.Name);
+                Assert.Contains(friend.CatInfo.CatModelKey, new[] { CatCustomizationKit.LAZY_CAT, cat });
                 Assert.False(ProgressUtil.Instance.IsCatItemUnlocked(cat));
-                var accounts = ProgressUtil.Instance.Accounts;
-                Assert.Equal("Player 1", accounts.GetFriendProfile(friend.Key, accounts.GameDataIdType).Name);
                 Assert.Empty(Engine.Exceptions);
             }
         }
