@@ -69,7 +69,7 @@ namespace Player
         }
 
         /// <summary>The level lists: every room's regular levels, then a bonus level for each room but the last.
-        /// The layouts are the level issue's: a level without its file under Resources/Levels is blank.</summary>
+        /// A level without its file under Resources/Levels is blank.</summary>
         static GameObject Storage()
         {
             var go = new GameObject("LevelStorage");
