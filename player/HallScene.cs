@@ -67,6 +67,7 @@ namespace Player
             script.dragSystem = hall.AddComponent<HallCatDragSystem>();
             script.goMainMenu = menu;
             script.dragHall = dragHall;
+            script.fuiLoader = TutorialPrefabs.Hall(cam);
             script.goPopupNeedStars = NeedStars(cam);
             script.popupDancingCats = Popup(cam, "PopupDancingCats");
             DancingCats(cam);

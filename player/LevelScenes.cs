@@ -50,7 +50,7 @@ namespace Player
             GameMenu(cam, bed.gameObject, editor);
             EndRound(cam, bed);
             // The level's tutorial loader: the GUI that follows the room's objects (the dream cloud) is placed through it.
-            new GameObject("FUILoader").AddComponent<FUILoaderLevel>();
+            TutorialPrefabs.Level(cam);
         }
 
         /// <summary>The run's buttons: start (the editor GUI goes), stop (it comes back), and the cats' speed-up.</summary>

@@ -47,7 +47,7 @@ namespace Player
             area.AddComponent<BoxCollider>().size = new Vector3(Screen.width, Screen.height, 1f);
             area.AddComponent<CatInteractionScript>();
             Dialog(uiCamera);
-            new GameObject("FUILoader").AddComponent<FUILoaderMainMenu>();
+            TutorialPrefabs.Menu(uiCamera);
 
             var camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";

@@ -23,6 +23,7 @@ namespace Player
             ShopPrefabs.Register();
             SocialPrefabs.Register();
             LevelScenes.RegisterPrefabs();
+            TutorialPrefabs.Register();
         }
 
         /// <summary>A blank sound of the given name (the game's sounds are missing art).</summary>

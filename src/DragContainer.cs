@@ -85,6 +85,11 @@ public class DragContainer : MonoBehaviour
 
 		LevelSerializer.CreateAllByString(container.StrData, container.HelpMode ? LoadMode.HelpMode : LoadMode.GameMode);
 
+		// The level's tutorial, which its loader starts in its own Start.
+		FUILoaderLevel fuiLoader = FindObjectOfType<FUILoaderLevel>();
+		if (fuiLoader)
+			fuiLoader.LoadFUI(container.Lvl);
+
 		HistoryManager.Clear();
 		HistoryManager.Save();
 	}

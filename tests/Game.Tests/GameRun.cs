@@ -15,8 +15,12 @@ namespace Game.Tests
     {
         public readonly string PrefsPath;
 
-        public GameRun(string scene)
+        public GameRun(string scene) : this(scene, false) { }
+
+        /// <summary>firstVisit: a new player, whom the tutorials guide; any other run is of a player who has done them.</summary>
+        public GameRun(string scene, bool firstVisit)
         {
+            _tutorialsDone = !firstVisit;
             PrefsPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
             Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", PrefsPath);
             Arena.ArenaServer.Reset();
@@ -32,7 +36,22 @@ namespace Game.Tests
             Steamworks.SteamTestHooks.ForgetMicroTxnCallbacks();
             GoogleAnalyticsV3.Hits.Clear();
             UnityEngine.Random.InitState(1); // the same random draws in every run, so a test sees what it saw before
+            if (_tutorialsDone) TutorialsDone();
             PlayerHost.Begin(scene);
+        }
+
+        bool _tutorialsDone;
+
+        /// <summary>Saves the guided tutorials done (those of the first levels too; the menu cats' tips are not
+        /// tutorials of stages), as the game saves them.</summary>
+        void TutorialsDone()
+        {
+            _tutorialsDone = false;
+            foreach (var key in ProgressUtil.Instance.GetAllTutorialsKeys())
+                if (!key.StartsWith("cat_")) ProgressUtil.Instance.SetFUICompleted(key, true);
+            ProgressUtil.Instance.SetLevelFUICompleted(new Level(1, 1), true);
+            ProgressUtil.Instance.SetLevelFUICompleted(new Level(1, 2), true);
+            FreshStatics(typeof(ProgressUtil).Assembly);
         }
 
         static Dictionary<FieldInfo, object> _initial;

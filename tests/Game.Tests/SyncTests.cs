@@ -137,7 +137,7 @@ namespace Game.Tests
         [Fact]
         public void RestoredTutorials_AreTheSavedOnes()
         {
-            using (var run = new GameRun(ApplicationUtil.MENU_LEVEL))
+            using (var run = new GameRun(ApplicationUtil.MENU_LEVEL, true))
             {
                 run.Frames(2);
                 var saved = new CommonGameData(JSONUtil.Deserialize("{\"stars_balance\":3,\"tutorials\":[\"hall\",\"shop.0\"]}"));

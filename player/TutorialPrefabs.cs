@@ -1,0 +1,101 @@
+// The tutorials (FUI) for the player's registry: each scene's loader with the templates that its stages copy
+// (text, next button, arrows), the highlights of the buttons that the stages point at, the guide and the phantoms.
+using System.Linq;
+using UnityEngine;
+
+namespace Player
+{
+    public static class TutorialPrefabs
+    {
+        public static void Register()
+        {
+            Engine.RegisterPrefab("granny", Granny);
+            Engine.RegisterPrefab("Phantoms/phantom_15", () => Phantom(15));
+        }
+
+        /// <summary>The menu's loader: "menu" and "rating_m" are the base loader's guides, which it builds only with
+        /// isDebug set.</summary>
+        public static void Menu(GameObject uiCamera)
+        {
+            Loader<FUILoaderMainMenu>(uiCamera, "menu").isDebug = true;
+            Highlight(uiCamera, "Image Button Play", "Image Button Rating");
+        }
+
+        /// <summary>The hall's loader: the arrow over the first door, and the dancing cats' panel.</summary>
+        public static FUILoader Hall(GameObject uiCamera)
+        {
+            var loader = Loader<FUILoaderHall>(uiCamera, "hall");
+            var dance = Ui.Child(loader.gameObject, "FUI-Hall", typeof(UIPanel));
+            Ui.Label(dance, "DanceText", "");
+            MenuScene.Button<ButtonBase>(dance, "DanceOk");
+            dance.SetActive(false);
+            loader.objectsToCopy = loader.objectsToCopy.Concat(new[] { dance }).ToArray();
+            return loader;
+        }
+
+        /// <summary>The room's loader (the level's guide is loaded with the level), the help button beside the run's
+        /// buttons, and the level's buttons' highlights.</summary>
+        public static void Level(GameObject uiCamera)
+        {
+            Loader<FUILoaderLevel>(uiCamera, "");
+            var help = MenuScene.Button<ButtonIngameHelp>(Find(uiCamera.transform, "GameMenu").gameObject, "Button Help", "hideObjects", new GameObject[0]);
+            help.transform.localPosition = new Vector3(560f, 140f, 0f);
+            Highlight(uiCamera, "Button Start Game", "Image Button Test Speed Up", "SpriteBall");
+        }
+
+        /// <summary>A loader with the templates that the guides copy, hidden under the UI camera.</summary>
+        static T Loader<T>(GameObject uiCamera, string fuiName) where T : FUILoader
+        {
+            var holder = Ui.Child(uiCamera, "FUI");
+            var loader = holder.AddComponent<T>();
+            loader.fuiName = fuiName;
+            var text = Ui.Label(holder, "fui_text", "").gameObject;
+            var next = MenuScene.Button<ButtonBase>(holder, "fui_next").gameObject;
+            var arrow = Ui.Sprite(holder, "arrow", "fui_arrow").gameObject;
+            var down = Ui.Sprite(holder, "arrow_down", "fui_arrow_down").gameObject;
+            var left = Ui.Sprite(holder, "arrow_left2", "fui_arrow_left").gameObject;
+            loader.objectsToCopy = new[] { text, next, arrow, down, left };
+            foreach (var go in loader.objectsToCopy) go.SetActive(false);
+            return loader;
+        }
+
+        /// <summary>The highlight that a stage shows on a button (its FUIReferer's object), hidden until then.</summary>
+        static void Highlight(GameObject uiCamera, params string[] buttons)
+        {
+            foreach (var name in buttons)
+            {
+                var button = Find(uiCamera.transform, name);
+                var referer = Ui.Child(button.gameObject, "FUIReferer").AddComponent<FUIReferer>();
+                referer.fuiObject = Ui.Sprite(referer.gameObject, "FUIHighlight", "fui_highlight").gameObject;
+                referer.fuiObject.SetActive(false);
+            }
+        }
+
+        static Transform Find(Transform parent, string name)
+        {
+            foreach (Transform child in parent)
+            {
+                var found = child.name == name ? child : Find(child, name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>The guide: its animations (blank clips) and the script that runs its fades.</summary>
+        static GameObject Granny()
+        {
+            var go = new GameObject("granny", typeof(Animation), typeof(FUIMonoBehaviour));
+            foreach (var clip in new[] { "fui", "fui2", "GrannyFadeIn", "GrannyFadeOut" })
+                go.animation.AddClip(new AnimationClip { name = clip }, clip);
+            return go;
+        }
+
+        /// <summary>The green ghost of a level object where the guide wants it placed.</summary>
+        static GameObject Phantom(int prefabId)
+        {
+            var go = new GameObject("phantom_" + prefabId);
+            Ui.Child(go, "Mesh").AddComponent<MeshRenderer>().material = new Material((Shader)null);
+            return go;
+        }
+    }
+}
