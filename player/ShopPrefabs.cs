@@ -17,7 +17,7 @@ namespace Player
         public static void Register()
         {
             Engine.RegisterPrefab(GUIConst.POPUP_SHOP_WINDOW_NAME, Shop);
-            Engine.RegisterPrefab(GUIConst.BUY_POPUP_DIALOG, () => OptionsPrefabs.Dialog("BuyPopupDialog"));
+            Engine.RegisterPrefab(GUIConst.BUY_POPUP_DIALOG, () => TutorialPrefabs.Balance(OptionsPrefabs.Dialog("BuyPopupDialog")));
             Engine.RegisterPrefab(GUIConst.NEED_LOGIN_POPUP, () => OptionsPrefabs.Dialog("PopupNeedLogin"));
             foreach (CatAccessory accessory in CatCustomizationKit.Instance.GetCatItemsByType(CatItemType.CatAccessory))
             {
@@ -76,6 +76,7 @@ namespace Player
 
             shop.getInactive = true;
             shop.buttons = new[] { At(MenuScene.Button<ButtonBase>(go, "Button Close", "hideObjects", new[] { go }), 560, 300) };
+            shop.shopFUILoader = TutorialPrefabs.Shop(go);
             return go;
         }
 

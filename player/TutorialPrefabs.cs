@@ -43,6 +43,29 @@ namespace Player
             Highlight(uiCamera, "Button Start Game", "Image Button Test Speed Up", "SpriteBall");
         }
 
+        /// <summary>The shop's loader, and what its guide reads in the shop: the star balance that it fills with the guide's
+        /// stars, the accessories' tab (its first step, which flashes), and the rows' drag to the list.</summary>
+        public static FUILoader Shop(GameObject shop)
+        {
+            var loader = Loader<FUILoaderShop>(shop, "");
+            Balance(shop);
+            var tab = Find(shop.transform, "AccessoriesTab").gameObject;
+            tab.name = "Button_Accessory";
+            tab.AddComponent<GUISpriteFlashing>().enabled = false;
+            var rows = shop.GetComponentsInChildren<ShopItemView>(true);
+            foreach (var row in rows) row.prefabItem.GetComponent<ShopItemUI>().mainButton.gameObject.AddComponent<UIDragScrollView>();
+            return loader;
+        }
+
+        /// <summary>The star balance on a window (as the guide shows the stars that it gives).</summary>
+        public static GameObject Balance(GameObject window)
+        {
+            var bank = MenuScene.Button<ButtonOpenBank>(window, "StarsBalanceButton", "hideObjects", new[] { window });
+            bank.labelStarsBalance = Ui.Label(bank.gameObject, "StarsBalance", "0");
+            bank.transform.localPosition = new Vector3(300f, 300f, 0f);
+            return window;
+        }
+
         /// <summary>A loader with the templates that the guides copy, hidden under the UI camera.</summary>
         static T Loader<T>(GameObject uiCamera, string fuiName) where T : FUILoader
         {

@@ -47,7 +47,7 @@ namespace Game.Tests
         {
             using (var run = OpenShop(200))
             {
-                run.Do("click AccessoriesTab");
+                run.Do("click Button_Accessory");
                 run.Do("click ShopDown");
                 run.Frames(30);
                 Assert.True(Shown("ShopUp"));
@@ -119,7 +119,7 @@ namespace Game.Tests
         {
             using (var run = OpenShop(10))
             {
-                run.Do("click AccessoriesTab");
+                run.Do("click Button_Accessory");
                 ClickItem(run, "baseball");
                 Buy(run);
                 Assert.Equal(10, ProgressUtil.Instance.GetStarsBalance());
@@ -138,7 +138,7 @@ namespace Game.Tests
                 ProgressUtil.Instance.AddStarsBalance(100, false, false);
                 run.Do("click ShopButton");
                 run.Frames(20);
-                run.Do("click AccessoriesTab");
+                run.Do("click Button_Accessory");
                 ClickItem(run, "baseball");
                 Assert.Equal(ShopItemView.ShopSelection.MyStuff, Object.FindObjectsOfType<ShopItemUI>().First(r => r.itemKey == "baseball").GetComponentInParent<ShopItemView>().shopSelection);
                 Assert.False(Shown("BuyButton"));
@@ -156,7 +156,7 @@ namespace Game.Tests
             {
                 var discount = DiscountCollection.Instance.GetByKey(string.Format(DiscountCollection.KEY_BONUS_LEVEL, 1));
                 discount.SetActiveForItem(CatCustomizationKit.Instance.GetItemByNameKey("ozzy"));
-                run.Do("click AccessoriesTab");
+                run.Do("click Button_Accessory");
                 ClickItem(run, "ozzy");
                 Assert.Equal("16", PlayerHost.Find("Cost").GetComponent<UILabel>().text);
                 Assert.Equal("-20%", PlayerHost.Find("ShopWindow/Discount/DiscountLabel").GetComponent<UILabel>().text);

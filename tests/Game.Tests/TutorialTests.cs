@@ -44,6 +44,19 @@ namespace Game.Tests
                 run.Restart(ApplicationUtil.MENU_LEVEL);
                 run.Frames(3);
                 Assert.False(Locked("OptionsButton"));
+
+                // The shop: its guide gives the stars of the tutorial's accessory and leads to its purchase.
+                run.Do("click ShopButton");
+                run.Frames(20);
+                Assert.True(Locked("CatsTab"));
+                run.Do("click Button_Accessory");
+                run.Do("click Fade/ShopItem(Clone)(Clone)/ItemButton");
+                run.Do("click BuyButton");
+                run.Frames(20);
+                run.Do("click Button Yes");
+                Assert.True(ProgressUtil.Instance.IsFUICompleted("shop.0"));
+                Assert.True(CatCustomizationKit.Instance.FUIAccessory.Selectable());
+                Assert.Empty(Engine.Exceptions);
             }
         }
 
