@@ -47,7 +47,9 @@ namespace Player
         /// stars, the accessories' tab (its first step, which flashes), and the rows' drag to the list.</summary>
         public static FUILoader Shop(GameObject shop)
         {
+            // The shop's guide copies its templates beside the window's controls.
             var loader = Loader<FUILoaderShop>(shop, "");
+            loader.transform.localPosition = Vector3.zero;
             Balance(shop);
             var tab = Find(shop.transform, "AccessoriesTab").gameObject;
             tab.name = "Button_Accessory";
@@ -66,10 +68,12 @@ namespace Player
             return window;
         }
 
-        /// <summary>A loader with the templates that the guides copy, hidden under the UI camera.</summary>
+        /// <summary>A loader with the templates that the guides copy, hidden under the UI camera (or the window).</summary>
         static T Loader<T>(GameObject uiCamera, string fuiName) where T : FUILoader
         {
             var holder = Ui.Child(uiCamera, "FUI");
+            // CalcScreenPosition places what follows a room point relative to the screen's top right corner.
+            holder.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             var loader = holder.AddComponent<T>();
             loader.fuiName = fuiName;
             var text = Ui.Label(holder, "fui_text", "").gameObject;
