@@ -164,6 +164,7 @@ public class CatBed : MonoBehaviour
 		DiscountAchieved = false;
 
 		LevelContainer level = ApplicationUtil.Instance.CurrentLevelContainer;
+		ProgressUtil.Instance.ClearLevelRecovery();
 		if (level != null)
 		{
 			int stars;

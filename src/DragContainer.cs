@@ -83,7 +83,13 @@ public class DragContainer : MonoBehaviour
 		if (container == null || string.IsNullOrEmpty(container.StrData))
 			return;
 
-		LevelSerializer.CreateAllByString(container.StrData, container.HelpMode ? LoadMode.HelpMode : LoadMode.GameMode);
+		// A recovered level is built as its history left it; a level of the storage is kept for its recovery.
+		if (container.RecoveryData != null)
+			LevelSerializer.CreateAllByString(container.RecoveryData, LoadMode.HistoryMode);
+		else
+			LevelSerializer.CreateAllByString(container.StrData, container.HelpMode ? LoadMode.HelpMode : LoadMode.GameMode);
+		if (container == ApplicationUtil.Instance.CurrentLevelContainer)
+			ProgressUtil.Instance.SetLevelPlayed(container.Lvl.ID, container.HelpMode);
 
 		// The level's tutorial, which its loader starts in its own Start.
 		FUILoaderLevel fuiLoader = FindObjectOfType<FUILoaderLevel>();

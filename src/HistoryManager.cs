@@ -20,6 +20,10 @@ public static class HistoryManager
 			return;
 
 		_history.Add(snapshot);
+
+		// Where the platform keeps it, the setup goes with the played level for its recovery.
+		if (ApplicationUtil.Instance.PlatformSettings.ShouldSaveIntermediateLevelSetupToPrefs())
+			ProgressUtil.Instance.SetLevelSetup(snapshot);
 	}
 
 	/// <summary>

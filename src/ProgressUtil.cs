@@ -835,6 +835,29 @@ public class ProgressUtil
 		return true;
 	}
 
+	/// <summary>
+	/// Keeps the level being played for its recovery after an interruption: its ID and whether it is
+	/// played in help mode. A setup kept for an earlier level goes.
+	/// </summary>
+	public void SetLevelPlayed(string levelId, bool helpMode)
+	{
+		CurrentPlayer.SetString(ConstProgressKeys.KEY_LEVEL_PLAYED, levelId);
+		CurrentPlayer.DeleteKey(ConstProgressKeys.KEY_LEVEL_SETUP);
+		if (helpMode)
+			CurrentPlayer.SetInt(ConstProgressKeys.KEY_LEVEL_SETUP_LOAD_MODE, 1);
+		else
+			CurrentPlayer.DeleteKey(ConstProgressKeys.KEY_LEVEL_SETUP_LOAD_MODE);
+	}
+
+	/// <summary>
+	/// The played level's setup as it is now, kept with it for its recovery.
+	/// </summary>
+	public void SetLevelSetup(string setup)
+	{
+		if (CurrentPlayer.IsExists(ConstProgressKeys.KEY_LEVEL_PLAYED))
+			CurrentPlayer.SetString(ConstProgressKeys.KEY_LEVEL_SETUP, setup);
+	}
+
 	public void ClearLevelRecovery()
 	{
 		CurrentPlayer.DeleteKey(ConstProgressKeys.KEY_LEVEL_PLAYED);

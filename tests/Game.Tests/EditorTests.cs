@@ -61,11 +61,14 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>What a level left in the middle leaves in the prefs: the level being played.</summary>
+        /// <summary>Level 1_1 left in the middle: the game stops while it is played, and starts again in the Hall.</summary>
         static GameRun LeftInTheMiddle()
         {
             var run = new GameRun(ApplicationUtil.HALL_LEVEL);
-            ProgressUtil.Instance.CurrentPlayer.SetString(ConstProgressKeys.KEY_LEVEL_PLAYED, "1_1");
+            run.Frames(3);
+            run.Do("click Door 0");
+            run.Frames(30);
+            run.Restart(ApplicationUtil.HALL_LEVEL);
             run.Frames(3);
             run.Do("click BackButton");
             run.Frames(30);
@@ -85,7 +88,9 @@ namespace Game.Tests
                 Assert.NotNull(GameObject.Find("Hook(Clone)"));
                 string levelId, recovery;
                 bool abandoned;
-                Assert.False(ProgressUtil.Instance.GetLevelRecovery(out levelId, out recovery, out abandoned));
+                // Played again, it is the level kept for the next recovery.
+                Assert.True(ProgressUtil.Instance.GetLevelRecovery(out levelId, out recovery, out abandoned));
+                Assert.Equal("1_1", levelId);
             }
         }
 

@@ -74,6 +74,9 @@ namespace Game.Tests
                 Assert.Equal(3, ProgressUtil.Instance.GetStars(First));
                 Assert.True(ProgressUtil.Instance.IsLevelOpened(Second));
                 Assert.Equal(Second, ApplicationUtil.Instance.NewLevelOpened);
+                string levelId, setup;
+                bool help;
+                Assert.False(ProgressUtil.Instance.GetLevelRecovery(out levelId, out setup, out help)); // a completed level is not offered again
 
                 // The round's share (a new best) shows first, over the end-round menu; then the menu.
                 Assert.StartsWith("complete_round.", Find<UILabel>("NotificationText").text);
