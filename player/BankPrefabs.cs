@@ -38,7 +38,7 @@ namespace Player
                 bank.labelsStars[i] = Ui.Label(pack.gameObject, "Stars", "");
                 bank.buttons[i] = pack;
             }
-            bank.buttons[Packs.Length] = Close(go, "BankClose");
+            bank.buttons[Packs.Length] = OptionsPrefabs.Close(go, "BankClose");
             return go;
         }
 
@@ -49,7 +49,7 @@ namespace Player
             var waiting = go.AddComponent<WaitingPopup>();
             waiting.getInactive = true;
             waiting.label = Ui.Label(go, "WaitingLabel", "");
-            waiting.buttons = new[] { Close(go, "WaitingClose") };
+            waiting.buttons = new[] { OptionsPrefabs.Close(go, "WaitingClose") };
             return go;
         }
 
@@ -91,14 +91,6 @@ namespace Player
             dialog.buttons[0].hideObjects = new[] { go };
             dialog.closeButtons = new ButtonBase[0];
             return go;
-        }
-
-        /// <summary>The window's close button: it hides the window and shows what the opener hid.</summary>
-        static ButtonBase Close(GameObject window, string name)
-        {
-            var close = MenuScene.Button<ButtonBase>(window, name, "hideObjects", new[] { window });
-            close.transform.localPosition = new Vector3(200, 150, 0);
-            return close;
         }
 
         static ButtonConfirm Confirm(GameObject dialog, string name, bool confirm, float x)

@@ -50,10 +50,7 @@ namespace Player
             var arrow = Ui.Sprite(Point(elevator, "ArrowBottom", -300f).gameObject, "Arrow", "arrow").transform;
             Ui.Set(elevator.AddComponent<HallNavigationPanel>(), "transformArrow", arrow, "arrowOffset", 27f);
 
-            var toasts = Ui.Child(cam, "Notifications").AddComponent<ShortNotificationsQueue>();
-            toasts.goNotification = Ui.Child(toasts.gameObject, "Toast", typeof(UIPanel));
-            toasts.label = Ui.Label(toasts.goNotification, "ToastLabel", "");
-            toasts.goNotification.SetActive(false);
+            MenuScene.Toasts(cam);
 
             var hall = new GameObject("HallSceneScript");
             hall.AddComponent<ObjectPooler>().prefab = Engine.Asset(() => Floor(4));

@@ -80,7 +80,7 @@ namespace Player
                 go.transform.localPosition = new Vector3(8f + 2f * i, 0f, 0f);
                 go.rigidbody.isKinematic = true;
                 var cat = (GameCatController)go.AddComponent(types[i]);
-                Ui.Set(cat, "catKey", models[i], "CharController", go.GetComponent<CharacterController>(), "stayAnimationName", "idle",
+                Ui.Set(cat, "catKey", models[i], "CharController", go.GetComponent<CharacterController>(),
                     "wayPoints", points, "specWayPoints", points);
                 if (i == 0) controller.characterController = cat.CharController;
             }

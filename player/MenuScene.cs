@@ -53,11 +53,7 @@ namespace Player
             ambience.audio.loop = true;
             VoicePrefabs.Voice();
 
-            // Toasts: the queue stays active while its panel shows and hides.
-            var toasts = Ui.Child(cam, "Notifications").AddComponent<ShortNotificationsQueue>();
-            toasts.goNotification = Ui.Child(toasts.gameObject, "Toast", typeof(UIPanel));
-            toasts.label = Ui.Label(toasts.goNotification, "ToastLabel", "");
-            toasts.goNotification.SetActive(false);
+            Toasts(cam);
             MenuCats.Build(cam);
             ShopPrefabs.MenuButton(menu);
         }
@@ -111,7 +107,16 @@ namespace Player
             return Button<ButtonOpenURL>(parent, name, "gaEventCategory", "cross promo", "gaEventAction", platform).GetComponent<UISprite>();
         }
 
-        static T At<T>(T component, float x, float y) where T : Component
+        /// <summary>Toasts: the queue stays active while its panel shows and hides.</summary>
+        internal static void Toasts(GameObject cam)
+        {
+            var toasts = Ui.Child(cam, "Notifications").AddComponent<ShortNotificationsQueue>();
+            toasts.goNotification = Ui.Child(toasts.gameObject, "Toast", typeof(UIPanel));
+            toasts.label = Ui.Label(toasts.goNotification, "ToastLabel", "");
+            toasts.goNotification.SetActive(false);
+        }
+
+        internal static T At<T>(T component, float x, float y) where T : Component
         {
             component.transform.localPosition = new Vector3(x, y, 0);
             return component;

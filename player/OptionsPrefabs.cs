@@ -112,9 +112,9 @@ namespace Player
         }
 
         /// <summary>The window's close button: it hides the window and shows what the opener hid.</summary>
-        public static ButtonBase Close(GameObject window)
+        public static ButtonBase Close(GameObject window, string name = "Button Close")
         {
-            var close = MenuScene.Button<ButtonBase>(window, "Button Close", "hideObjects", new[] { window });
+            var close = MenuScene.Button<ButtonBase>(window, name, "hideObjects", new[] { window });
             close.transform.localPosition = new Vector3(200, 150, 0);
             return close;
         }

@@ -45,37 +45,37 @@ namespace Player
             go.AddComponent<BoxCollider>().size = new Vector3(300, 250, 1);
             var shop = go.AddComponent<ShopWindow>();
             shop.shop3DPrefab = Preview();
-            shop.labelItemTitle = At(Ui.Label(go, "ItemTitle", ""), 0, 300);
-            shop.labelItemDescription = At(Ui.Label(go, "ItemDescription", ""), 0, 270);
+            shop.labelItemTitle = MenuScene.At(Ui.Label(go, "ItemTitle", ""), 0, 300);
+            shop.labelItemDescription = MenuScene.At(Ui.Label(go, "ItemDescription", ""), 0, 270);
 
             shop.categoryWindows = new GameObject[Categories.Length];
             shop.categoryViews = new ShopItemView[Categories.Length * 2];
             for (int i = 0; i < Categories.Length; i++)
             {
-                At(Button(go, Categories[i] + "Tab", Openers[i]), -560, 250 - 60 * i);
+                MenuScene.At(Button(go, Categories[i] + "Tab", Openers[i]), -560, 250 - 60 * i);
                 var window = shop.categoryWindows[i] = Ui.Child(go, Categories[i] + "Window");
                 shop.categoryViews[2 * i] = View(window, "Shop", Types[i], ShopItemView.ShopSelection.Shop, -350);
                 shop.categoryViews[2 * i + 1] = View(window, "MyStuff", Types[i], ShopItemView.ShopSelection.MyStuff, 350);
                 window.SetActive(false);
             }
 
-            shop.buyButton = At(MenuScene.Button<ButtonBase>(go, "BuyButton"), 0, -200);
-            shop.labelCost = At(Ui.Label(go, "Cost", ""), 100, -200);
-            shop.discountSprite = At(Ui.Sprite(go, "Discount", "discount"), 160, -200);
+            shop.buyButton = MenuScene.At(MenuScene.Button<ButtonBase>(go, "BuyButton"), 0, -200);
+            shop.labelCost = MenuScene.At(Ui.Label(go, "Cost", ""), 100, -200);
+            shop.discountSprite = MenuScene.At(Ui.Sprite(go, "Discount", "discount"), 160, -200);
             shop.discountLabel = Ui.Label(shop.discountSprite.gameObject, "DiscountLabel", "");
-            shop.askFriendsButton = At(Button(go, "AskFriendsButton", "AskForGift"), -150, -260);
-            shop.makeGiftButton = At(Button(go, "MakeGiftButton", "MakeGift"), 0, -260);
-            shop.goResetButton = At(Button(go, "ResetButton", "ResetCustomization"), 150, -260).gameObject;
-            At(Button(go, "SaveButton", "SaveCustomization"), 300, -260);
-            shop.goTakeScreenshot = At(Button(go, "TakeScreenshot", "TakeScreenshot"), -300, -200).gameObject;
-            shop.goShareScreenshot = At(Button(go, "ShareScreenshot", "ShareScreenshot"), -300, -260).gameObject;
+            shop.askFriendsButton = MenuScene.At(Button(go, "AskFriendsButton", "AskForGift"), -150, -260);
+            shop.makeGiftButton = MenuScene.At(Button(go, "MakeGiftButton", "MakeGift"), 0, -260);
+            shop.goResetButton = MenuScene.At(Button(go, "ResetButton", "ResetCustomization"), 150, -260).gameObject;
+            MenuScene.At(Button(go, "SaveButton", "SaveCustomization"), 300, -260);
+            shop.goTakeScreenshot = MenuScene.At(Button(go, "TakeScreenshot", "TakeScreenshot"), -300, -200).gameObject;
+            shop.goShareScreenshot = MenuScene.At(Button(go, "ShareScreenshot", "ShareScreenshot"), -300, -260).gameObject;
             shop.goCatSwithcher = Ui.Child(go, "CatSwitcher");
-            At(MenuScene.Button<ButtonPaging>(shop.goCatSwithcher, "CatPrev", "goPaging", go, "step", -1), -200, -140);
-            At(MenuScene.Button<ButtonPaging>(shop.goCatSwithcher, "CatNext", "goPaging", go, "step", 1), 200, -140);
+            MenuScene.At(MenuScene.Button<ButtonPaging>(shop.goCatSwithcher, "CatPrev", "goPaging", go, "step", -1), -200, -140);
+            MenuScene.At(MenuScene.Button<ButtonPaging>(shop.goCatSwithcher, "CatNext", "goPaging", go, "step", 1), 200, -140);
             shop.screenshotMaker = Photo(go);
 
             shop.getInactive = true;
-            shop.buttons = new[] { At(MenuScene.Button<ButtonBase>(go, "Button Close", "hideObjects", new[] { go }), 560, 300) };
+            shop.buttons = new[] { MenuScene.At(MenuScene.Button<ButtonBase>(go, "Button Close", "hideObjects", new[] { go }), 560, 300) };
             shop.shopFUILoader = TutorialPrefabs.Shop(go);
             return go;
         }
@@ -84,7 +84,7 @@ namespace Player
         /// rows (made from the row prefab when the list fills), and beside it its page buttons.</summary>
         static ShopItemView View(GameObject window, string name, CatItemType type, ShopItemView.ShopSelection selection, float x)
         {
-            var list = At(Ui.Child(window, name + "List").transform, x, 0).gameObject;
+            var list = MenuScene.At(Ui.Child(window, name + "List").transform, x, 0).gameObject;
             var go = Ui.Child(list, name, typeof(UIPanel));
             var panel = go.GetComponent<UIPanel>();
             panel.clipping = UIDrawCall.Clipping.AlphaClip;
@@ -99,8 +99,8 @@ namespace Player
             view.prefabItem = Row();
             view.buttonsPaging = new[]
             {
-                At(MenuScene.Button<ButtonPaging>(list, name + "Up", "goPaging", go, "step", -1), 150, 0),
-                At(MenuScene.Button<ButtonPaging>(list, name + "Down", "goPaging", go, "step", 1), 150, -60)
+                MenuScene.At(MenuScene.Button<ButtonPaging>(list, name + "Up", "goPaging", go, "step", -1), 150, 0),
+                MenuScene.At(MenuScene.Button<ButtonPaging>(list, name + "Down", "goPaging", go, "step", 1), 150, -60)
             };
             return view;
         }
@@ -141,7 +141,7 @@ namespace Player
             preview.platforms = new MeshRenderer[models.Count];
             for (int i = 0; i < models.Count; i++)
             {
-                var cat = preview.cats[i] = At(Ui.Child(go, models[i]).transform, 10 * i, 0).gameObject.AddComponent<CatShopController>();
+                var cat = preview.cats[i] = MenuScene.At(Ui.Child(go, models[i]).transform, 10 * i, 0).gameObject.AddComponent<CatShopController>();
                 cat.modelKey = models[i];
                 preview.platforms[i] = Ui.Child(cat.gameObject, "Platform").AddComponent<MeshRenderer>();
                 cat.rotatingPlatform = preview.platforms[i].transform;
@@ -169,12 +169,6 @@ namespace Player
         static Material Blank(string name)
         {
             return new Material(Shader.Find("Diffuse")) { name = name };
-        }
-
-        static T At<T>(T component, float x, float y) where T : Component
-        {
-            component.transform.localPosition = new Vector3(x, y, 0);
-            return component;
         }
     }
 }

@@ -171,19 +171,6 @@ public class MovableObjectScript : MonoBehaviour
 		return null;
 	}
 
-	void FixedUpdate()
-	{
-		// While the room is arranged its bodies hold still where they are put.
-		if (timescale == 0f && rigidbody)
-			rigidbody.Sleep();
-	}
-
-	void OnGameStart()
-	{
-		if (rigidbody)
-			rigidbody.WakeUp();
-	}
-
 	void Update()
 	{
 		if (occupied != gameObject)

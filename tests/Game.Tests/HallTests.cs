@@ -93,7 +93,11 @@ namespace Game.Tests
                 Assert.Equal(30 - InternalCosts.instance.GetLevelCost(new Level(1, 2)), progress.GetStarsBalance());
                 Assert.True(progress.IsBoughtLevel(new Level(1, 2)));
 
+                // Tapped again, the bought level loads and costs no more stars.
+                int balance = progress.GetStarsBalance();
                 Tap(run, 512);
+                Assert.Equal(balance, progress.GetStarsBalance());
+                Assert.False(Shown("BuyPopupDialog"));
                 Assert.Equal(new Level(1, 2).ID, ApplicationUtil.Instance.CurrentLevelContainer.Lvl.ID);
                 Assert.Equal(0f, MovableObjectScript.timescale);
                 Assert.Empty(Engine.Exceptions);
@@ -223,21 +227,6 @@ namespace Game.Tests
                 Assert.Null(ApplicationUtil.Instance.CurrentLevelContainer);
                 run.Frames(30);
                 Assert.Equal(ApplicationUtil.HALL_LEVEL, Application.loadedLevelName);
-            }
-        }
-
-        [Fact]
-        public void ABoughtLevelTappedAgain_CostsNoMoreStars()
-        {
-            using (var run = Hall(p => p.AddStarsBalance(30, false, false)))
-            {
-                Tap(run, 512);
-                run.Do("click Button Yes");
-                run.Frames(40);
-                int balance = ProgressUtil.Instance.GetStarsBalance();
-                Tap(run, 512);
-                Assert.Equal(balance, ProgressUtil.Instance.GetStarsBalance());
-                Assert.False(Shown("BuyPopupDialog"));
             }
         }
     }
