@@ -28,7 +28,7 @@ namespace Player
             var view = list.AddComponent<AchievementView>();
             view.prefabItem = Engine.Asset(Row);
             view.rows = new AchievementUI[0];
-            view.buttonsPaging = new[] { Pager(go, "AchievementPrev", list, -1, -250), Pager(go, "AchievementNext", list, 1, 250) };
+            view.buttonsPaging = new[] { OptionsPrefabs.Pager(go, "AchievementPrev", list, -1, -250), OptionsPrefabs.Pager(go, "AchievementNext", list, 1, 250) };
             Ui.Set(list.AddComponent<ButtonBase>(), "sLevelLoad", "", "hideObjects", new[] { go });
 
             var window = go.AddComponent<PopupWindow>();
@@ -181,13 +181,6 @@ namespace Player
             var animation = Sprite(parent, name, "").gameObject.AddComponent<UISpriteAnimation>();
             animation.gameObject.SetActive(false);
             return animation;
-        }
-
-        static ButtonPaging Pager(GameObject parent, string name, GameObject paging, int step, float x)
-        {
-            var pager = MenuScene.Button<ButtonPaging>(parent, name, "goPaging", paging, "step", step);
-            pager.transform.localPosition = new Vector3(x, 0, 0);
-            return pager;
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Player
             var dialog = go.AddComponent<SalesPopupDialog>();
             dialog.label = Ui.Label(go, "SalesLabel", "");
             dialog.label.gameObject.AddComponent<NGUILocalizeM2H>().key = "sales.text";
-            dialog.buttons = new[] { Confirm(go, "Button Yes", true, -100), Confirm(go, "Button No", false, 100) };
+            dialog.buttons = new[] { OptionsPrefabs.Confirm(go, "Button Yes", true, -100, false), OptionsPrefabs.Confirm(go, "Button No", false, 100, false) };
             dialog.closeButtons = new ButtonBase[0];
             go.SetActive(false);
             return go;
@@ -87,17 +87,9 @@ namespace Player
                 dialog.labelsAwards[i] = Ui.Label(day.gameObject, "AwardLabel", "");
                 dialog.goAnims[i] = Ui.Child(day.gameObject, "Anim", typeof(Animation));
             }
-            dialog.buttons = new[] { Confirm(go, "Button Take", true, 0) };
-            dialog.buttons[0].hideObjects = new[] { go };
+            dialog.buttons = new[] { OptionsPrefabs.Confirm(go, "Button Take", true, 0) };
             dialog.closeButtons = new ButtonBase[0];
             return go;
-        }
-
-        static ButtonConfirm Confirm(GameObject dialog, string name, bool confirm, float x)
-        {
-            var button = MenuScene.Button<ButtonConfirm>(dialog, name, "confirm", confirm);
-            button.transform.localPosition = new Vector3(x, -80, 0);
-            return button;
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Player
         {
             var room = new GameObject("RoomCats");
             var controller = room.AddComponent<RoomCatsController>();
-            var points = new[] { Point(room, "Waypoint", basketX + 1f) };
+            var points = new[] { MenuScene.At(Ui.Child(room, "Waypoint").transform, basketX + 1f, 0f) };
             var models = new[] { CatCustomizationKit.LAZY_CAT, CatCustomizationKit.PRANKSTER, CatCustomizationKit.TRENDY_CAT, CatCustomizationKit.HOUSE_CAT };
             var types = new[] { typeof(GameLazyCat), typeof(GamePrankster), typeof(GameTrendyCat), typeof(GameHouseCat) };
             for (int i = 0; i < models.Length; i++)
@@ -84,13 +84,6 @@ namespace Player
                     "wayPoints", points, "specWayPoints", points);
                 if (i == 0) controller.characterController = cat.CharController;
             }
-        }
-
-        static Transform Point(GameObject parent, string name, float x)
-        {
-            var t = Ui.Child(parent, name).transform;
-            t.localPosition = new Vector3(x, 0f, 0f);
-            return t;
         }
 
         /// <summary>The inventory bar: a template item for each kind of level object; those that the level does not

@@ -55,8 +55,8 @@ namespace Player
             language.languagesCodes = Languages;
             language.spriteFlag = Ui.Sprite(language.gameObject, "Flag", Languages[0]);
             Localized(language.gameObject, "LanguageLabel", "options.language");
-            Pager(language.gameObject, "LanguagePrev", -1, -80);
-            Pager(language.gameObject, "LanguageNext", 1, 80);
+            Pager(language.gameObject, "LanguagePrev", language.gameObject, -1, -80);
+            Pager(language.gameObject, "LanguageNext", language.gameObject, 1, 80);
 
             var license = MenuScene.Button<ButtonBase>(go, "LicenseButton",
                 "popupWindowName", GUIConst.POPUP_LICENSE_WINDOW, "hideObjects", new[] { go });
@@ -119,9 +119,10 @@ namespace Player
             return close;
         }
 
-        static ButtonConfirm Confirm(GameObject dialog, string name, bool confirm, float x)
+        /// <summary>A dialog's yes or no button; hidesDialog: the button hides the dialog itself.</summary>
+        internal static ButtonConfirm Confirm(GameObject dialog, string name, bool confirm, float x, bool hidesDialog = true)
         {
-            var button = MenuScene.Button<ButtonConfirm>(dialog, name, "confirm", confirm, "hideObjects", new[] { dialog });
+            var button = MenuScene.Button<ButtonConfirm>(dialog, name, "confirm", confirm, "hideObjects", hidesDialog ? new[] { dialog } : null);
             button.transform.localPosition = new Vector3(x, -80, 0);
             return button;
         }
@@ -149,10 +150,12 @@ namespace Player
             return Ui.Set(go.AddComponent<UISlider>(), "mBG", go.GetComponent<UISprite>());
         }
 
-        static void Pager(GameObject paging, string name, int step, float x)
+        /// <summary>A paging button under parent that pages the given paging object by step.</summary>
+        internal static ButtonPaging Pager(GameObject parent, string name, GameObject paging, int step, float x)
         {
-            var pager = MenuScene.Button<ButtonPaging>(paging, name, "goPaging", paging, "step", step);
+            var pager = MenuScene.Button<ButtonPaging>(parent, name, "goPaging", paging, "step", step);
             pager.transform.localPosition = new Vector3(x, 0, 0);
+            return pager;
         }
     }
 }

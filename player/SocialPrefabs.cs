@@ -39,21 +39,15 @@ namespace Player
             row.spriteMark.gameObject.SetActive(false);
 
             row.groupMakeGift = Ui.Child(go, "MakeGift");
-            row.getButton = At(MenuScene.Button<ButtonBase>(row.groupMakeGift, "GetButton"), 100);
-            row.sendBackButton = At(MenuScene.Button<ButtonBase>(row.groupMakeGift, "SendBackButton"), 200);
+            row.getButton = MenuScene.At(MenuScene.Button<ButtonBase>(row.groupMakeGift, "GetButton"), 100, 0);
+            row.sendBackButton = MenuScene.At(MenuScene.Button<ButtonBase>(row.groupMakeGift, "SendBackButton"), 200, 0);
             row.groupAskForGift = Ui.Child(go, "AskForGift");
-            row.makeGiftButton = At(MenuScene.Button<ButtonBase>(row.groupAskForGift, "MakeGiftButton"), 100);
+            row.makeGiftButton = MenuScene.At(MenuScene.Button<ButtonBase>(row.groupAskForGift, "MakeGiftButton"), 100, 0);
             row.groupAskForBonusLevels = Ui.Child(go, "AskForHelp");
-            row.helpButton = At(MenuScene.Button<ButtonBase>(row.groupAskForBonusLevels, "HelpButton"), 100);
+            row.helpButton = MenuScene.At(MenuScene.Button<ButtonBase>(row.groupAskForBonusLevels, "HelpButton"), 100, 0);
             Ui.Label(row.helpButton.gameObject, "HelpLabel", "").gameObject.AddComponent<NGUILocalizeM2H>().key = "hall.help";
             foreach (var group in new[] { row.groupMakeGift, row.groupAskForGift, row.groupAskForBonusLevels }) group.SetActive(false);
             return go;
-        }
-
-        static ButtonBase At(ButtonBase button, float x)
-        {
-            button.transform.localPosition = new Vector3(x, 0, 0);
-            return button;
         }
     }
 }
