@@ -42,6 +42,7 @@ public class ApplicationUtil : MonoBehaviour
 	private bool     	_waitForLevelLoad = false;
 
 	private GameObject _roomPrefab  = null;
+	private int        _roomLoaded  = -1;
 	private string     _levelLoaded = null;
 	private Camera[]   _cameras     = null;
 
@@ -344,9 +345,9 @@ public class ApplicationUtil : MonoBehaviour
 		
 		string currLevel = Application.loadedLevelName;
 		
-		// Menu and Hall map to -1 (no room prefab). Both calls read the current container, so the
-		// prefab is swapped only when entering or leaving Menu/Hall or when the container changes.
-		int prevPrefab = _GetRoomPrefab(_levelLoaded);
+		// Menu and Hall map to -1 (no room prefab). The room last loaded is compared with the current
+		// one, so the prefab is swapped whenever the room number changes.
+		int prevPrefab = _roomLoaded;
 		int currPrefab = _GetRoomPrefab(currLevel);
 		if(prevPrefab != currPrefab)
 		{
@@ -362,6 +363,7 @@ public class ApplicationUtil : MonoBehaviour
 		}
 
 		_levelLoaded = currLevel;
+		_roomLoaded = currPrefab;
 	}
 
 	private int _GetRoomPrefab(string levelName)
