@@ -149,7 +149,10 @@ public class ArenaConnect : MBSimpleEventGenerator, IProfileCreator
         Debug.Log("response headers = SET-COOKIE " + (www.responseHeaders.ContainsKey("SET-COOKIE") ? "present" : "missing"));
         // Only the part before the first ';' is kept, which is the name=value pair without its
         // attributes. For example, "sid=abc; Path=/; HttpOnly" becomes "sid=abc".
-        _SetCookiesString(www.responseHeaders["SET-COOKIE"].Split(new char[] { ';' })[0]);
+        if (www.responseHeaders.ContainsKey("SET-COOKIE"))
+        {
+            _SetCookiesString(www.responseHeaders["SET-COOKIE"].Split(new char[] { ';' })[0]);
+        }
         // The cookie is already stored at this point, so requests made from onSuccess are
         // authenticated.
         if (String.IsNullOrEmpty(www.error) && onSuccess != null)
@@ -208,7 +211,7 @@ public class ArenaConnect : MBSimpleEventGenerator, IProfileCreator
     public void LogOut()
     {
         _cookiesExists = false;
-        _cookies = string.Empty;
+        _SetCookiesString(string.Empty);
         _friendsAccountIdsJoined = null;
     }
 
@@ -240,7 +243,10 @@ public class ArenaConnect : MBSimpleEventGenerator, IProfileCreator
         _LogGUIWWWResponse(www);
         // The provider name later chooses the mapping endpoint in _GetInternalIdsByExternal.
         _providerName = "steam-token";
-        _SetCookiesString(www.responseHeaders["SET-COOKIE"].Split(new char[] { ';' })[0]);
+        if (www.responseHeaders.ContainsKey("SET-COOKIE"))
+        {
+            _SetCookiesString(www.responseHeaders["SET-COOKIE"].Split(new char[] { ';' })[0]);
+        }
         if (www.error != null && GoogleAnalyticsWrapper.instance)
         {
             GoogleAnalyticsWrapper.instance.LogException("arena connection error", www.error, 0, false);
@@ -915,7 +921,7 @@ public class ArenaConnect : MBSimpleEventGenerator, IProfileCreator
         {
             IIPListJSONString = IIPStringList[0];
         }
-        _AsyncRequest(url, HeadersType.Full, cb);
+        _AsyncRequest(url, IIPListJSONString, HeadersType.Full, cb);
     }
 
     /// <summary>
@@ -1047,7 +1053,7 @@ public class ArenaConnect : MBSimpleEventGenerator, IProfileCreator
                                                      if (string.IsNullOrEmpty(error))
                                                      {
                                                          List<object> invItemList = JSONUtil.Deserialize(text) as List<object>;
-                                                         Dictionary<string, object> invitemD = invItemList[0] as Dictionary<string, object>;
+                                                         Dictionary<string, object> invitemD = invItemList != null && invItemList.Count > 0 ? invItemList[0] as Dictionary<string, object> : null;
                                                          cb(invitemD != null && invitemD.ContainsKey(FIELD_ARENA_ID) ? int.Parse(invitemD[FIELD_ARENA_ID].ToString()) : -1);
                                                      }
                                                      else

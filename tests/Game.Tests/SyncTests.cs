@@ -99,6 +99,13 @@ namespace Game.Tests
                     run.Frames(5);
                     Assert.True(ArenaConnect.Instance.IsLoggedIn);
                     Assert.Equal(31, Saved("1", "commonData").GetProperty("stars_balance").GetInt32());
+
+                    // Signed out, the session's cookie is no longer sent.
+                    ArenaConnect.Instance.LogOut();
+                    object me = null;
+                    ArenaConnect.Instance.GetLoginData(data => me = data);
+                    run.Frames(5);
+                    Assert.Null(me);
                 }
                 finally { File.Delete(other); }
                 Assert.Empty(Engine.Exceptions);
