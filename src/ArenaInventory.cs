@@ -260,7 +260,7 @@ public class ArenaInventory : IAppRequests, IInventory
             InventoryItemPurchase iip = new InventoryItemPurchase() {
                 id = item["item_key"].ToString(),
                 currency = item.ContainsKey("ext_currency_key") ? item["ext_currency_key"].ToString() : item["currency_key"].ToString(),
-                quantity = item.ContainsKey("ext_currency_key") ? (int)(float.Parse(item["quantity"].ToString()) * 100.0f) : int.Parse(item["quantity"].ToString())
+                quantity = item.ContainsKey("ext_currency_key") ? (int)(decimal.Parse(item["quantity"].ToString(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands) * 100m) : int.Parse(item["quantity"].ToString())
             };
             return iip;
         }
