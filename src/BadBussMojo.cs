@@ -81,7 +81,7 @@ public class BadBussMojo : BaseSoundEffect
         float		spl1_dB = Mathf.Log( Mathf.Abs( spl1 ) ) * LOG_2_DB;
 
         if(spl0 > ptsv) {
-            diff = Mathf.Max( Mathf.Min( spl0_dB - ptt, 0.0f ), pts );
+            diff = Mathf.Max( Mathf.Min( spl0_dB - ptt, pts ), 0.0f );
             // A zero knee gives mult 0, so the sample passes unchanged. Otherwise the overshoot is
             // divided by 1 + pl * mult, e.g. halved at nonlinearity 2.
             if (pts == 0) {
@@ -94,7 +94,7 @@ public class BadBussMojo : BaseSoundEffect
         }
         // Mirror of the positive branch; ntsv is negative.
         if(spl0 < ntsv) {
-            diff = Mathf.Max( Mathf.Min( spl0_dB - ntt, 0.0f ), nts );
+            diff = Mathf.Max( Mathf.Min( spl0_dB - ntt, nts ), 0.0f );
             if (nts == 0) {
                 mult = 0;
             }
@@ -105,7 +105,7 @@ public class BadBussMojo : BaseSoundEffect
         }
 
         if(spl1 > ptsv) {
-            diff = Mathf.Max( Mathf.Min( spl1_dB - ptt, 0.0f ), pts );
+            diff = Mathf.Max( Mathf.Min( spl1_dB - ptt, pts ), 0.0f );
             if (pts == 0) {
                 mult = 0;
             }
@@ -115,7 +115,7 @@ public class BadBussMojo : BaseSoundEffect
             spl1 = ptsv + (spl1 - ptsv) / (1 + pl * mult);
         }
         if(spl1 < ntsv) {
-            diff = Mathf.Max( Mathf.Min( spl1_dB - ntt, 0.0f ), nts );
+            diff = Mathf.Max( Mathf.Min( spl1_dB - ntt, nts ), 0.0f );
             if (nts == 0) {
                 mult = 0;
             }
