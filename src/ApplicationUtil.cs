@@ -162,7 +162,7 @@ public class ApplicationUtil : MonoBehaviour
 	public Texture2D GetScreenshot(int a_Width, int a_Height)
 	{
 		// Cameras are sorted by ascending depth so that later ones draw over earlier ones, as on
-		// screen. The comparer never returns 0, so equal depths keep no set order.
+		// screen. The sort is not stable, so equal depths keep no set order.
 		var cameras = new List<Camera>(Camera.allCameras);
 		cameras.Sort(new CameraComparer());
 		
@@ -383,6 +383,6 @@ public class CameraComparer : IComparer<Camera>
 {
 	public int Compare(Camera x, Camera y)
 	{
-		return x.depth > y.depth ? 1 : -1;
+		return x.depth.CompareTo(y.depth);
 	}
 }

@@ -43,9 +43,9 @@ public class BaseSceneCatsController : MBSimpleEventGenerator
 	
     public void Sort()
     {
-        // Orders by z descending, farthest object first. The comparer never returns zero, so
+        // Orders by z descending, farthest object first. The sort is not stable, so
         // objects at equal depth have no fixed order.
-        _allInteractiveObjs.Sort((c1, c2) => { return c2.transform.position.z > c1.transform.position.z ? 1 : -1; });
+        _allInteractiveObjs.Sort((c1, c2) => { return c2.transform.position.z.CompareTo(c1.transform.position.z); });
     }
 	
 	
