@@ -82,6 +82,17 @@ public class CameraScript : MonoBehaviour
                 camera.fieldOfView = _startFieldOfView * coef;
             }
         }
+        else
+        {
+            if (is2DCamera)
+            {
+                GetComponent<Camera>().orthographicSize = _startOrthographicSize;
+            }
+            else
+            {
+                camera.fieldOfView = _startFieldOfView;
+            }
+        }
 		
 		// Refreshed on every applied update, resizes included.
 		NormalFieldOfView = camera.fieldOfView;
