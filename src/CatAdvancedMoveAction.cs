@@ -71,8 +71,8 @@ public class CatAdvancedMoveAction : CatAction
         if (_moveMode == CatMoveMode.Walk || _moveMode == CatMoveMode.Run)
         {            
             CharacterController contr = Cat.charController;
-            // Arrival is the summed x and y distance below 0.25 units. Other modes never complete.
-            return Mathf.Abs(contr.transform.position.x - _targetPoint.position.x) + Mathf.Abs(contr.transform.position.y - _targetPoint.position.y) < 0.25f;
+            // Arrival is the summed x and z distance below 0.25 units. Other modes never complete.
+            return Mathf.Abs(contr.transform.position.x - _targetPoint.position.x) + Mathf.Abs(contr.transform.position.z - _targetPoint.position.z) < 0.25f;
         }
         return false;
     }
