@@ -130,6 +130,7 @@ public class CatDragPawAction3 : CatDragAction2 {
         base._ResetState();
         // None marks the first state after Enter, so no transition animation is blended from it.
         _prevPawDragState = PawDragStateCode.None;
+        _currentPawDragState = PawDragStateCode.None;
         _currentPawDragState = _GetCurrentPawDragState();
         _fallingDown = false;
 
