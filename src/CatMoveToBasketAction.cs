@@ -121,6 +121,10 @@ public class CatMoveToBasketAction : CatAction
     {
         base.Exit();
 
+        if (_basketStageCode == BasketStageCode.Move)
+        {
+            Cat.audioController.StopSound(true, false);
+        }
         if (_basketStageCode == BasketStageCode.Jump)
         {
             _jumpAction.Exit();
