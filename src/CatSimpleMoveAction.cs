@@ -44,7 +44,7 @@ public partial class CatSimpleMoveAction : CatAction
   }
 
   public CatSimpleMoveAction(CatControllerNew cat, Transform wayPoint, CatMoveMode moveMode, float velocity = -1f, bool notInterruptible = false, float fadeLenght = 0.5f, bool _useTargetRotationFromTransform = false, bool useControlPoints = true, bool waitIfPathBlocked = false)
-    : this(cat, wayPoint.position, wayPoint.rotation, moveMode, velocity, notInterruptible, fadeLenght, _useTargetRotationFromTransform, useControlPoints, waitIfPathBlocked)
+    : this(cat, cat.transform.parent != null ? cat.transform.parent.InverseTransformPoint(wayPoint.position) : wayPoint.position, wayPoint.rotation, moveMode, velocity, notInterruptible, fadeLenght, _useTargetRotationFromTransform, useControlPoints, waitIfPathBlocked)
   {
   }
 
