@@ -51,7 +51,7 @@ public class CustomCatState : CatState
     public override void Interrupt()
     {
         if (_onInterrupt != null) _onInterrupt(Cat);
-        if (_notInterruptible) Exit();
+        if (!_notInterruptible) Exit();
     }
 
     public bool IsInterruptible()
