@@ -117,10 +117,7 @@ namespace Player
         /// active at load so that it registers with GUIManager (its bubble is blank until a tip fills it).</summary>
         static void Dialog(GameObject uiCamera)
         {
-            // FUILoader places what follows a cat relative to the screen's top right corner.
-            var corner = Ui.Child(uiCamera, "TopRight");
-            corner.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            var go = Ui.Child(corner, "CatDialog", typeof(UIPanel), typeof(Animation));
+            var go = Ui.Child(uiCamera, "CatDialog", typeof(UIPanel), typeof(Animation));
             go.AddComponent<PanelBase>().key = "CatDialog";
             Ui.Label(go, "Tip", "");
             Tip(go, "cat_w", "fui.cat_w", "meow");

@@ -72,8 +72,6 @@ namespace Player
         static T Loader<T>(GameObject uiCamera, string fuiName) where T : FUILoader
         {
             var holder = Ui.Child(uiCamera, "FUI");
-            // CalcScreenPosition places what follows a room point relative to the screen's top right corner.
-            holder.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             var loader = holder.AddComponent<T>();
             loader.fuiName = fuiName;
             var text = Ui.Label(holder, "fui_text", "").gameObject;

@@ -103,9 +103,9 @@ public class FUILoader : MonoBehaviour
         }
 
         Vector2 viewPortPosition = isObject2D ? _camera2D.WorldToViewportPoint(worldPos) : Camera.main.WorldToViewportPoint(worldPos);
-        // The viewport runs 0..1 and z is dropped. For example, (0.5, 0.5) becomes (-0.5, -0.5),
-        // and with scale (1136, 640) that gives (-568, -320).
-        viewPortPosition -= Vector2.one;
+        // The viewport runs 0..1 and z is dropped. For example, (0.5, 0.5) becomes (0, 0), and
+        // (0, 0) becomes (-0.5, -0.5), which with scale (1136, 640) gives (-568, -320).
+        viewPortPosition -= Vector2.one * 0.5f;
         return new Vector2(viewPortPosition.x * _mulInverseCameraScale.x, viewPortPosition.y * _mulInverseCameraScale.y);
     }
 

@@ -34,6 +34,10 @@ namespace Game.Tests
                 run.Do("click fui_next(Clone)");
                 Assert.Equal(new Vector3(-14.25f, 7.43f, 0f), GameObject.Find("phantom_15(Clone)").transform.position);
                 Assert.Equal("level.1_1.2", GameObject.Find("fui_text(Clone)").GetComponent<UILabel>().text);
+                // Its arrow is drawn on the screen point of the place that it marks.
+                var ui = GameObject.Find("UI Root").transform.Find("Camera").camera;
+                Vector2 arrow = ui.WorldToScreenPoint(GameObject.Find("arrow_down(Clone)").transform.position);
+                Assert.True(Vector2.Distance(arrow, Camera.main.WorldToScreenPoint(new Vector3(-14.25f, 11.43f, 0f))) < 1f);
                 LevelTests.Drag(run, LevelTests.Screen("Item Plank"), LevelTests.Screen(-14.25f, 7.43f));
                 Assert.Equal("level.1_1.3", GameObject.Find("fui_text(Clone)").GetComponent<UILabel>().text);
                 Assert.False(ProgressUtil.Instance.IsLevelFUICompleted(new Level(1, 1)));
