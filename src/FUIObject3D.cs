@@ -24,7 +24,7 @@ public class FUIObject3D : FUIObject
     /// offset.
     /// </summary>
     public FUIObject3D(GameObject gameObjectToCopy, Transform followPoint, Vector3 offset)
-        : this(gameObjectToCopy, followPoint.position + offset)
+        : this(gameObjectToCopy, followPoint.position + offset, false)
     {
         GUIFollow3D follow3D = gameObject.AddComponent<GUIFollow3D>();
         follow3D.followPoint = followPoint;
