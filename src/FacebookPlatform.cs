@@ -332,6 +332,7 @@ public class FacebookPlatform : ISocialPlatformM
 					else
 					{
 						_LogCallback(result);
+						onFriendsProfilesGet(new List<string>(), new Dictionary<string, object>());
 					}
 				});
 		}
@@ -476,13 +477,14 @@ public class FacebookPlatform : ISocialPlatformM
 		var cdata = data;
 		FacebookDelegate appReqDelegate = (FBResult x) => 
 			{
-				if (_IsRequestSent(x) && (page + 1) * INVITE_FRIENDS_LIMIT < friendsIds.Length)
+				bool sent = _IsRequestSent(x);
+				if (sent && (page + 1) * INVITE_FRIENDS_LIMIT < friendsIds.Length)
 				{
 					_AppRequest(friendsIds, page + 1, message, data, onFeed);
 				}
 				else if (onFeed != null)
 				{
-					onFeed(x.Error == null);
+					onFeed(sent);
 				}
 			};
 		
