@@ -130,7 +130,8 @@ public class GameCatController : MonoBehaviour
 
 	protected virtual List<CatAction> _InitIdleActions(CatControllerNew cat)
 	{
-		var goDreamPanel = GUIManager.Instance.GetWindow("DreamPanel").gameObject;
+		var dreamWindow = GUIManager.Instance.GetWindow("DreamPanel");
+		GameObject goDreamPanel = dreamWindow != null ? dreamWindow.gameObject : null;
 		_dreamAction = new CatLoopAnimAction(catController, CatTouchAnimations.Idle, 2.5f);
 		if (goDreamPanel != null)
 			_dreamAction.ActionEvent +=
