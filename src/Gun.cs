@@ -21,6 +21,7 @@ public class Gun : IngameSelectableObject, IConfigurableComponent {
 	public float shotBarSpeed = 0.5f;
 	
 	private bool directionSelected = false;
+	private float selectedAngle = 0;
 	private bool forceSelected = false;
 	private float previoustime = 0;
 	
@@ -35,7 +36,7 @@ public class Gun : IngameSelectableObject, IConfigurableComponent {
 			// forceFactor maps linearly from minForce to maxForce. For example, min 5, max 50 and
 			// factor 0.5 give 27.5.
 			float force = minForce + forceFactor * (maxForce - minForce);
-			float angle = CalcViewAngle() * Mathf.Deg2Rad;
+			float angle = selectedAngle * Mathf.Deg2Rad;
 			// Rigidbody has unexpected behavior, so kinematic should be disabled before accessing on transform changes
 			gunBall.rigidbody.isKinematic = false;
 			gunBall.rigidbody.WakeUp();
@@ -107,6 +108,7 @@ public class Gun : IngameSelectableObject, IConfigurableComponent {
 						// The first release fixes the direction, and the next release fixes the
 						// force.
 						if (Input.GetMouseButtonUp(0)) {
+							selectedAngle = angle;
 							directionSelected = true;
 						}
 					} else {
