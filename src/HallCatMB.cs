@@ -107,6 +107,7 @@ public class HallCatMB : MonoBehaviour {
             HallSceneScript.Instance.catPooler.ReturnPooledCat(Cat);
             Cat.transform.parent = null;
             Cat = null;
+            _idleActions = null;
         }
     }
 
@@ -157,7 +158,7 @@ public class HallCatMB : MonoBehaviour {
             return _GetCircleMoveAction(cat);
         }
 
-        // The idle list is built once, from the first cat passed in, and cached.
+        // The idle list is built from the current cat and cached until that cat is returned.
         if (_idleActions == null) {
             _InitIdleCatActions(cat);
         }
