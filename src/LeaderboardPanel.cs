@@ -118,9 +118,10 @@ public class LeaderboardPanel : MonoBehaviour
 	
 	private void _LoadTexture(LeaderboardUI lbItem, UserProfile profile)
 	{
+		string requestedUserId = lbItem.currentUserId;
 		profile.GetImage(this, delegate(Texture2D texture)
 		{
-			_OnTextureLoad(texture,lbItem, lbItem.currentUserId);
+			_OnTextureLoad(texture,lbItem, requestedUserId);
 		});
 	}
 	
