@@ -310,8 +310,11 @@ public class LevelStorage : MonoBehaviour
             {
                 int compLevels = levelsCompletedFunc(roomNum);
                 // Once every regular level of the room is done, the room's bonus level is next.
+                // The last room has no bonus level, so its last regular level is kept.
                 if (compLevels < GetLevelsInRoom(roomNum))
                     return new Level(roomNum, compLevels + 1, false);
+                if (roomNum == roomsCount)
+                    return new Level(roomNum, GetLevelsInRoom(roomNum), false);
                 return new Level(roomNum, 1, true);
             }
         }
@@ -382,8 +385,8 @@ public class LevelStorage : MonoBehaviour
 
     public int GetStarsForUnlock(int numRoom)
     {
-        // Only rooms 1 to 3 read the table (0, 80, 90). Any other number gets 120.
-        return numRoom > 0 && numRoom < _starsForUnlock.Length ? _starsForUnlock[numRoom - 1] : 120;
+        // Only rooms 1 to 4 read the table (0, 80, 90, 100). Any other number gets 120.
+        return numRoom > 0 && numRoom <= _starsForUnlock.Length ? _starsForUnlock[numRoom - 1] : 120;
     }
 
     public Level GetLevelById(string id)

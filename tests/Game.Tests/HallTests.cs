@@ -78,6 +78,14 @@ namespace Game.Tests
                 run.Do("mouse 1200 650 up");
                 Assert.Empty(Engine.Exceptions);
             }
+
+            // The last room has no bonus level: with all its levels done, my floor is that of its last level.
+            using (var run = Hall(p => { p.SetRoomOpened(4, true, false); p.SetCompletedDirectly(4, 40); }))
+            {
+                Assert.Equal(new Level(4, 40).ID, HallSceneScript.Instance.LastLevel.ID);
+                Assert.Equal(42 * 18 + 14, CameraY);
+                Assert.Empty(Engine.Exceptions);
+            }
         }
 
         [Fact]
@@ -127,6 +135,14 @@ namespace Game.Tests
                 Assert.Equal("hall.coming_soon", GameObject.Find("SimplePopupDialog/Label").GetComponent<UILabel>().text);
                 Assert.Null(ApplicationUtil.Instance.CurrentLevelContainer);
                 Assert.Empty(Engine.Exceptions);
+            }
+
+            // The last room opens with 100 stars of the room below it.
+            using (var run = Hall(p => p.SetRoomOpened(3, true, false)))
+            {
+                Up(run, 10);
+                Tap(run, 640);
+                Assert.Equal("0/100", GameObject.Find("LabelStars").GetComponent<UILabel>().text);
             }
         }
 
