@@ -99,7 +99,7 @@ public class MacDialogs : MonoBehaviour {
         if(status == DialogStatus.Save) {
             try {
                 string filePath = System.IO.Path.Combine(_path, _fileName + ".txt");
-                FileStream fs = File.Open(filePath, FileMode.OpenOrCreate);
+                FileStream fs = File.Open(filePath, FileMode.Create);
                 if(_cb != null) {
                     _cb(fs);
                 }
