@@ -11,7 +11,7 @@ public enum MovObjEnabledActions
     Move = 1,
     SingleClick = 2,
     DubClick = 4,
-    ClickAndDrag = 10,
+    ClickAndDrag = 8,
 	MultiTouch = 16,
     /// <summary>
     /// 31 sets every bit from 1 through 16, so it covers every member.
