@@ -104,8 +104,11 @@ public class OptionsSound : MonoBehaviour
     {
         yield return Application.RequestUserAuthorization( UserAuthorization.Microphone );
 
-        SoundUtil.Instance.SetVoiceEnabled(true);
-        SoundUtil.Instance.OnVoiceOptionChange();
+        if ( Application.HasUserAuthorization( UserAuthorization.Microphone ) )
+        {
+            SoundUtil.Instance.SetVoiceEnabled(true);
+            SoundUtil.Instance.OnVoiceOptionChange();
+        }
     }
 
     protected void OnSoundSwitch()
