@@ -82,7 +82,7 @@ public class RatingScrollView : MonoBehaviour
 			
 			// avatarReplaced is set only in the callback, so another UpdateList before the image
 			// arrives requests it again.
-			if (currentRow.avatar && !currentRow.avatarReplaced)
+			if (currentRow.avatar && !currentRow.avatarReplaced && item.profile != null)
 			{
 				item.profile.GetImage (this, delegate(Texture2D texture) {
 					currentRow.avatarReplaced = true;
