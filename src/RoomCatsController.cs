@@ -116,7 +116,8 @@ public class RoomCatsController: BaseSceneCatsController, IBaseEventGenerator
 
 	private void ActAllCats(Action<GameCatController> action)
 	{
-		action.Invoke(LazyCat);
+		if (LazyCat)
+			action.Invoke(LazyCat);
 		if (PranksterCat)
 			action.Invoke(PranksterCat);
 		if (TrendyCat)
