@@ -549,6 +549,8 @@ public class RopeGenerator : MonoBehaviour, IConfigurableComponent, ISaveCompone
     /// 1].
     /// </summary>
     private void MoveRope(int start, int end) {
+        if (end - start <= 0)
+            return;
         UltimateRope startRope = ropes[start];
         UltimateRope endRope = ropes[end - 1];
         RopeAttachableObject p1 = controlPoints[start];
