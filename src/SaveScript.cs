@@ -47,7 +47,7 @@ public class SaveScript : MonoBehaviour, IConfigurableComponent
 			// ReMarkObject must run before the assignment, because it compares value with the old
 			// marker to decide whether to recolour.
 			ReMarkObject(value);
-			marker = value;
+			marker = unmarkable ? 0 : value;
 		}
 	}
 
