@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Serialization;
 
 [System.Serializable]
@@ -45,9 +46,9 @@ public class SettingsList
     {
         string stringValue;
         var res = settings.TryGetValue(key, out stringValue);
-        // float.Parse uses the current culture, so the decimal separator follows the device
-        // locale.
-        value = res ? float.Parse(stringValue) : 0;
+        // float.Parse uses the invariant culture, so the decimal separator does not follow the
+        // device locale.
+        value = res ? float.Parse(stringValue, CultureInfo.InvariantCulture) : 0;
         return res;
     }
 
