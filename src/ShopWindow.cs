@@ -214,7 +214,7 @@ public class ShopWindow : PopupWindow, IPaging
         CatsPreview.gameObject.SetActive(true);
         CatsPreview.CustomizeCatsByPrefs();
         
-        base.Init();
+        base.Init(showObjects);
         _LoadFUI("shop.0");
         // Each key loads only while shopFUILoader reports nothing loaded, so a load from "shop.0"
         // makes this call do nothing.
