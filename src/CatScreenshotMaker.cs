@@ -41,7 +41,9 @@ public class CatScreenshotMaker : MonoBehaviour
 		var passport = string.Format("{0}\n{1}", CatPassport.GetLocalizedNicknameText(nameId), CatPassport.GetLocalizedHobbyText(flavorId));
 		catsPreview.shLabel.SetLocalizedText(passport);
 
-		var cameraOnPostRender = _shopCamera.GetComponent<CameraOnPostRender>() ?? _shopCamera.gameObject.AddComponent<CameraOnPostRender>();
+		var cameraOnPostRender = _shopCamera.GetComponent<CameraOnPostRender>();
+		if (cameraOnPostRender == null)
+			cameraOnPostRender = _shopCamera.gameObject.AddComponent<CameraOnPostRender>();
 		// Capture continues in _TakeScreenshot through the Grab callback.
 		cameraOnPostRender.Grab(_TakeScreenshot);
 	}

@@ -131,7 +131,9 @@ public class GUIManager : MonoBehaviour
 			panel.showHideState = UIPanel.PanelShowHideState.Show;
 			panel.alpha = 0.01f;
 
-			var animScript =  panel.GetComponent<UIPanelAnimScript>() ?? panel.gameObject.AddComponent<UIPanelAnimScript>();
+			var animScript =  panel.GetComponent<UIPanelAnimScript>();
+			if (animScript == null)
+				animScript = panel.gameObject.AddComponent<UIPanelAnimScript>();
 			animScript.Init(true, FADE_TIME, ()=>
 			                                {
 				panel.alpha = 1;
@@ -155,7 +157,9 @@ public class GUIManager : MonoBehaviour
 
 			panel.showHideState = UIPanel.PanelShowHideState.Hide;
 
-			var animScript =  panel.GetComponent<UIPanelAnimScript>() ?? panel.gameObject.AddComponent<UIPanelAnimScript>();
+			var animScript =  panel.GetComponent<UIPanelAnimScript>();
+			if (animScript == null)
+				animScript = panel.gameObject.AddComponent<UIPanelAnimScript>();
 			animScript.Init(false, FADE_TIME, ()=>
 				                                     {
 				panel.showHideState = UIPanel.PanelShowHideState.None;

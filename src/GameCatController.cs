@@ -142,8 +142,9 @@ public class GameCatController : MonoBehaviour
 							RoomCatsController.CurrentR.DreamerCat = this;
 
 							NGUITools.SetActive(goDreamPanel, true);
-							GUIFollow3D followComponent = goDreamPanel.GetComponent<GUIFollow3D>() ??
-							                              goDreamPanel.gameObject.AddComponent<GUIFollow3D>();
+							GUIFollow3D followComponent = goDreamPanel.GetComponent<GUIFollow3D>();
+							if (followComponent == null)
+								followComponent = goDreamPanel.gameObject.AddComponent<GUIFollow3D>();
 							// The offset is the cat's world x + 1 and y + 2.7.
 							followComponent.offset =
 								new Vector2(CharController.transform.position.x + 1,

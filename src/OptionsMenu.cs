@@ -33,7 +33,9 @@ public class OptionsMenu : MonoBehaviour {
         NGUITools.SetActive(gameObject, false);
 
         GameObject goNo = dialog.transform.Find("Button No").gameObject;
-        timerScript = goNo.GetComponent<ButtonTimer>() ?? goNo.AddComponent<ButtonTimer>();
+        timerScript = goNo.GetComponent<ButtonTimer>();
+        if (timerScript == null)
+            timerScript = goNo.AddComponent<ButtonTimer>();
         timerScript.StartTimer( 5, true );
     }
 

@@ -252,7 +252,9 @@ public class RopeGenerator : MonoBehaviour, IConfigurableComponent, ISaveCompone
 
         wayPoints[wayPoints.Length - 1] = rope.RopeNodes[0].goNode;
 
-        RopeRenderer ropeRenderer = rope.GetComponent<RopeRenderer>() ?? rope.gameObject.AddComponent<RopeRenderer>();
+        RopeRenderer ropeRenderer = rope.GetComponent<RopeRenderer>();
+        if (ropeRenderer == null)
+            ropeRenderer = rope.gameObject.AddComponent<RopeRenderer>();
         ropeRenderer.Init(wayPoints, ropeMaterial, rope.RopeNodes[0].fLength);
     }
 
@@ -275,7 +277,9 @@ public class RopeGenerator : MonoBehaviour, IConfigurableComponent, ISaveCompone
         BezierCurveManager curveManager = rope.gameObject.AddComponent<BezierCurveManager>();
         curveManager.Init(wayPoints);
 
-        LineRenderer lineRenderer = rope.gameObject.GetComponent<LineRenderer>() ?? rope.gameObject.AddComponent<LineRenderer>();
+        LineRenderer lineRenderer = rope.gameObject.GetComponent<LineRenderer>();
+        if (lineRenderer == null)
+            lineRenderer = rope.gameObject.AddComponent<LineRenderer>();
         lineRenderer.sharedMaterial = ropeMaterial;
         lineRenderer.SetWidth(.1f, .1f);
     }

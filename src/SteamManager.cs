@@ -92,7 +92,10 @@ class SteamManager : MonoBehaviour
 	
 	void Init()
 	{
-		_utils = GetComponent<SteamworkUtil2>() ?? gameObject.AddComponent<SteamworkUtil2>();
+		_utils = GetComponent<SteamworkUtil2>();
+		if (_utils == null) {
+			_utils = gameObject.AddComponent<SteamworkUtil2>();
+		}
 		
 		CSteamID steamId = SteamUser.GetSteamID();
 		// The local player is registered under the Steam id string, the same key that leaderboard
