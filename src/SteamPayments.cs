@@ -63,7 +63,7 @@ public class SteamPayments : IPaymentManager
             int fillAmount = product.FillAmount;
             if (_saleData != null)
             {
-                fillAmount *= 2;
+                fillAmount *= _saleData.StarsMultiplier;
             }
 
             string description = _saleData != null ? product.NameSale : product.Name;
