@@ -124,7 +124,7 @@ public class SteamworkLeaderboard2 : ILeaderboard
 				// afterwards.
 				steamApiCall = SteamUserStats.DownloadLeaderboardEntries(x, ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends, 1, limit);
 			} else if (type == LeaderboardType.FriendsRange) {
-				steamApiCall = SteamUserStats.DownloadLeaderboardEntries(x, ELeaderboardDataRequest.k_ELeaderboardDataRequestUsers, 1, limit);
+				steamApiCall = SteamUserStats.DownloadLeaderboardEntries(x, ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends, 1, limit);
 			} else if (type == LeaderboardType.LevelRange) {
 				// With limit 5 this asks for 5 above through 5 below the user, up to 11 entries,
 				// all kept because limit 0 is passed on.
@@ -148,7 +148,9 @@ public class SteamworkLeaderboard2 : ILeaderboard
 		if (_leaderboards.ContainsKey(key)) {
 			callback(_leaderboards[key]);
 		} else {
-			SteamAPICall_t handle = SteamUserStats.FindLeaderboard(key);
+			SteamAPICall_t handle = create
+				? SteamUserStats.FindOrCreateLeaderboard(key, ELeaderboardSortMethod.k_ELeaderboardSortMethodDescending, ELeaderboardDisplayType.k_ELeaderboardDisplayTypeNumeric)
+				: SteamUserStats.FindLeaderboard(key);
 			
 			_lbFindCallResults.AddHandler(handle, (lbHandle, fail1) => {
 				// Two lookups for one name can be in flight at once, and this check stops the

@@ -83,6 +83,12 @@ namespace Steamworks
 
         public static SteamAPICall_t FindLeaderboard(string pchLeaderboardName) { return SteamAPICall_t.Invalid; }
 
+        public static SteamAPICall_t FindOrCreateLeaderboard(string pchLeaderboardName,
+            ELeaderboardSortMethod eLeaderboardSortMethod, ELeaderboardDisplayType eLeaderboardDisplayType)
+        {
+            return SteamAPICall_t.Invalid;
+        }
+
         public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard,
             ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
         {

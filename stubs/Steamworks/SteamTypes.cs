@@ -57,6 +57,16 @@ namespace Steamworks
         k_ELeaderboardDataRequestUsers = 3,
     }
 
+    public enum ELeaderboardSortMethod
+    {
+        k_ELeaderboardSortMethodDescending = 2,
+    }
+
+    public enum ELeaderboardDisplayType
+    {
+        k_ELeaderboardDisplayTypeNumeric = 1,
+    }
+
     public enum ELeaderboardUploadScoreMethod
     {
         k_ELeaderboardUploadScoreMethodNone = 0,
