@@ -53,10 +53,12 @@ public class WebPlayerFacebook : AbstractFacebook
 		// Any page event other than "auth" is reported to the caller as a failed login.
 		ExternalJSCallback cb = (string e, object data) => {
 			if ("auth".Equals(e)) {
-				callback(new FBResult("success", null));
+				if (callback != null)
+					callback(new FBResult("success", null));
 				GUILog.AddLine("tc", "Login Success");
 			} else {
-				callback(new FBResult(null, "error"));
+				if (callback != null)
+					callback(new FBResult(null, "error"));
 				GUILog.AddLine("tc", "Login Fail");
 			}
 		};
