@@ -1,7 +1,7 @@
-// Achievements (J12): completed levels move them on as the level's completion does, the list shows
+// Achievements: completed levels move them on as the level's completion does, the list shows
 // their levels and presents, a bought present shows unlocked, the notification panel walks the
-// reached tiers and opens the window at the present; the "achievement soon" notice. Leaderboards
-// (J13): the rating window, behind the Steam gate. And the rules: a level never goes down; a
+// reached tiers and opens the window at the present; the "achievement soon" notice. Leaderboards:
+// the rating window, behind the Steam gate. And the rules: a level never goes down; a
 // present is given once.
 using System.Linq;
 using Player;

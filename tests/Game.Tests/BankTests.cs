@@ -1,5 +1,5 @@
-// The bank: packs and prices, buying on Steam (J08); restore and the paid version (J09); the Steam
-// sale's label and popup (J10); the daily bonus popup (J11). And the rules: a failed purchase leaves
+// The bank: packs and prices, buying on Steam; restore and the paid version; the Steam
+// sale's label and popup; the daily bonus popup. And the rules: a failed purchase leaves
 // the balance as it was; a paid answer (the test's own, on the Steam stand-in) adds the pack's stars once.
 using System.Linq;
 using Player;

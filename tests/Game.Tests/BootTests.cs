@@ -1,4 +1,4 @@
-// J01: the boot scene shows the loading screen, starts analytics and asks Steam for the licence;
+// The boot scene shows the loading screen, starts analytics and asks Steam for the licence;
 // Steam refuses, and the game waits there.
 using Player;
 using UnityEngine;

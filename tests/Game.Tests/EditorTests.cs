@@ -1,4 +1,4 @@
-// The level editor's text of a level (J33) and the offer of a level left in the middle (J02).
+// The level editor's text of a level and the offer of a level left in the middle.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -21,7 +21,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J33_TheArrangedLevelSavedAsText_LoadsAgainAndPlaysAsALevel()
+        public void TheArrangedLevelSavedAsText_LoadsAgainAndPlaysAsALevel()
         {
             using (var run = new GameRun(ApplicationUtil.MENU_LEVEL))
             {
@@ -77,7 +77,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J02_ALevelLeftInTheMiddle_IsOfferedAtTheMenu_AndAcceptedLoadsAgain()
+        public void ALevelLeftInTheMiddle_IsOfferedAtTheMenu_AndAcceptedLoadsAgain()
         {
             using (var run = LeftInTheMiddle())
             {

@@ -1,5 +1,5 @@
-// J36: friends mapped from their Steam ids to their accounts, their progress read as the Hall reads
-// it; J37: a gift bought with stars and a call for help sent to a friend, who receives them as app
+// Friends mapped from their Steam ids to their accounts, their progress read as the Hall reads
+// it; a gift bought with stars and a call for help sent to a friend, who receives them as app
 // requests and accepts them; and the rule that a gift is received once. Each player signs in on
 // the same machine in turn, as SyncTests.SignIn does.
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// The Hall: browsing the floors (J21), the doors (J22), rooms opening (J23), the player's cat (J24) and the
-// dancing cats (J25); and the rules that a closed door loads nothing and that a bought level is paid once.
+// The Hall: browsing the floors, the doors, rooms opening, the player's cat and the
+// dancing cats; and the rules that a closed door loads nothing and that a bought level is paid once.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,5 +1,5 @@
-// A level's run: the objects set going and put back (J29), the cats in their basket complete the level
-// (J30), a dreaming cat's item bought on the spot (J32); the rules of the best result and of a stopped run.
+// A level's run: the objects set going and put back, the cats in their basket complete the level,
+// a dreaming cat's item bought on the spot; the rules of the best result and of a stopped run.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -27,7 +27,7 @@ namespace Game.Tests
         static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
         [Fact]
-        public void J29_TheRunSetsTheObjectsGoing_StoppingPutsTheLevelBackAsArranged()
+        public void TheRunSetsTheObjectsGoing_StoppingPutsTheLevelBackAsArranged()
         {
             using (var run = SecondLevel())
             {
@@ -66,7 +66,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J30_TheCatInTheBasketCompletesTheLevel_StarsSaved_NextOpened_SharesThenMenu_TheDoorShowsTheStars()
+        public void TheCatInTheBasketCompletesTheLevel_StarsSaved_NextOpened_SharesThenMenu_TheDoorShowsTheStars()
         {
             using (var run = FirstLevel())
             {
@@ -97,7 +97,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J32_AnIdleCatDreamsOfAnItem_BuyingItSpendsStarsAndPutsItOn()
+        public void AnIdleCatDreamsOfAnItem_BuyingItSpendsStarsAndPutsItOn()
         {
             using (var run = FirstLevel())
             {

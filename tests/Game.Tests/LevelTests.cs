@@ -1,5 +1,5 @@
-// A level in its room: the room built from the level file (J26), arranging objects from the
-// inventory (J27), drawing and deleting a rope (J28); the rules of the setup zone and the inventory count.
+// A level in its room: the room built from the level file, arranging objects from the
+// inventory, drawing and deleting a rope; the rules of the setup zone and the inventory count.
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -64,7 +64,7 @@ namespace Game.Tests
         static GameObject[] All(string name) { return Object.FindObjectsOfType<SaveScript>().Select(s => s.gameObject).Where(g => g.name == name).ToArray(); }
 
         [Fact]
-        public void J26_TheRoomHoldsTheLevelsObjectsRopeAndInventory_WhereTheFilePutsThem()
+        public void TheRoomHoldsTheLevelsObjectsRopeAndInventory_WhereTheFilePutsThem()
         {
             using (var run = FirstLevel())
             {
@@ -88,7 +88,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J27_ObjectsComeFromTheInventory_MoveRotateTakeForce_AnOverlappingDropIsRefused_TheCameraZooms()
+        public void ObjectsComeFromTheInventory_MoveRotateTakeForce_AnOverlappingDropIsRefused_TheCameraZooms()
         {
             using (var run = FirstLevel())
             {
@@ -119,7 +119,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_ARopeDrawnBetweenTwoObjectsJoinsThem_ADoubleClickDeletesIt()
+        public void ARopeDrawnBetweenTwoObjectsJoinsThem_ADoubleClickDeletesIt()
         {
             using (var run = FirstLevel())
             {

@@ -1,4 +1,4 @@
-// The menu cats (J05): touches, tips, the tail, drags and the clew, through the Menu scene and the
+// The menu cats: touches, tips, the tail, drags and the clew, through the Menu scene and the
 // engine's mouse; and the rules that a drop on an occupied spot lands beside the cat there and that a
 // locked cat takes no part in the idle scenes.
 using System.Linq;

@@ -1,5 +1,5 @@
-// The Menu scene: scene change with the loader (J02), windows and popups (J03), music and button
-// sounds (J18), analytics hits (J20); and the rule that a popup is made once per path.
+// The Menu scene: scene change with the loader, windows and popups, music and button
+// sounds, analytics hits; and the rule that a popup is made once per path.
 using System.Linq;
 using UnityEngine;
 using Xunit;

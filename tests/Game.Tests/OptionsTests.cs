@@ -1,5 +1,5 @@
 // The options popup: sound, music and their volumes, quality and anti-aliasing, with the confirm
-// dialog and its 5-second auto-revert (J04); the language pager (J17); the links (J16). And the rule
+// dialog and its 5-second auto-revert; the language pager; the links. And the rule
 // that the auto-revert puts back the saved values, not the defaults.
 using Player;
 using UnityEngine;

@@ -1,6 +1,6 @@
-// J38: the platforms that the Steam build leaves unselected, each made as its own build would make
+// The platforms that the Steam build leaves unselected, each made as its own build would make
 // it: the stores answer unpaid, Facebook signs its one user in to the game's server and posts to
-// the feed, the web build's sign-in asks its page, which is not here. J01: the boot of the builds
+// the feed, the web build's sign-in asks its page, which is not here. The boot of the builds
 // without the Steam gate holds, then loads the Menu.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J34: progress kept through ProgressUtil and PlayerPrefs, per user, across restarts of the program.
+// Progress kept through ProgressUtil and PlayerPrefs, per user, across restarts of the program.
 using Player;
 using Xunit;
 

@@ -1,5 +1,5 @@
-// The shop from the Menu: browse, try on, rotate, buy with stars, save and reset the look (J06); the
-// photo of the dressed cat (J07); and the purchase rules: short of stars, already unlocked, discounts.
+// The shop from the Menu: browse, try on, rotate, buy with stars, save and reset the look; the
+// photo of the dressed cat; and the purchase rules: short of stars, already unlocked, discounts.
 using System.Linq;
 using Player;
 using UnityEngine;
@@ -43,7 +43,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J06_PageTryOnRotateAndBuy_ThenSaveAndResetTheLook_AndABoughtCatJoinsTheSwitcher()
+        public void PageTryOnRotateAndBuy_ThenSaveAndResetTheLook_AndABoughtCatJoinsTheSwitcher()
         {
             using (var run = OpenShop(200))
             {
@@ -91,7 +91,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J07_ThePhoto_IsTakenAfterTheCameraRenders_SignedOutThePhotoButtonAsksToSignIn()
+        public void ThePhoto_IsTakenAfterTheCameraRenders_SignedOutThePhotoButtonAsksToSignIn()
         {
             using (var run = OpenShop(0))
             {

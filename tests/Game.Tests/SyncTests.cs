@@ -1,4 +1,4 @@
-// J35: sign-in to the game's server and the merge of the local progress with the server's saved
+// Sign-in to the game's server and the merge of the local progress with the server's saved
 // blobs; and its rules: the higher progress of each level is kept, the tutorials restored are
 // the saved ones. Steam refuses the licence, so the tests sign in as SteamworkSocialPlatform2 does
 // once Steam has given it a ticket; a ticket stands for its holder's Steam id.

@@ -1,4 +1,4 @@
-// The tutorials of a new player's first visits (J15) and the help in a level (J31).
+// The tutorials of a new player's first visits and the help in a level.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,7 +10,7 @@ namespace Game.Tests
         static bool Locked(string button) { return !GameObject.Find(button).GetComponent<ButtonBase>().IsEnabledByFUI; }
 
         [Fact]
-        public void J15_FirstVisitsShowTheTutorials_EachStepMovesOnWhenDone_ADoneTutorialIsSavedAndNotShownAgain()
+        public void FirstVisitsShowTheTutorials_EachStepMovesOnWhenDone_ADoneTutorialIsSavedAndNotShownAgain()
         {
             using (var run = new GameRun(ApplicationUtil.MENU_LEVEL, true))
             {
@@ -65,7 +65,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J31_TheHelpButtonPlacesTheSolutionForItsStars_TheLevelOpenedAgainIsAsGiven()
+        public void TheHelpButtonPlacesTheSolutionForItsStars_TheLevelOpenedAgainIsAsGiven()
         {
             using (var run = LevelTests.FirstLevel())
             {

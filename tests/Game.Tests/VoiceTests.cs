@@ -1,4 +1,4 @@
-// J19: with voice on in the options, the menu's Recorder listens to the microphone, cuts a word
+// With voice on in the options, the menu's Recorder listens to the microphone, cuts a word
 // said between silences, and the cat's Repeater plays it back distorted; silence, or a word said
 // while voice is off, gives nothing to repeat.
 using System;
