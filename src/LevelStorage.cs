@@ -277,9 +277,8 @@ public class LevelStorage : MonoBehaviour
     public int GetFloorNum(int roomsCompleted, int levelsCompleted)
     {
         int count = FLOORS_IN_ROOM + 1;
-        // The literal 4 matches LEVELS_ON_FLOOR. One room completed with 9 levels gives 11 + 2 =
-        // 13.
-        return roomsCompleted * count + levelsCompleted / 4;
+        // One room completed with 9 levels gives 11 + 2 = 13.
+        return roomsCompleted * count + levelsCompleted / LEVELS_ON_FLOOR;
     }
 
     /// <summary>
