@@ -71,27 +71,14 @@ public class CameraScript : MonoBehaviour
 		_settingsUpdated = true;
         // Applies only when height/width is 0.75 or more, like 1024x768. 1920x1080 (0.5625) keeps
         // its start values. With coef 0.85, ortho size 5 becomes about 5.88 and fov 60 becomes 51.
-        if ((float)Screen.height / (float)Screen.width >= 0.75f)
+        float scale = (float)Screen.height / (float)Screen.width >= 0.75f ? coef : 1f;
+        if (is2DCamera)
         {
-            if (is2DCamera)
-            {
-                GetComponent<Camera>().orthographicSize = _startOrthographicSize / coef;
-            }
-            else
-            {
-                camera.fieldOfView = _startFieldOfView * coef;
-            }
+            GetComponent<Camera>().orthographicSize = _startOrthographicSize / scale;
         }
         else
         {
-            if (is2DCamera)
-            {
-                GetComponent<Camera>().orthographicSize = _startOrthographicSize;
-            }
-            else
-            {
-                camera.fieldOfView = _startFieldOfView;
-            }
+            camera.fieldOfView = _startFieldOfView * scale;
         }
 		
 		// Refreshed on every applied update, resizes included.

@@ -29,6 +29,14 @@ public abstract class CatAction
 
 	public bool disableCharController;
 
+	/// <summary>
+	/// A world point in the space of the cat's parent, where the actions place the cat.
+	/// </summary>
+	protected static Vector3 _LocalPoint(CatControllerNew cat, Vector3 worldPoint)
+	{
+		return cat.transform.parent != null ? cat.transform.parent.InverseTransformPoint(worldPoint) : worldPoint;
+	}
+
     public virtual void Enter() 
 	{
 		// Set on every Enter, so the previous action's setting does not carry over.

@@ -38,13 +38,12 @@ public partial class CatSimpleMoveAction : CatAction
     _waitIfPathBlocked = waitIfPathBlocked;
     _targetPosition = targetPosition;
     Vector3 delta = targetPosition - cat.charController.transform.position;
-    _targetDirection = new Vector3(delta.x, 0.0f, delta.z).normalized;
     // The model's forward is -X, so this turns -X onto the flat direction to the target.
     _targetRotation = useTargetRotation ? targetRotation : Quaternion.LookRotation(new Vector3(delta.z, 0.0f, -delta.x));
   }
 
   public CatSimpleMoveAction(CatControllerNew cat, Transform wayPoint, CatMoveMode moveMode, float velocity = -1f, bool notInterruptible = false, float fadeLenght = 0.5f, bool _useTargetRotationFromTransform = false, bool useControlPoints = true, bool waitIfPathBlocked = false)
-    : this(cat, cat.transform.parent != null ? cat.transform.parent.InverseTransformPoint(wayPoint.position) : wayPoint.position, wayPoint.rotation, moveMode, velocity, notInterruptible, fadeLenght, _useTargetRotationFromTransform, useControlPoints, waitIfPathBlocked)
+    : this(cat, _LocalPoint(cat, wayPoint.position), wayPoint.rotation, moveMode, velocity, notInterruptible, fadeLenght, _useTargetRotationFromTransform, useControlPoints, waitIfPathBlocked)
   {
   }
 

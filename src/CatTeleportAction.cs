@@ -19,7 +19,7 @@ public class CatTeleportAction : CatAction
   }
 
   public CatTeleportAction(CatControllerNew cat, Transform wayPoint, float duration)
-    : this(cat, cat.transform.parent != null ? cat.transform.parent.InverseTransformPoint(wayPoint.position) : wayPoint.position, wayPoint.rotation, duration)
+    : this(cat, _LocalPoint(cat, wayPoint.position), wayPoint.rotation, duration)
   {
   }
 

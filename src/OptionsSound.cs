@@ -86,17 +86,9 @@ public class OptionsSound : MonoBehaviour
             SoundUtil.Instance.SetVoiceEnabled(false);
             SoundUtil.Instance.OnVoiceOptionChange();
         }
-        else
+        else if ( !_EnableVoiceIfAuthorized() )
         {
-            if ( Application.HasUserAuthorization( UserAuthorization.Microphone ) )
-            {
-                SoundUtil.Instance.SetVoiceEnabled(true);
-                SoundUtil.Instance.OnVoiceOptionChange();
-            }
-            else
-            {
-                StartCoroutine( _RequestMicrophoneAutorization() );
-            }
+            StartCoroutine( _RequestMicrophoneAutorization() );
         }
     }
 
@@ -104,11 +96,18 @@ public class OptionsSound : MonoBehaviour
     {
         yield return Application.RequestUserAuthorization( UserAuthorization.Microphone );
 
-        if ( Application.HasUserAuthorization( UserAuthorization.Microphone ) )
+        _EnableVoiceIfAuthorized();
+    }
+
+    private bool _EnableVoiceIfAuthorized()
+    {
+        if ( !Application.HasUserAuthorization( UserAuthorization.Microphone ) )
         {
-            SoundUtil.Instance.SetVoiceEnabled(true);
-            SoundUtil.Instance.OnVoiceOptionChange();
+            return false;
         }
+        SoundUtil.Instance.SetVoiceEnabled(true);
+        SoundUtil.Instance.OnVoiceOptionChange();
+        return true;
     }
 
     protected void OnSoundSwitch()

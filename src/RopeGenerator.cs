@@ -553,14 +553,12 @@ public class RopeGenerator : MonoBehaviour, IConfigurableComponent, ISaveCompone
     /// 1].
     /// </summary>
     private void MoveRope(int start, int end) {
-        if (end - start <= 0)
-            return;
-        UltimateRope startRope = ropes[start];
-        UltimateRope endRope = ropes[end - 1];
-        RopeAttachableObject p1 = controlPoints[start];
-        RopeAttachableObject p2 = controlPoints[end];
-
         if (end - start > 0) {
+            UltimateRope startRope = ropes[start];
+            UltimateRope endRope = ropes[end - 1];
+            RopeAttachableObject p1 = controlPoints[start];
+            RopeAttachableObject p2 = controlPoints[end];
+
             bool coilExists = false;
             for (int i = start; i <= end; i++)
             {

@@ -119,11 +119,9 @@ public class SteamworkLeaderboard2 : ILeaderboard
 			SteamAPICall_t? steamApiCall = null;
 			if (type == LeaderboardType.Global || type == LeaderboardType.LevelTop) {
 				steamApiCall = SteamUserStats.DownloadLeaderboardEntries(x, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, 1, limit);
-			} else if (type == LeaderboardType.FriendsTop) {
+			} else if (type == LeaderboardType.FriendsTop || type == LeaderboardType.FriendsRange) {
 				// Steam ignores the range for friends requests, so the result is cut to limit
 				// afterwards.
-				steamApiCall = SteamUserStats.DownloadLeaderboardEntries(x, ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends, 1, limit);
-			} else if (type == LeaderboardType.FriendsRange) {
 				steamApiCall = SteamUserStats.DownloadLeaderboardEntries(x, ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends, 1, limit);
 			} else if (type == LeaderboardType.LevelRange) {
 				// With limit 5 this asks for 5 above through 5 below the user, up to 11 entries,
