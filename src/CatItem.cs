@@ -1,16 +1,9 @@
-using System;
-
 /// <summary>
 /// An item of the customization catalogue: a cat model, a skin or an accessory. Whether it is
 /// unlocked is kept in the player's progress under its name key.
 /// </summary>
 public abstract class CatItem
 {
-    /// <summary>
-    /// A free gift can be sent once in this time.
-    /// </summary>
-    private const long FREE_GIFT_INTERVAL_TICKS = TimeSpan.TicksPerDay;
-
     private int _price;
     private int _discountPrice;
     private Level? _levelPrize;
@@ -169,14 +162,7 @@ public abstract class CatItem
     /// </summary>
     public bool CanMakeGiftNow()
     {
-        if (!FreeGift)
-        {
-            return true;
-        }
-
-        long lastGift = ProgressUtil.Instance.GetLastFreeGiftTicks();
-        long now = DateTime.Now.Ticks;
-        return lastGift <= 0 || lastGift > now || now - lastGift >= FREE_GIFT_INTERVAL_TICKS;
+        return !FreeGift || ProgressUtil.IsDayPassedSince(ProgressUtil.Instance.GetLastFreeGiftTicks());
     }
 
     public string GetLocalizedName()

@@ -32,11 +32,6 @@ public class ProgressUtil
 		ConstProgressKeys.KEY_FUI_IHELP
 	};
 
-	/// <summary>
-	/// The sales window shows at most once in this time.
-	/// </summary>
-	const long SALES_WINDOW_INTERVAL_TICKS = TimeSpan.TicksPerDay;
-
 	ArenaGameData _arenaGameData;
 	ArenaInventory _arenaInventory;
 	SteamworkLeaderboard2 _leaderboard;
@@ -161,22 +156,17 @@ public class ProgressUtil
 	/// </summary>
 	public bool TrySpendStars(int cost, string inventoryItem, int count, Discount discount = null)
 	{
-		int balance = GetStarsBalance();
-		if (cost > balance)
+		if (cost > GetStarsBalance())
 		{
 			return false;
 		}
 
-		SetStarsBalance(balance - cost);
 		if (discount != null)
 		{
 			discount.Use();
 		}
-		CurrentPlayer.Save();
 		GUILog.AddLine("inapp", "spend stars " + cost + " for " + inventoryItem + " x" + count);
-
-		_OnStarsBalanceChanged(-cost);
-		MyGameData.SyncMyData<CommonGameData>("commonData");
+		AddStarsBalance(-cost, true);
 		return true;
 	}
 
@@ -349,9 +339,16 @@ public class ProgressUtil
 	/// </summary>
 	public bool ShouldShowSalesWindow()
 	{
-		long lastShow = CurrentPlayer.GetLong(ConstProgressKeys.KEY_SALES_WINDOW_LAST_SHOW_TICKS);
+		return IsDayPassedSince(CurrentPlayer.GetLong(ConstProgressKeys.KEY_SALES_WINDOW_LAST_SHOW_TICKS));
+	}
+
+	/// <summary>
+	/// True when ticks is unset, later than now (the clock went back) or a day or more ago.
+	/// </summary>
+	public static bool IsDayPassedSince(long ticks)
+	{
 		long now = DateTime.Now.Ticks;
-		return lastShow <= 0 || lastShow > now || now - lastShow >= SALES_WINDOW_INTERVAL_TICKS;
+		return ticks <= 0 || ticks > now || now - ticks >= TimeSpan.TicksPerDay;
 	}
 
 	/// <summary>
@@ -615,59 +612,35 @@ public class ProgressUtil
 
 	public int GetTotalStars()
 	{
-		int total = 0;
-		foreach (Level lvl in _AllLevels())
-		{
-			total += GetStars(lvl);
-		}
-		return total;
+		return _SumLevels(GetStars);
 	}
 
 	public int GetTotalPoints()
 	{
-		int total = 0;
-		foreach (Level lvl in _AllLevels())
-		{
-			total += GetPoints(lvl);
-		}
-		return total;
+		return _SumLevels(GetPoints);
 	}
 
 	public int GetTotalCompleted()
 	{
-		int total = 0;
-		foreach (Level lvl in _AllLevels())
-		{
-			if (IsLevelCompleted(lvl))
-			{
-				total++;
-			}
-		}
-		return total;
+		return _SumLevels(lvl => IsLevelCompleted(lvl) ? 1 : 0);
 	}
 
 	public int GetTotalCompletedWith3Stars()
 	{
-		int total = 0;
-		foreach (Level lvl in _AllLevels())
-		{
-			if (IsLevelCompleted(lvl) && GetStars(lvl) >= 3)
-			{
-				total++;
-			}
-		}
-		return total;
+		return _SumLevels(lvl => IsLevelCompleted(lvl) && GetStars(lvl) >= 3 ? 1 : 0);
 	}
 
 	public int GetTotalInventoryPassed()
 	{
+		return _SumLevels(lvl => IsInventoryPassed(lvl) ? 1 : 0);
+	}
+
+	int _SumLevels(LevelProgressChar valueOf)
+	{
 		int total = 0;
 		foreach (Level lvl in _AllLevels())
 		{
-			if (IsInventoryPassed(lvl))
-			{
-				total++;
-			}
+			total += valueOf(lvl);
 		}
 		return total;
 	}
@@ -1010,11 +983,7 @@ public class ProgressUtil
 
 	static void _MoveIntMax(PlayerProgress from, PlayerProgress to, string key)
 	{
-		int value = from.GetInt(key);
-		if (value > to.GetInt(key))
-		{
-			to.SetInt(key, value);
-		}
+		to.SetBest(key, from.GetInt(key));
 		from.DeleteKey(key);
 	}
 
