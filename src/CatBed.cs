@@ -227,17 +227,11 @@ public class CatBed : MonoBehaviour
 				JsonObject joItem = jvItem as JsonObject;
 				if (joItem != null)
 				{
-					solution += _ParseInt(joItem, "count");
-					spare += _ParseInt(joItem, "countAdd");
+					solution += LevelSerializer.ParseJsonInt(joItem, "count");
+					spare += LevelSerializer.ParseJsonInt(joItem, "countAdd");
 				}
 			}
 		}
-	}
-
-	private static int _ParseInt(JsonObject jo, string name)
-	{
-		JsonValue jvValue;
-		return jo.TryGetValue(name, out jvValue) ? (int)jvValue : 0;
 	}
 
 	/// <summary>
@@ -285,7 +279,7 @@ public class CatBed : MonoBehaviour
 		if (points > lp.Points)
 		{
 			_scoreChanged = true;
-			progress.SetPointsDirectly(lvl, points);
+			lp.SetPointsDirectly(points);
 			// The mark stays until the leaderboard has the score (ProgressUtil.SyncAllScores).
 			lp.SetFlag(LevelProgressFlags.ScoreChanged, true);
 			progress.CurrentPlayer.SaveLevelProgress(lvl);

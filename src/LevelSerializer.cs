@@ -388,7 +388,7 @@ public class LevelSerializer {
         return jo.TryGetValue(name, out jvValue) ? (float)jvValue : 0;
     }
 
-    private static int ParseJsonInt(System.Json.JsonObject jo, string name) {
+    internal static int ParseJsonInt(System.Json.JsonObject jo, string name) {
         JsonValue jvValue;
         return jo.TryGetValue(name, out jvValue) ? (int)jvValue : 0;
     }

@@ -1055,27 +1055,20 @@ public class ProgressUtil
 	/// </summary>
 	static void _MoveCatLook(PlayerProgress from, PlayerProgress to, string catKey)
 	{
-		string skinKey = string.Format(ConstProgressKeys.KEY_CAT_SKIN_SELECTED, catKey);
-		bool targetHasLook = !string.IsNullOrEmpty(to.GetString(skinKey));
+		List<string> lookKeys = new List<string> { string.Format(ConstProgressKeys.KEY_CAT_SKIN_SELECTED, catKey) };
 		foreach (CatAttachPointType attachType in Enum.GetValues(typeof(CatAttachPointType)))
 		{
-			targetHasLook = targetHasLook || !string.IsNullOrEmpty(to.GetString(_GetAccessoryKey(catKey, attachType)));
+			lookKeys.Add(_GetAccessoryKey(catKey, attachType));
 		}
 
-		if (!targetHasLook)
+		bool targetHasLook = lookKeys.Exists(key => !string.IsNullOrEmpty(to.GetString(key)));
+		foreach (string key in lookKeys)
 		{
-			to.SetString(skinKey, from.GetString(skinKey));
-			foreach (CatAttachPointType attachType in Enum.GetValues(typeof(CatAttachPointType)))
+			if (!targetHasLook)
 			{
-				string accessoryKey = _GetAccessoryKey(catKey, attachType);
-				to.SetString(accessoryKey, from.GetString(accessoryKey));
+				to.SetString(key, from.GetString(key));
 			}
-		}
-
-		from.DeleteKey(skinKey);
-		foreach (CatAttachPointType attachType in Enum.GetValues(typeof(CatAttachPointType)))
-		{
-			from.DeleteKey(_GetAccessoryKey(catKey, attachType));
+			from.DeleteKey(key);
 		}
 	}
 
