@@ -31,10 +31,7 @@ namespace Player
             view.buttonsPaging = new[] { OptionsPrefabs.Pager(go, "AchievementPrev", list, -1, -250), OptionsPrefabs.Pager(go, "AchievementNext", list, 1, 250) };
             Ui.Set(list.AddComponent<ButtonBase>(), "sLevelLoad", "", "hideObjects", new[] { go });
 
-            var window = go.AddComponent<PopupWindow>();
-            window.getInactive = true;
-            window.buttons = new[] { OptionsPrefabs.Close(go) };
-            return go;
+            return OptionsPrefabs.Window(go);
         }
 
         /// <summary>One achievement: icon, level, title, description, the progress bar with its thumb, the level-up
@@ -93,10 +90,7 @@ namespace Player
             rating.ratingFriend = RatingList(rating.gameObject, "RatingFriends", row);
             rating.ratingMe = RatingList(rating.gameObject, "RatingMe", row);
 
-            var window = go.AddComponent<PopupWindow>();
-            window.getInactive = true;
-            window.buttons = new[] { OptionsPrefabs.Close(go) };
-            return go;
+            return OptionsPrefabs.Window(go);
         }
 
         static RatingScrollView RatingList(GameObject parent, string name, GameObject row)

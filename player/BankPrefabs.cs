@@ -59,8 +59,7 @@ namespace Player
         {
             var go = new GameObject("SalesPopupDialog", typeof(UIPanel));
             var dialog = go.AddComponent<SalesPopupDialog>();
-            dialog.label = Ui.Label(go, "SalesLabel", "");
-            dialog.label.gameObject.AddComponent<NGUILocalizeM2H>().key = "sales.text";
+            dialog.label = OptionsPrefabs.Localized(go, "SalesLabel", "sales.text");
             dialog.buttons = new[] { OptionsPrefabs.Confirm(go, "Button Yes", true, -100, false), OptionsPrefabs.Confirm(go, "Button No", false, 100, false) };
             dialog.closeButtons = new ButtonBase[0];
             go.SetActive(false);

@@ -8,11 +8,6 @@ namespace Player
         /// <summary>The hall camera looks along +z from this distance; a door's centre lies this far above its floor.</summary>
         const float CameraZ = -30f, DoorY = 7f;
 
-        static readonly string[] CatModels =
-        {
-            CatCustomizationKit.LAZY_CAT, CatCustomizationKit.PRANKSTER, CatCustomizationKit.TRENDY_CAT, CatCustomizationKit.HOUSE_CAT
-        };
-
         public static void Register()
         {
             Engine.RegisterScene(ApplicationUtil.HALL_LEVEL, Hall);
@@ -95,9 +90,7 @@ namespace Player
 
         static HallDoor Door(GameObject floor, int index, float x)
         {
-            var go = Ui.Child(floor, "Door " + index);
-            go.transform.localPosition = new Vector3(x, DoorY, 0f);
-            go.AddComponent<BoxCollider>().size = new Vector3(8f, 12f, 1f);
+            var go = Ui.Box(floor, "Door " + index, new Vector3(x, DoorY, 0f), new Vector3(8f, 12f, 1f)).gameObject;
             var door = go.AddComponent<HallDoor>();
             door.dragEnabled = true;
             door.sLevelLoad = "";
@@ -108,23 +101,14 @@ namespace Player
             door.label = Ui.Label(labelRoot, "Label", "");
             door.spriteStars = new UISprite[3];
             for (int i = 0; i < 3; i++) door.spriteStars[i] = Ui.Sprite(labelRoot, "Star " + (i + 1), "hall_star_empty");
-            door.openDoorAnimation = Animated(Ui.Child(go, "Leaf"), "door_open");
-            door.knobAnimation = Animated(Ui.Child(go, "Knob"), "knob");
-            door.goLockAvatar = Animated(Ui.Child(go, "Lock"), "lock_open").gameObject;
+            door.openDoorAnimation = Ui.Animated(Ui.Child(go, "Leaf"), "door_open");
+            door.knobAnimation = Ui.Animated(Ui.Child(go, "Knob"), "knob");
+            door.goLockAvatar = Ui.Animated(Ui.Child(go, "Lock"), "lock_open").gameObject;
             door.soundOpenDoor = Prefabs.Clip("door_open");
             door.soundLock = Prefabs.Clip("door_locked");
             door.soundUnlock = Prefabs.Clip("door_unlock");
             door.confettiController = Confetti(go);
             return door;
-        }
-
-        static Animation Animated(GameObject go, string clip)
-        {
-            var animation = go.AddComponent<Animation>();
-            animation.playAutomatically = false;
-            animation.clip = new AnimationClip { name = clip };
-            animation.AddClip(animation.clip, clip);
-            return animation;
         }
 
         /// <summary>The door's confetti: three start points, the ground and ceiling heights, one burst prefab.</summary>
@@ -170,10 +154,10 @@ namespace Player
         {
             var go = Window(cam, GUIConst.DANCING_CATS_WINDOW);
             var dance = go.AddComponent<DancingCatsController>();
-            dance.cats = new DancingCatController[CatModels.Length];
-            for (int i = 0; i < CatModels.Length; i++)
+            dance.cats = new DancingCatController[MenuCats.Models.Length];
+            for (int i = 0; i < MenuCats.Models.Length; i++)
             {
-                dance.cats[i] = Ui.Add<DancingCatController>(go, "Dancer " + CatModels[i], "modelKey", CatModels[i]);
+                dance.cats[i] = Ui.Add<DancingCatController>(go, "Dancer " + MenuCats.Models[i], "modelKey", MenuCats.Models[i]);
                 dance.cats[i].parentTransform = dance.cats[i].transform;
             }
             dance.catsDanceAnimNames = new[] { "dance_rnb", "dance_disco", "dance_rock" };

@@ -95,16 +95,13 @@ namespace Player
             harpoon.cutter.aimPoint.localPosition = new Vector3(3f, 0f, 0f);
             arrow.AddComponent<refresingObject>();
             // A body that falls on the harpoon's top fires it.
-            Trigger(go, new Vector3(0f, 0.75f, 0f)).cutter = harpoon.cutter;
+            Trigger<RopeCutterTrigger>(go, new Vector3(0f, 0.75f, 0f)).cutter = harpoon.cutter;
             return go;
         }
 
-        static RopeCutterTrigger Trigger(GameObject parent, Vector3 position)
+        static T Trigger<T>(GameObject parent, Vector3 position) where T : Component
         {
-            var trigger = Ui.Child(parent, "Trigger");
-            trigger.transform.localPosition = position;
-            trigger.AddComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 1f);
-            return trigger.AddComponent<RopeCutterTrigger>();
+            return Ui.Box(parent, "Trigger", position, new Vector3(1f, 0.5f, 1f)).gameObject.AddComponent<T>();
         }
 
         /// <summary>A hammer: it hangs still in the run until something hits it, then swings (falls) free.</summary>
@@ -126,12 +123,9 @@ namespace Player
             go.AddComponent<MovableObjectScript>();
             var blade = Ui.Child(go, "Blade");
             blade.AddComponent<BoxCollider>().isTrigger = true;
-            var trigger = Trigger(go, new Vector3(-1.5f, 1f, 0f));
+            var trigger = Trigger<RopeCutterTrigger>(go, new Vector3(-1.5f, 1f, 0f));
             trigger.cutter = blade.AddComponent<RopeCutter>();
-            trigger.anim = trigger.gameObject.AddComponent<Animation>();
-            trigger.anim.playAutomatically = false;
-            trigger.anim.clip = new AnimationClip { name = "scissors_cut" };
-            trigger.anim.AddClip(trigger.anim.clip, trigger.anim.clip.name);
+            trigger.anim = Ui.Animated(trigger.gameObject, "scissors_cut");
             go.AddComponent<Scissors>();
             return go;
         }
@@ -156,10 +150,8 @@ namespace Player
             train.dynamicPart = Ui.Child(go, "Wagon");
             train.dynamicPart.transform.localPosition = new Vector3(0f, 0f, train.startZ);
             train.dynamicPart.AddComponent<refresingObject>();
-            var trigger = Ui.Child(go, "Trigger");
-            trigger.transform.localPosition = new Vector3(0f, 0.75f, 0f);
-            trigger.AddComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 1f);
-            Ui.Set(trigger.AddComponent<TrainTrigger>(), "train", train, "dynamicPart", Ui.Child(trigger, "Gate"), "rotatePoint", trigger.transform);
+            var trigger = Trigger<TrainTrigger>(go, new Vector3(0f, 0.75f, 0f));
+            Ui.Set(trigger, "train", train, "dynamicPart", Ui.Child(trigger.gameObject, "Gate"), "rotatePoint", trigger.transform);
             return go;
         }
 

@@ -72,15 +72,14 @@ namespace Player
             var room = new GameObject("RoomCats");
             var controller = room.AddComponent<RoomCatsController>();
             var points = new[] { MenuScene.At(Ui.Child(room, "Waypoint").transform, basketX + 1f, 0f) };
-            var models = new[] { CatCustomizationKit.LAZY_CAT, CatCustomizationKit.PRANKSTER, CatCustomizationKit.TRENDY_CAT, CatCustomizationKit.HOUSE_CAT };
             var types = new[] { typeof(GameLazyCat), typeof(GamePrankster), typeof(GameTrendyCat), typeof(GameHouseCat) };
-            for (int i = 0; i < models.Length; i++)
+            for (int i = 0; i < MenuCats.Models.Length; i++)
             {
-                var go = Ui.Child(room, "Cat " + models[i], typeof(CharacterController), typeof(Rigidbody));
+                var go = Ui.Child(room, "Cat " + MenuCats.Models[i], typeof(CharacterController), typeof(Rigidbody));
                 go.transform.localPosition = new Vector3(8f + 2f * i, 0f, 0f);
                 go.rigidbody.isKinematic = true;
                 var cat = (GameCatController)go.AddComponent(types[i]);
-                Ui.Set(cat, "catKey", models[i], "CharController", go.GetComponent<CharacterController>(),
+                Ui.Set(cat, "catKey", MenuCats.Models[i], "CharController", go.GetComponent<CharacterController>(),
                     "wayPoints", points, "specWayPoints", points);
                 if (i == 0) controller.characterController = cat.CharController;
             }
@@ -210,10 +209,7 @@ namespace Player
 
         static void Wall(GameObject room, string name, Vector3 position, Vector3 size)
         {
-            var wall = Ui.Child(room, name);
-            wall.layer = Layers.LayerRoom;
-            wall.transform.localPosition = position;
-            wall.AddComponent<BoxCollider>().size = size;
+            Ui.Box(room, name, position, size).gameObject.layer = Layers.LayerRoom;
         }
     }
 }

@@ -9,7 +9,10 @@ namespace Player
     public static class MenuCats
     {
         /// <summary>The cats in the order MainMenuCatsController indexes them, each with its default spot.</summary>
-        static readonly string[] Models = { "lazy_cat", "prankster", "trendy_cat", "house_cat" };
+        internal static readonly string[] Models =
+        {
+            CatCustomizationKit.LAZY_CAT, CatCustomizationKit.PRANKSTER, CatCustomizationKit.TRENDY_CAT, CatCustomizationKit.HOUSE_CAT
+        };
 
         /// <summary>Layers: the room and the clew (8), the hit boxes a clew reaches (21), the cats' touch colliders (25),
         /// which CatControllerNew keeps apart from layers 0 and 8. The UI listens on layer 0 only.</summary>
@@ -42,10 +45,7 @@ namespace Player
         {
             // The UI's own events stay on its layer; the cats are reached by CatInteractionScript's ray casts.
             uiCamera.GetComponent<UICamera>().eventReceiverMask = 1;
-            var area = Ui.Child(uiCamera, "CatsTouchArea");
-            area.transform.localPosition = new Vector3(0, 0, 10);
-            area.AddComponent<BoxCollider>().size = new Vector3(Screen.width, Screen.height, 1f);
-            area.AddComponent<CatInteractionScript>();
+            Ui.Box(uiCamera, "CatsTouchArea", new Vector3(0, 0, 10), new Vector3(Screen.width, Screen.height, 1f)).gameObject.AddComponent<CatInteractionScript>();
             Dialog(uiCamera);
             TutorialPrefabs.Menu(uiCamera);
 
@@ -191,7 +191,7 @@ namespace Player
             purr.clipDelay = -1f;
             purr.clipVolumeFactor = 0.7f;
 
-            var body = Box(go, "Body", new Vector3(0, 1.2f, 0), new Vector3(2.4f, 1.6f, 2));
+            var body = Ui.Box(go, "Body", new Vector3(0, 1.2f, 0), new Vector3(2.4f, 1.6f, 2));
             var mob = Ui.Child(go, "MobCollider");
             mob.transform.localPosition = new Vector3(0, 1.2f, 0);
             cat.mobCollider = mob.AddComponent<SphereCollider>();
@@ -212,18 +212,9 @@ namespace Player
             return go;
         }
 
-        static BoxCollider Box(GameObject cat, string name, Vector3 at, Vector3 size)
-        {
-            var go = Ui.Child(cat, name);
-            go.transform.localPosition = at;
-            var box = go.AddComponent<BoxCollider>();
-            box.size = size;
-            return box;
-        }
-
         static CatTouchCollider Touch(GameObject cat, string name, CatTouchColliderType type, Vector3 at, Vector3 size)
         {
-            var touch = Box(cat, name, at, size).gameObject.AddComponent<CatTouchCollider>();
+            var touch = Ui.Box(cat, name, at, size).gameObject.AddComponent<CatTouchCollider>();
             touch.touchColliderType = type;
             touch.dragPoint = touch.transform;
             touch.clipNames = new string[0];
@@ -233,7 +224,7 @@ namespace Player
         /// <summary>What a thrown clew reaches: the lazy cat's solid hit box, the trendy cat's attract point (a trigger).</summary>
         static void HitBox(GameObject cat, string name, Vector3 size, bool trigger)
         {
-            var box = Box(cat, name, new Vector3(0, 1.2f, 0), size);
+            var box = Ui.Box(cat, name, new Vector3(0, 1.2f, 0), size);
             Layer(box.gameObject, HitLayer);
             box.isTrigger = trigger;
             box.gameObject.AddComponent<ColliderEventGenerator>();

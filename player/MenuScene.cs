@@ -11,6 +11,7 @@ namespace Player
             HallScene.Register();
             Engine.RegisterPrefab("GUILoader", Loader);
             Engine.RegisterPrefab("GUI/Fade", () => new GameObject("Fade", typeof(UIPanel)));
+            Engine.RegisterPrefab("LevelStorage", Storage);
             MenuCats.Register();
         }
 
@@ -61,7 +62,7 @@ namespace Player
         /// <summary>The scene's InitObject, with the level storage prefab that LevelStorage.GetInstance falls back to.</summary>
         internal static void Init()
         {
-            new GameObject("InitObject").AddComponent<InitObject>().prefabLevelStorage = Engine.Asset(Storage);
+            new GameObject("InitObject").AddComponent<InitObject>().prefabLevelStorage = (GameObject)Resources.Load("LevelStorage");
         }
 
         /// <summary>The level lists: every room's regular levels, then a bonus level for each room but the last.

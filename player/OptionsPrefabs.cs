@@ -63,10 +63,7 @@ namespace Player
             license.transform.localPosition = new Vector3(0, -150, 0);
             Localized(license.gameObject, "LicenseLabel", "options.license");
 
-            var window = go.AddComponent<PopupWindow>();
-            window.getInactive = true;
-            window.buttons = new[] { Close(go) };
-            return go;
+            return Window(go);
         }
 
         /// <summary>The licence window: its text, the privacy link (OpenURLOnLabelClick) and the close button.</summary>
@@ -81,10 +78,7 @@ namespace Player
             privacy.height = (int)privacy.printedSize.y;
             privacy.gameObject.AddComponent<BoxCollider>().size = new Vector3(privacy.width, privacy.height, 1f);
             privacy.gameObject.AddComponent<OpenURLOnLabelClick>();
-            var window = go.AddComponent<PopupWindow>();
-            window.getInactive = true;
-            window.buttons = new[] { Close(go) };
-            return go;
+            return Window(go);
         }
 
         /// <summary>The default yes/no dialog, kept inactive so that Init fades it in. "Button No" carries the
@@ -127,7 +121,16 @@ namespace Player
             return button;
         }
 
-        static UILabel Localized(GameObject parent, string name, string key)
+        /// <summary>Makes the object a popup window that its close button hides.</summary>
+        internal static GameObject Window(GameObject go)
+        {
+            var window = go.AddComponent<PopupWindow>();
+            window.getInactive = true;
+            window.buttons = new[] { Close(go) };
+            return go;
+        }
+
+        internal static UILabel Localized(GameObject parent, string name, string key)
         {
             var label = Ui.Label(parent, name, "");
             label.gameObject.AddComponent<NGUILocalizeM2H>().key = key;

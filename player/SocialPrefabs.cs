@@ -45,7 +45,7 @@ namespace Player
             row.makeGiftButton = MenuScene.At(MenuScene.Button<ButtonBase>(row.groupAskForGift, "MakeGiftButton"), 100, 0);
             row.groupAskForBonusLevels = Ui.Child(go, "AskForHelp");
             row.helpButton = MenuScene.At(MenuScene.Button<ButtonBase>(row.groupAskForBonusLevels, "HelpButton"), 100, 0);
-            Ui.Label(row.helpButton.gameObject, "HelpLabel", "").gameObject.AddComponent<NGUILocalizeM2H>().key = "hall.help";
+            OptionsPrefabs.Localized(row.helpButton.gameObject, "HelpLabel", "hall.help");
             foreach (var group in new[] { row.groupMakeGift, row.groupAskForGift, row.groupAskForBonusLevels }) group.SetActive(false);
             return go;
         }

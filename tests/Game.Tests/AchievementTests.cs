@@ -7,6 +7,7 @@ using System.Linq;
 using Player;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -33,8 +34,6 @@ namespace Game.Tests
             var list = Object.FindObjectOfType<AchievementView>();
             return list.rows.First(r => r.labelTitle.text == achievement + ".title").transform;
         }
-
-        static bool Active(string name) { var go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
         [Fact]
         public void CompletedLevels_RaiseTheAchievements_TheListShowsThem_ThePanelWalksThemToTheWindow()
@@ -80,8 +79,8 @@ namespace Game.Tests
                 // After the last tier the window opens at its present (the inventor's first skin).
                 run.Do("click Button Next");
                 run.Frames(20);
-                Assert.True(Active("AchievingWindow"));
-                Assert.False(Active("AchievementNotificationPanel"));
+                Assert.True(Shown("AchievingWindow"));
+                Assert.False(Shown("AchievementNotificationPanel"));
                 run.Frames(120);
                 Assert.Equal("1", Row("inventor").Find("Level").GetComponent<UILabel>().text);
                 run.Do("click Button Close");
@@ -107,11 +106,11 @@ namespace Game.Tests
                 soon = GUIManager.Instance.CreateGUIFromPrefab(soon, true);
                 Assert.True(soon.NextNotification());
                 run.Frames(20);
-                Assert.True(Active("AchievementSoonNotification"));
+                Assert.True(Shown("AchievementSoonNotification"));
                 Assert.Contains(".soon", soon.label.text);
                 run.Do("click Button Yes");
                 run.Frames(20);
-                Assert.False(Active("AchievementSoonNotification"));
+                Assert.False(Shown("AchievementSoonNotification"));
             }
         }
 
@@ -125,8 +124,8 @@ namespace Game.Tests
                 run.Do("click Image Button Rating");
                 run.Frames(20);
                 var rating = Object.FindObjectOfType<RatingListWithScroll>();
-                Assert.True(Active("PopupRating"));
-                Assert.False(Active("MainMenu"));
+                Assert.True(Shown("PopupRating"));
+                Assert.False(Shown("MainMenu"));
                 Assert.Same(rating.ratingAll, rating.Current);
                 Assert.False(rating.ratingMe.gameObject.activeSelf);
                 Assert.False(ProgressUtil.Instance.Leaderboard.IsReady());
@@ -141,7 +140,7 @@ namespace Game.Tests
 
                 run.Do("click Button Close");
                 run.Frames(20);
-                Assert.True(Active("MainMenu"));
+                Assert.True(Shown("MainMenu"));
                 Assert.Empty(Engine.Exceptions);
             }
         }

@@ -5,15 +5,12 @@ using System.Linq;
 using Player;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
     public class BankTests
     {
-        static bool Active(string name) { var go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
-
-        static string Text(string path) { return PlayerHost.Find(path).GetComponent<UILabel>().text; }
-
         static GameRun OpenBank()
         {
             var run = new GameRun(ApplicationUtil.MENU_LEVEL);
@@ -47,7 +44,7 @@ namespace Game.Tests
                 Assert.Equal("$ 0.99", Text("PopupBank/Pack20/Label"));
                 Assert.Equal("$ 24.99", Text("PopupBank/Pack1000/Label"));
                 Assert.Equal("140", Text("PopupBank/Pack140/Stars"));
-                Assert.False(Active("Pack20/Discount"));
+                Assert.False(Shown("Pack20/Discount"));
 
                 DiscountCollection.Instance.GetByKey(DiscountCollection.KEY_DAILY_5).SetActive(true);
                 Arena.ArenaServer.SetAppGameData("cat", "steam_sales", "{\"stars_multiplier\":2}");
@@ -76,8 +73,8 @@ namespace Game.Tests
 
                 run.Do("click WaitingClose");
                 run.Frames(20);
-                Assert.False(Active("WaitingPopup"));
-                Assert.True(Active("PopupBank"));
+                Assert.False(Shown("WaitingPopup"));
+                Assert.True(Shown("PopupBank"));
                 Assert.Equal(0, ProgressUtil.Instance.GetStarsBalance());
                 Assert.Empty(Engine.Exceptions);
             }
@@ -96,8 +93,8 @@ namespace Game.Tests
 
                 Assert.Equal("payment.fail", Text("WaitingLabel"));
                 Assert.Equal(7, ProgressUtil.Instance.GetStarsBalance());
-                Assert.False(Active("PopupBank"));
-                Assert.True(Active("MainMenu"));
+                Assert.False(Shown("PopupBank"));
+                Assert.True(Shown("MainMenu"));
                 Assert.Equal(new ulong[] { order }, Arena.ArenaServer.PendingSteamOrders());
                 Assert.Empty(Engine.Exceptions);
             }
@@ -134,7 +131,7 @@ namespace Game.Tests
             using (var run = new GameRun(ApplicationUtil.MENU_LEVEL))
             {
                 run.Frames(5);
-                Assert.False(Active("RestoreButton"));
+                Assert.False(Shown("RestoreButton"));
                 SignIn(run);
                 PaymentMain.Instance.RestorePurchases();
                 run.Frames(20);
@@ -153,24 +150,24 @@ namespace Game.Tests
             using (var run = new GameRun(ApplicationUtil.MENU_LEVEL))
             {
                 run.Frames(30);
-                Assert.False(Active("SaleLabel"));
-                Assert.False(Active("SalesPopupDialog"));
+                Assert.False(Shown("SaleLabel"));
+                Assert.False(Shown("SalesPopupDialog"));
 
                 Arena.ArenaServer.SetAppGameData("cat", "steam_sales", "{\"stars_multiplier\":2}");
                 run.Restart(ApplicationUtil.MENU_LEVEL);
                 run.Frames(30);
-                Assert.True(Active("SaleLabel"));
-                Assert.True(Active("SalesPopupDialog"));
+                Assert.True(Shown("SaleLabel"));
+                Assert.True(Shown("SalesPopupDialog"));
                 run.Do("click Button Yes");
                 run.Frames(20);
-                Assert.False(Active("SalesPopupDialog"));
-                Assert.True(Active("PopupBank"));
+                Assert.False(Shown("SalesPopupDialog"));
+                Assert.True(Shown("PopupBank"));
                 Assert.Equal("20 x2", Text("PopupBank/Pack20/Stars"));
 
                 run.Restart(ApplicationUtil.MENU_LEVEL);
                 run.Frames(30);
-                Assert.True(Active("SaleLabel"));
-                Assert.False(Active("SalesPopupDialog"));
+                Assert.True(Shown("SaleLabel"));
+                Assert.False(Shown("SalesPopupDialog"));
                 Assert.Empty(Engine.Exceptions);
             }
         }
@@ -184,7 +181,7 @@ namespace Game.Tests
                 var dialog = (DailyBonusPopupDialog)PopupDialog.GetInstance(GUIConst.DAILY_BONUS_POPUP_DIALOG);
                 dialog.Init(null, string.Empty);
                 run.Frames(20);
-                Assert.True(Active("DailyBonusPopupDialog"));
+                Assert.True(Shown("DailyBonusPopupDialog"));
                 int days = dialog.goAnims.Count(a => a.activeSelf);
                 Assert.InRange(days, 1, 5);
                 Assert.Equal("db_2_day", dialog.spriteDaysBg[0].spriteName);
@@ -194,7 +191,7 @@ namespace Game.Tests
 
                 run.Do("click Button Take");
                 run.Frames(20);
-                Assert.False(Active("DailyBonusPopupDialog"));
+                Assert.False(Shown("DailyBonusPopupDialog"));
                 Assert.Equal(0, ProgressUtil.Instance.GetStarsBalance());
                 Assert.Empty(Engine.Exceptions);
             }

@@ -15,6 +15,12 @@ namespace Game.Tests
     {
         public readonly string PrefsPath;
 
+        /// <summary>Whether the named object is in the scene and shown.</summary>
+        internal static bool Shown(string name) { var go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
+
+        /// <summary>The text of the label at that path.</summary>
+        internal static string Text(string path) { return PlayerHost.Find(path).GetComponent<UILabel>().text; }
+
         public GameRun(string scene) : this(scene, false) { }
 
         /// <summary>firstVisit: a new player, whom the tutorials guide; any other run is of a player who has done them.</summary>

@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -51,12 +52,6 @@ namespace Game.Tests
         {
             progress.SetPointsDirectly(level, 1000);
             progress.SetStars(level, 3);
-        }
-
-        static bool Shown(string name)
-        {
-            var go = GameObject.Find(name);
-            return go != null && go.activeInHierarchy;
         }
 
         [Fact]

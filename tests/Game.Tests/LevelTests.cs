@@ -59,7 +59,7 @@ namespace Game.Tests
             run.Do("mouse " + at + " up");
         }
 
-        static string Count(string item) { return GameObject.Find(item).GetComponentInChildren<UILabel>().text; }
+        internal static string Count(string item) { return GameObject.Find(item).GetComponentInChildren<UILabel>().text; }
 
         static GameObject[] All(string name) { return Object.FindObjectsOfType<SaveScript>().Select(s => s.gameObject).Where(g => g.name == name).ToArray(); }
 

@@ -4,6 +4,7 @@
 using Player;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -19,8 +20,6 @@ namespace Game.Tests
             run.Frames(20);
             return run;
         }
-
-        static bool Active(string name) { var go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
         static UIToggle Toggle(string name) { return PlayerHost.Find(name).GetComponent<UIToggle>(); }
 
@@ -42,8 +41,8 @@ namespace Game.Tests
 
                 run.Do("click SoundToggle");
                 Assert.True(SoundUtil.Instance.Mute);
-                Assert.False(Active("PopupOptions"));
-                Assert.True(Active("DefaultPopupDialog"));
+                Assert.False(Shown("PopupOptions"));
+                Assert.True(Shown("DefaultPopupDialog"));
                 run.Frames(20);
                 run.Do("click Button Yes");
                 run.Frames(20);
@@ -54,8 +53,8 @@ namespace Game.Tests
                 run.Do("click Button Yes");
                 run.Frames(20);
 
-                Assert.True(Active("PopupOptions"));
-                Assert.False(Active("DefaultPopupDialog"));
+                Assert.True(Shown("PopupOptions"));
+                Assert.False(Shown("DefaultPopupDialog"));
                 Assert.Equal(0, PlayerPrefs.GetInt("0.59Za.soundOn"));
                 Assert.Equal(0, PlayerPrefs.GetInt("0.59Za.musicOn"));
                 Assert.Equal(0f, PlayerHost.Find("SoundSlider").GetComponent<UISlider>().value);
@@ -70,14 +69,14 @@ namespace Game.Tests
             {
                 run.Do("click Quality4");
                 Assert.Equal(4, QualitySettings.GetQualityLevel());
-                Assert.True(Active("DefaultPopupDialog"));
+                Assert.True(Shown("DefaultPopupDialog"));
                 run.Frames(FiveSeconds - 20);
                 Assert.Equal(4, QualitySettings.GetQualityLevel());
                 run.Frames(30);
 
                 Assert.Equal(2, QualitySettings.GetQualityLevel());
                 Assert.Equal(2, PlayerPrefs.GetInt("0.59Za.quality"));
-                Assert.False(Active("DefaultPopupDialog"));
+                Assert.False(Shown("DefaultPopupDialog"));
                 run.Frames(20);
                 Assert.True(Toggle("Quality2").value);
                 Assert.False(Toggle("Quality4").value);

@@ -4,6 +4,7 @@ using System.Linq;
 using Player;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -30,8 +31,6 @@ namespace Game.Tests
             run.Frames(1);
         }
 
-        static bool Shown(string name) { return GameObject.Find(name) != null; }
-
         static GameObject Hat { get { return Shop.CatsPreview.CatSelected.Cat.transform.Find("Hat Point").gameObject; } }
 
         static void Buy(GameRun run)
@@ -53,7 +52,7 @@ namespace Game.Tests
                 Assert.True(Shown("ShopUp"));
                 ClickItem(run, "baseball");
                 Assert.Equal("cap_baseball", Hat.transform.GetChild(0).name);
-                Assert.Equal("15", PlayerHost.Find("Cost").GetComponent<UILabel>().text);
+                Assert.Equal("15", Text("Cost"));
                 run.Do("drag ShopWindow 30 0");
                 run.Do("release ShopWindow");
                 Assert.Equal(300f, Shop.CatsPreview.CatSelected.rotatingPlatform.localEulerAngles.y, 1);
@@ -109,7 +108,7 @@ namespace Game.Tests
                 // What the photo button sends: signed out, the shop asks to sign in.
                 shop.gameObject.SendMessage("TakeScreenshot");
                 run.Frames(20);
-                Assert.Equal("shop.login_fail", PlayerHost.Find("PopupNeedLogin/Label").GetComponent<UILabel>().text);
+                Assert.Equal("shop.login_fail", Text("PopupNeedLogin/Label"));
                 Assert.False(Shown("ShopWindow"));
                 Assert.Empty(Engine.Exceptions);
             }
@@ -159,10 +158,10 @@ namespace Game.Tests
                 discount.SetActiveForItem(CatCustomizationKit.Instance.GetItemByNameKey("ozzy"));
                 run.Do("click Button_Accessory");
                 ClickItem(run, "ozzy");
-                Assert.Equal("16", PlayerHost.Find("Cost").GetComponent<UILabel>().text);
-                Assert.Equal("-20%", PlayerHost.Find("ShopWindow/Discount/DiscountLabel").GetComponent<UILabel>().text);
+                Assert.Equal("16", Text("Cost"));
+                Assert.Equal("-20%", Text("ShopWindow/Discount/DiscountLabel"));
                 ClickItem(run, "star");
-                Assert.Equal("30", PlayerHost.Find("Cost").GetComponent<UILabel>().text);
+                Assert.Equal("30", Text("Cost"));
 
                 ClickItem(run, "ozzy");
                 Buy(run);

@@ -83,7 +83,7 @@ namespace Game.Tests
                 run.Frames(30);
                 Assert.False(ApplicationUtil.Instance.CurrentLevelContainer.HelpMode);
                 Assert.Null(GameObject.Find("Book(Clone)"));
-                Assert.Equal("2", GameObject.Find("Item Book").GetComponentInChildren<UILabel>().text);
+                Assert.Equal("2", LevelTests.Count("Item Book"));
                 Assert.Empty(Engine.Exceptions);
             }
         }
