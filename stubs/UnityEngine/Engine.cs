@@ -600,6 +600,7 @@ namespace UnityEngine
                     _fixedAccumulator -= Time.fixedDeltaTime;
                     Time.FixedStep();
                     CallAll("FixedUpdate");
+                    Physics.TakeStillColliders();
                     ForActiveComponents(c => c.EngineFixedUpdate());
                     Physics.EngineStep();
                 }
@@ -668,7 +669,7 @@ namespace UnityEngine
             foreach (var mb in _behaviours.ToArray())
             {
                 if (mb._destroyed || !mb._started || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
-                if (FindMethod(mb.GetType(), method, false) != null) CallMethod(mb, method, null, false);
+                CallMethod(mb, method, null, false);
             }
         }
 

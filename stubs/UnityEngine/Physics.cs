@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Physics: queries against collider bounds, layer settings, trigger and collision messages.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -104,17 +105,7 @@ namespace UnityEngine
         /// <summary>The enabled colliders on active objects of the running game.</summary>
         internal static List<Collider> ActiveColliders()
         {
-            var list = new List<Collider>();
-            foreach (var go in Engine.SceneObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (var c in go._components)
-                {
-                    var col = c as Collider;
-                    if (col != null && !col._destroyed && col.enabled) list.Add(col);
-                }
-            }
-            return list;
+            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -278,16 +269,24 @@ namespace UnityEngine
 
         // ---- resting contact ----
 
+        // The still solid colliders of this fixed step: the bodies move only themselves, so one list serves them all.
+        static List<Collider> _still;
+
+        /// <summary>Takes the still solid colliders (those without a body) for the bodies' KeepOut of this fixed step.</summary>
+        internal static void TakeStillColliders()
+        {
+            _still = ActiveColliders().FindAll(c => !c.isTrigger && c.attachedRigidbody == null && !(c is CharacterController));
+        }
+
         /// <summary>A moving body does not sink into a still solid collider (one without a body) on a layer that
         /// meets its own: it is put back to that collider's face along the axis of least overlap (touching it, so
         /// the collision is still heard) and its velocity into the face ends. No bounce, friction or spin.</summary>
         internal static void KeepOut(Rigidbody body)
         {
-            var still = ActiveColliders().FindAll(c => !c.isTrigger && c.attachedRigidbody == null && !(c is CharacterController));
             foreach (var own in body.GetComponentsInChildren<Collider>())
             {
                 if (own.isTrigger || !own.enabled || own.attachedRigidbody != body) continue;
-                foreach (var other in still)
+                foreach (var other in _still)
                 {
                     if (GetIgnoreLayerCollision(own.gameObject.layer, other.gameObject.layer)) continue;
                     Bounds a = own.bounds, b = other.bounds;

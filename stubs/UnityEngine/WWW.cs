@@ -220,7 +220,7 @@ namespace UnityEngine
             return null;
         }
 
-        static int IndexOf(byte[] data, byte[] pattern, int start)
+        internal static int IndexOf(byte[] data, byte[] pattern, int start)
         {
             for (int i = Math.Max(0, start); i + pattern.Length <= data.Length; i++)
             {
@@ -312,19 +312,8 @@ namespace UnityEngine
             {
                 var candidate = "WWWFormBoundary" + n.ToString("x8");
                 var pattern = Encoding.ASCII.GetBytes(candidate);
-                if (!_fields.Any(f => Contains(f.value, pattern))) return candidate;
+                if (!_fields.Any(f => WWW.IndexOf(f.value, pattern, 0) >= 0)) return candidate;
             }
-        }
-
-        static bool Contains(byte[] data, byte[] pattern)
-        {
-            for (int i = 0; i + pattern.Length <= data.Length; i++)
-            {
-                int j = 0;
-                while (j < pattern.Length && data[i + j] == pattern[j]) j++;
-                if (j == pattern.Length) return true;
-            }
-            return false;
         }
 
         public Dictionary<string, string> headers
