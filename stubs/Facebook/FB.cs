@@ -30,8 +30,6 @@ public class FBResult
 public static class FB
 {
     static bool _isLoggedIn;
-    static string _userId = string.Empty;
-    static string _accessToken = string.Empty;
     static IFacebook _platform;
 
     /// <summary>The implementation that a loader handed over, while its component lives.</summary>
@@ -41,9 +39,9 @@ public static class FB
 
     public static bool IsLoggedIn { get { return Platform != null ? Platform.IsLoggedIn : _isLoggedIn; } }
 
-    public static string UserId { get { return Platform != null ? Platform.UserId : _userId; } }
+    public static string UserId { get { return Platform != null ? Platform.UserId : _isLoggedIn ? FacebookStandIn.UserId : string.Empty; } }
 
-    public static string AccessToken { get { return Platform != null ? Platform.AccessToken : _accessToken; } }
+    public static string AccessToken { get { return Platform != null ? Platform.AccessToken : _isLoggedIn ? FacebookStandIn.AccessToken : string.Empty; } }
 
     public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
     {
@@ -63,16 +61,14 @@ public static class FB
         }
         FacebookStandIn.Grant(scope);
         _isLoggedIn = true;
-        _userId = FacebookStandIn.UserId;
-        _accessToken = FacebookStandIn.AccessToken;
         var answer = new Dictionary<string, object>
         {
             { "is_logged_in", true },
-            { "user_id", _userId },
-            { "access_token", _accessToken },
+            { "user_id", FacebookStandIn.UserId },
+            { "access_token", FacebookStandIn.AccessToken },
             { "granted_scopes", string.Join(",", FacebookStandIn.Granted.ToArray()) },
         };
-        Answer(callback, new FBResult(Facebook.MiniJSON.Json.Serialize(answer)));
+        Answer(callback, FacebookStandIn.Ok(answer));
     }
 
     public static void Logout()
@@ -80,8 +76,6 @@ public static class FB
         if (Platform != null)
             Platform.Logout();
         _isLoggedIn = false;
-        _userId = string.Empty;
-        _accessToken = string.Empty;
         FacebookStandIn.Granted.Clear();
     }
 

@@ -147,7 +147,7 @@ namespace Facebook
             return result;
         }
 
-        static FBResult Ok(Dictionary<string, object> answer)
+        internal static FBResult Ok(Dictionary<string, object> answer)
         {
             return new FBResult(Json.Serialize(answer));
         }

@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text;
 using System.Text.Json;
 
@@ -45,11 +44,8 @@ namespace Facebook.MiniJSON
                 case JsonValueKind.String:
                     return e.GetString();
                 case JsonValueKind.Number:
-                    string raw = e.GetRawText();
                     long l;
-                    if (raw.IndexOfAny(new[] { '.', 'e', 'E' }) < 0 && long.TryParse(raw, NumberStyles.Integer, CultureInfo.InvariantCulture, out l))
-                        return l;
-                    return double.Parse(raw, NumberStyles.Float, CultureInfo.InvariantCulture);
+                    return e.TryGetInt64(out l) ? (object)l : e.GetDouble();
                 case JsonValueKind.True:
                     return true;
                 case JsonValueKind.False:
@@ -78,7 +74,7 @@ namespace Facebook.MiniJSON
             }
             else if (value is string || value is char)
             {
-                WriteString(sb, value.ToString());
+                System.Json.JsonText.WriteString(sb, value.ToString());
             }
             else if (value is bool)
             {
@@ -93,7 +89,7 @@ namespace Facebook.MiniJSON
                     if (!first)
                         sb.Append(',');
                     first = false;
-                    WriteString(sb, entry.Key.ToString());
+                    System.Json.JsonText.WriteString(sb, entry.Key.ToString());
                     sb.Append(':');
                     Write(sb, entry.Value);
                 }
@@ -112,50 +108,15 @@ namespace Facebook.MiniJSON
                 }
                 sb.Append(']');
             }
-            else if (value is sbyte || value is byte || value is short || value is ushort
-                || value is int || value is uint || value is long || value is ulong)
+            else if (value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint
+                || value is long || value is ulong || value is float || value is double || value is decimal)
             {
-                sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
-            }
-            else if (value is float || value is double || value is decimal)
-            {
-                double d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
-                if (double.IsNaN(d) || double.IsInfinity(d))
-                    WriteString(sb, d.ToString(CultureInfo.InvariantCulture));
-                else if (value is float)
-                    sb.Append(((float)value).ToString("R", CultureInfo.InvariantCulture));
-                else
-                    sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
+                System.Json.JsonText.WriteNumber(sb, value);
             }
             else
             {
-                WriteString(sb, value.ToString());
+                System.Json.JsonText.WriteString(sb, value.ToString());
             }
-        }
-
-        static void WriteString(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c < ' ')
-                            sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        else
-                            sb.Append(c);
-                        break;
-                }
-            }
-            sb.Append('"');
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in helper shared by the System.Json and System.Net.Json stand-ins (Mono's System.Json and the
-// CodePlex System.Net.Json library): JSON string quoting and number text. Not part of either library.
+// Stand-in helper shared by the System.Json, System.Net.Json and MiniJSON stand-ins (Mono's System.Json, the
+// CodePlex System.Net.Json library and Facebook's MiniJSON): JSON string quoting and number text. Not part of
+// any of them.
 using System.Globalization;
 using System.Text;
 
@@ -7,6 +8,10 @@ namespace System.Json
 {
 	internal static class JsonText
 	{
+		// Both libraries read trailing commas and skip comments.
+		public static readonly System.Text.Json.JsonDocumentOptions ParseOptions =
+			new System.Text.Json.JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = System.Text.Json.JsonCommentHandling.Skip };
+
 		public static void WriteString(StringBuilder sb, string s)
 		{
 			sb.Append('"');

@@ -10,8 +10,7 @@ namespace System.Net.Json
 		public JsonObject Parse(string text)
 		{
 			if (text == null) throw new ArgumentNullException("text");
-			var options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
-			using (JsonDocument doc = JsonDocument.Parse(text, options))
+			using (JsonDocument doc = JsonDocument.Parse(text, System.Json.JsonText.ParseOptions))
 			{
 				return FromElement(doc.RootElement);
 			}

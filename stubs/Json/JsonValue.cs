@@ -36,8 +36,7 @@ namespace System.Json
 		public static JsonValue Parse(string jsonString)
 		{
 			if (jsonString == null) throw new ArgumentNullException("jsonString");
-			var options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
-			using (JsonDocument doc = JsonDocument.Parse(jsonString, options))
+			using (JsonDocument doc = JsonDocument.Parse(jsonString, JsonText.ParseOptions))
 			{
 				return FromElement(doc.RootElement);
 			}

@@ -13,21 +13,6 @@ public static class Language
 	private const string PrefsKey = "Localization.Language";
 	private const LanguageCode DefaultLanguage = LanguageCode.EN;
 
-	// Steam and system language names that SwitchLanguage(string) also accepts.
-	private static readonly Dictionary<string, LanguageCode> Names = new Dictionary<string, LanguageCode>(StringComparer.OrdinalIgnoreCase)
-	{
-		{ "english", LanguageCode.EN }, { "russian", LanguageCode.RU }, { "german", LanguageCode.DE },
-		{ "french", LanguageCode.FR }, { "spanish", LanguageCode.ES }, { "italian", LanguageCode.IT },
-		{ "portuguese", LanguageCode.PT }, { "brazilian", LanguageCode.PT }, { "polish", LanguageCode.PL },
-		{ "ukrainian", LanguageCode.UK }, { "turkish", LanguageCode.TR }, { "dutch", LanguageCode.NL },
-		{ "japanese", LanguageCode.JA }, { "koreana", LanguageCode.KO }, { "korean", LanguageCode.KO },
-		{ "schinese", LanguageCode.ZH }, { "tchinese", LanguageCode.ZH }, { "chinese", LanguageCode.ZH },
-		{ "czech", LanguageCode.CS }, { "swedish", LanguageCode.SV }, { "finnish", LanguageCode.FI },
-		{ "danish", LanguageCode.DA }, { "norwegian", LanguageCode.NO }, { "hungarian", LanguageCode.HU },
-		{ "romanian", LanguageCode.RO }, { "greek", LanguageCode.EL }, { "bulgarian", LanguageCode.BG },
-		{ "thai", LanguageCode.TH }, { "arabic", LanguageCode.AR }, { "vietnamese", LanguageCode.VI }
-	};
-
 	/// <summary>The saved language, English until one is chosen.</summary>
 	public static LanguageCode CurrentLanguage()
 	{
@@ -104,7 +89,6 @@ public static class Language
 		code = DefaultLanguage;
 		if (string.IsNullOrEmpty(language)) return false;
 		language = language.Trim();
-		if (Names.TryGetValue(language, out code)) return true;
 		// "en", "EN", "en-US", "en_GB" all give EN.
 		string iso = language.Length > 2 && (language[2] == '-' || language[2] == '_') ? language.Substring(0, 2) : language;
 		if (iso.Length == 2 && char.IsLetter(iso[0]) && char.IsLetter(iso[1]) && Enum.TryParse(iso, true, out code)) return true;

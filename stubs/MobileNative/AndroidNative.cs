@@ -76,17 +76,13 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
     public static event Action<BillingResult> ActionProductPurchased;
     public static event Action<BillingResult> ActionProductConsumed;
 
-    readonly List<string> _products = new List<string>();
     readonly AndroidInventory _inventory = new AndroidInventory();
     readonly List<Action> _answers = new List<Action>();
 
     public AndroidInventory inventory { get { return _inventory; } }
 
-    public void addProduct(string SKU)
-    {
-        if (!_products.Contains(SKU))
-            _products.Add(SKU);
-    }
+    /// <summary>Nothing is sold here, so the products are not kept.</summary>
+    public void addProduct(string SKU) { }
 
     public void loadStore(string base64EncodedPublicKey)
     {

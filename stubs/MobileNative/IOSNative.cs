@@ -2,7 +2,6 @@
 // reached: the store loads, every purchase fails as cancelled by the user, and a restore finishes
 // with nothing to restore. Pop-ups are only logged.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>The iOS plug-in's component singleton: the same as the Android plug-in's.</summary>
@@ -81,13 +80,8 @@ public class IOSInAppPurchaseManager : ISN_Singleton<IOSInAppPurchaseManager>
     /// <summary>No transaction is ever made, so none is verified: handlers are not kept.</summary>
     public static event Action<IOSStoreKitVerificationResponse> OnVerificationComplete { add { } remove { } }
 
-    readonly List<string> _productIds = new List<string>();
-
-    public void addProductId(string productId)
-    {
-        if (!_productIds.Contains(productId))
-            _productIds.Add(productId);
-    }
+    /// <summary>Nothing is sold here, so the products are not kept.</summary>
+    public void addProductId(string productId) { }
 
     public void loadStore()
     {

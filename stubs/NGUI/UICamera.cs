@@ -133,13 +133,14 @@ public class UICamera : MonoBehaviour
 
     void Update()
     {
-        if (!useMouse || eventHandler != this) return;
+        if (!useMouse) return;
         var m = sMouse;
         Vector2 pos = Input.mousePosition;
         bool down = Input.GetMouseButtonDown(0), up = Input.GetMouseButtonUp(0), held = Input.GetMouseButton(0);
         float scroll = Input.GetAxis("Mouse ScrollWheel");
         // An idle mouse leaves alone what the host's commands set up.
         if ((pos - m.pos).sqrMagnitude < 0.001f && !down && !up && !held && scroll == 0f) return;
+        if (eventHandler != this) return;
 
         current = this;
         currentTouch = m;

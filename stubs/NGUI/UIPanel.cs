@@ -54,14 +54,9 @@ public class UIPanel : UIRect
         if (mClipping == UIDrawCall.Clipping.None || mClipping == UIDrawCall.Clipping.ConstrainButDontClip) return true;
         var cr = finalClipRegion;
         float hx = cr.z * 0.5f, hy = cr.w * 0.5f;
-        float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
-        foreach (var c in w.worldCorners)
-        {
-            var p = transform.InverseTransformPoint(c);
-            minX = Mathf.Min(minX, p.x); maxX = Mathf.Max(maxX, p.x);
-            minY = Mathf.Min(minY, p.y); maxY = Mathf.Max(maxY, p.y);
-        }
-        return maxX > cr.x - hx && minX < cr.x + hx && maxY > cr.y - hy && minY < cr.y + hy;
+        Vector3 min, max;
+        w.CornersIn(transform, out min, out max);
+        return max.x > cr.x - hx && min.x < cr.x + hx && max.y > cr.y - hy && min.y < cr.y + hy;
     }
 
     /// <summary>How far content spanning min..max (panel-local) must move to fill the clip region, or to lie inside it when smaller.</summary>

@@ -34,23 +34,22 @@ public class UIProgressBar : MonoBehaviour
             if (mValue == v) return;
             mValue = v;
             ForceUpdate();
-            if (current == null && NGUITools.GetActive(this) && EventDelegate.IsValid(onChange))
-            {
-                current = this;
-                try { EventDelegate.Execute(onChange); }
-                finally { current = null; }
-            }
+            if (NGUITools.GetActive(this)) NotifyChange();
         }
+    }
+
+    /// <summary>Runs onChange with this bar as current, unless another bar's onChange is running.</summary>
+    void NotifyChange()
+    {
+        if (current != null || !EventDelegate.IsValid(onChange)) return;
+        current = this;
+        try { EventDelegate.Execute(onChange); }
+        finally { current = null; }
     }
 
     protected void Start()
     {
-        if (current == null && EventDelegate.IsValid(onChange))
-        {
-            current = this;
-            try { EventDelegate.Execute(onChange); }
-            finally { current = null; }
-        }
+        NotifyChange();
         ForceUpdate();
     }
 

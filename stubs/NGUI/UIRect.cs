@@ -71,13 +71,10 @@ public abstract class UIRect : MonoBehaviour
         var w = a.rect as UIWidget ?? (a.target != null ? a.target.GetComponent<UIWidget>() : null);
         if (w != null)
         {
-            min = float.MaxValue; max = float.MinValue;
-            foreach (var c in w.worldCorners)
-            {
-                var p = space != null ? space.InverseTransformPoint(c) : c;
-                float v = horizontal ? p.x : p.y;
-                min = Mathf.Min(min, v); max = Mathf.Max(max, v);
-            }
+            Vector3 lo, hi;
+            w.CornersIn(space, out lo, out hi);
+            min = horizontal ? lo.x : lo.y;
+            max = horizontal ? hi.x : hi.y;
         }
         else
         {

@@ -77,13 +77,19 @@ public class UIScrollView : MonoBehaviour
     /// <summary>Moves the content by a local offset; the clip region moves the other way.</summary>
     public void MoveRelative(Vector3 relative)
     {
+        MoveContent(relative);
+        UpdateScrollbars(false);
+    }
+
+    /// <summary>Moves the content and the panel's clip the other way, so the view stays where it is.</summary>
+    void MoveContent(Vector3 relative)
+    {
         transform.localPosition += relative;
         var p = panel;
         var co = p.clipOffset;
         co.x -= relative.x;
         co.y -= relative.y;
         p.clipOffset = co;
-        UpdateScrollbars(false);
     }
 
     /// <summary>Sets the scroll bars' values and sizes from where the content lies against the view.</summary>
@@ -123,22 +129,15 @@ public class UIScrollView : MonoBehaviour
     }
 
     /// <summary>Moves the content so the view shows the fraction (x, y) of it: 0,0 is the top left.</summary>
-    void SetDragAmount(float x, float y, bool updateScrollbars)
+    void SetDragAmount(float x, float y)
     {
         var b = bounds;
         if (b.min.x == b.max.x || b.min.y == b.max.y) return;
-        var p = panel;
-        var cr = p.finalClipRegion;
+        var cr = panel.finalClipRegion;
         float hx = ViewWidth * 0.5f, hy = ViewHeight * 0.5f;
         float left = b.min.x + hx, right = b.max.x - hx, bottom = b.min.y + hy, top = b.max.y - hy;
         float ox = Mathf.Lerp(left, right, x), oy = Mathf.Lerp(top, bottom, y);
-        var move = new Vector3(canMoveHorizontally ? cr.x - ox : 0f, canMoveVertically ? cr.y - oy : 0f, 0f);
-        transform.localPosition += move;
-        var co = p.clipOffset;
-        co.x -= move.x;
-        co.y -= move.y;
-        p.clipOffset = co;
-        if (updateScrollbars) UpdateScrollbars(false);
+        MoveContent(new Vector3(canMoveHorizontally ? cr.x - ox : 0f, canMoveVertically ? cr.y - oy : 0f, 0f));
     }
 
     /// <summary>Takes the content to where the scroll bars say.</summary>
@@ -148,7 +147,7 @@ public class UIScrollView : MonoBehaviour
         mIgnoreCallbacks = true;
         try
         {
-            SetDragAmount(horizontalScrollBar != null ? horizontalScrollBar.value : 0f, verticalScrollBar != null ? verticalScrollBar.value : 0f, false);
+            SetDragAmount(horizontalScrollBar != null ? horizontalScrollBar.value : 0f, verticalScrollBar != null ? verticalScrollBar.value : 0f);
             UpdateScrollbars(true);
         }
         finally { mIgnoreCallbacks = false; }
@@ -158,7 +157,7 @@ public class UIScrollView : MonoBehaviour
     {
         if (mIgnoreCallbacks) return;
         mIgnoreCallbacks = true;
-        try { SetDragAmount(horizontalScrollBar != null ? horizontalScrollBar.value : 0f, verticalScrollBar != null ? verticalScrollBar.value : 0f, false); }
+        try { SetDragAmount(horizontalScrollBar != null ? horizontalScrollBar.value : 0f, verticalScrollBar != null ? verticalScrollBar.value : 0f); }
         finally { mIgnoreCallbacks = false; }
     }
 

@@ -77,6 +77,19 @@ public class UIWidget : UIRect
         }
     }
 
+    /// <summary>The lowest and highest coordinates of the world corners in the space of 'space' (the world's when null).</summary>
+    internal void CornersIn(Transform space, out Vector3 min, out Vector3 max)
+    {
+        min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+        max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
+        foreach (var c in worldCorners)
+        {
+            var p = space != null ? space.InverseTransformPoint(c) : c;
+            min = Vector3.Min(min, p);
+            max = Vector3.Max(max, p);
+        }
+    }
+
     public virtual Material material { get { return mMaterial; } set { mMaterial = value; MarkAsChanged(); } }
 
     public virtual Texture mainTexture

@@ -37,19 +37,9 @@ namespace Steamworks
     {
         public delegate void APIDispatchDelegate(T param, bool bIOFailure);
 
-        APIDispatchDelegate _func;
-        SteamAPICall_t _call = SteamAPICall_t.Invalid;
+        public static CallResult<T> Create(APIDispatchDelegate func = null) { return new CallResult<T>(); }
 
-        CallResult(APIDispatchDelegate func) { _func = func; }
-
-        public static CallResult<T> Create(APIDispatchDelegate func = null) { return new CallResult<T>(func); }
-
-        /// <summary>Waits for the answer to hAPICall. An invalid call never gets one.</summary>
-        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
-        {
-            if (func != null)
-                _func = func;
-            _call = hAPICall;
-        }
+        /// <summary>Would wait for the answer to hAPICall; without a running client none ever comes, so nothing is kept.</summary>
+        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null) { }
     }
 }
