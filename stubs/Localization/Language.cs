@@ -4,7 +4,6 @@
 // sends "ChangedLanguage" (with the new LanguageCode) to every active object, which is how
 // NGUILocalizeM2H labels re-localise.
 using System;
-using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
