@@ -13,11 +13,10 @@ namespace Player
             Engine.RegisterPrefab("Phantoms/phantom_15", () => Phantom(15));
         }
 
-        /// <summary>The menu's loader: "menu" and "rating_m" are the base loader's guides, which it builds only with
-        /// isDebug set.</summary>
+        /// <summary>The menu's loader: "menu" and "rating_m" are the base loader's guides.</summary>
         public static void Menu(GameObject uiCamera)
         {
-            Loader<FUILoaderMainMenu>(uiCamera, "menu").isDebug = true;
+            Loader<FUILoaderMainMenu>(uiCamera, "menu");
             Highlight(uiCamera, "Image Button Play", "Image Button Rating");
         }
 

@@ -111,9 +111,8 @@ public class FUILoader : MonoBehaviour
 
     public virtual FUI LoadFUI(string fuiName)
     {
-        // The base loader builds guides only when isDebug is set. The subclasses use the opposite
-        // test.
-        if (!isDebug)
+        // As in the subclasses, isDebug turns the guides off.
+        if (isDebug)
         {
             return null;
         }

@@ -52,8 +52,8 @@ public class GameCatController : MonoBehaviour
 
 	public bool IsBasketAchieved()
 	{
-		// The basket counts as reached once the basket action reaches its Jump stage.
-		return (_moveToBasketAction != null) && (_moveToBasketAction.CurrentBasketStageCode() == BasketStageCode.Jump);
+		// The basket counts as reached once the basket action reaches its Jump stage, and while the cat sleeps there.
+		return (_moveToBasketAction != null) && (_moveToBasketAction.CurrentBasketStageCode() >= BasketStageCode.Jump);
 	}
 
 	public void ResetBasketStage()

@@ -74,11 +74,11 @@ public sealed class SettingsUtil
             var fs = File.Open(path + "/game_objects.txt", FileMode.Open);
             var sr = new StreamReader(fs, System.Text.Encoding.UTF8);
             var text = sr.ReadToEnd();
+    		fs.Close();
             XmlReader xr = XmlReader.Create(new StringReader(text));
     		XmlSerializer formatter = new XmlSerializer(typeof(SettingsList));
     		settingsList = formatter.Deserialize(xr) as SettingsList;
             settingsList.InitDictionary();
-    		fs.Close();
 		} 
 		catch (FileNotFoundException ex) 
 		{

@@ -28,8 +28,10 @@ public class UniversalDialog
         }
         _showed = true;
         _priority = newPriority;
-        // Added last, so _showed resets after the caller's handler has run.
-        onDialogAction += res => { _showed = false; };
+        // Added last, so _showed resets after the caller's handler has run. Kept as the handler that a
+        // higher request closes, until the dialog is answered.
+        onDialogAction += res => { _showed = false; OnDialogActionHandler = null; };
+        OnDialogActionHandler += onDialogAction;
         ExternalJS.Log("UniversalDialog::ShowNativeDialog");
         _CreateOverlayDialog(msg, yes, no, onDialogAction);
     }

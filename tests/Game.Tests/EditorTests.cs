@@ -110,5 +110,20 @@ namespace Game.Tests
                 Assert.Null(GameObject.Find("OverlayPopupDialog"));
             }
         }
+
+        [Fact]
+        public void ADialogOfHigherPriority_AnswersTheOfferNo_AndIsAnsweredItself()
+        {
+            using (var run = LeftInTheMiddle())
+            {
+                bool? answer = null;
+                UniversalDialog.instance.ShowNativeDialog("progress.title", "progress.msg.2", "", "", r => answer = r, UniversalDialogPriority.High);
+                Assert.Empty(ProgressUtil.Instance.CurrentPlayer.GetString(ConstProgressKeys.KEY_LEVEL_PLAYED));
+                run.Do("click Button Yes");
+                run.Frames(20);
+                Assert.True(answer);
+                Assert.Equal(ApplicationUtil.MENU_LEVEL, Application.loadedLevelName);
+            }
+        }
     }
 }

@@ -71,6 +71,7 @@ namespace Game.Tests
             using (var run = FirstLevel())
             {
                 RunToTheBasket(run);
+                Assert.True(RoomCatsController.CurrentR.CheckIfTargetAchieved(null, 0)); // asleep in the basket, it is still there
                 Assert.Equal(3, ProgressUtil.Instance.GetStars(First));
                 Assert.True(ProgressUtil.Instance.IsLevelOpened(Second));
                 Assert.Equal(Second, ApplicationUtil.Instance.NewLevelOpened);
